@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Audio
+{
+    public enum Extension
+    {
+        wav,
+        ogg,
+        mp3
+    }
+}

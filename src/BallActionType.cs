@@ -1,0 +1,15 @@
+/// <summary>
+/// Ball movement actions numbered from 0, from Step at 0 to FallDown at 8.
+/// </summary>
+public enum BallActionType
+{
+    Step,
+    JumpForward,
+    JumpUp,
+    SpringNext,
+    SpringNow,
+    Reveal,
+    Slide,
+    JumpDown,
+    FallDown
+}

@@ -1,0 +1,67 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DailyChallengeSetupGui : MonoBehaviour {
+	public InputField seedInputField;
+	public InputField tilesInputField;
+	public InputField coinsInputField;
+	public Slider easySlider;
+	public Slider mediumSlider;
+	public Slider hardSlider;
+	public Text easyText;
+	public Text mediumText;
+	public Text hardText;
+
+	float easyValue;
+	float mediumValue;
+	float hardValue;
+
+	// Use this for initialization
+	void Start() {
+		// read persistent data
+		CalculateValues();
+		seedInputField.text = PlayerPrefs.GetString("seedInputFieldText", "0");
+		tilesInputField.text = PlayerPrefs.GetString("tilesInputFieldText", "1");
+		coinsInputField.text = PlayerPrefs.GetString("coinsInputFieldText", "100");
+		easySlider.value = PlayerPrefs.GetFloat("easySliderValue", 1);
+		mediumSlider.value = PlayerPrefs.GetFloat("mediumSliderValue", 1);
+		hardSlider.value = PlayerPrefs.GetFloat("hardSliderValue", 1);
+	}
+
+	void CalculateValues()
+	{
+		float total = easySlider.value + mediumSlider.value + hardSlider.value;
+		easyValue = easySlider.value / total;
+		mediumValue = mediumSlider.value / total;
+		hardValue = hardSlider.value / total;
+
+		easyText.text = easyValue.ToString("F");
+		mediumText.text = mediumValue.ToString("F");
+		hardText.text = hardValue.ToString("F");
+	}
+
+	public void SliderValueChanged() {
+		CalculateValues();
+	}
+
+	public void ButtonGo() {
+		// save persistent data
+		PlayerPrefs.SetString("seedInputFieldText", seedInputField.text);
+		PlayerPrefs.SetString("tilesInputFieldText", tilesInputField.text);
+		PlayerPrefs.SetString("coinsInputFieldText", coinsInputField.text);
+		PlayerPrefs.SetFloat("easySliderValue", easySlider.value);
+		PlayerPrefs.SetFloat("mediumSliderValue", mediumSlider.value);
+		PlayerPrefs.SetFloat("hardSliderValue", hardSlider.value);
+		
+		System.Collections.Hashtable data = new System.Collections.Hashtable();
+
+		int seed = System.Convert.ToInt32(seedInputField.text);
+		int tilesAhead = System.Convert.ToInt32(tilesInputField.text);
+		int valuableTileCount = System.Convert.ToInt32(coinsInputField.text);
+		DailyChallengeData dailyChallengeData = new DailyChallengeData(seed, easyValue, mediumValue, hardValue, tilesAhead, valuableTileCount, DailyChallengeDifficulty.Medium);
+		data["dailyChallenge"] = dailyChallengeData;
+		SceneLoader.LoadLevel(4, true, data, true);
+			
+	}
+}

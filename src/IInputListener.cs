@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives each InputEventType occurrence through a single InputOccured callback.
+/// </summary>
+public interface IInputListener
+{
+    void InputOccured(InputEventType inputType);
+}

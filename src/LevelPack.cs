@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelPack : MonoBehaviour
+{
+    public string packName;
+    public string[] levelResources;
+}

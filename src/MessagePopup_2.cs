@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.Collections;
+
+public class MessagePopup_2 : MenuPanel {
+
+	public override void OnOpened(System.Collections.Hashtable data)
+	{
+		base.OnOpened(data);
+	}
+
+	public override void OnWillClose()
+	{
+		base.OnWillClose();
+	}
+
+	public void ChenkPoint()
+	{
+		Plugin_Miririo.Instance.Buy("FreeCheckpoints_1", true);
+	}
+}

@@ -1,0 +1,32 @@
+/*
+ * Keeps one object alive across scene loads and tells Umeng analytics when the app pauses, resumes
+ * or quits.
+ */
+using UnityEngine;
+using Umeng;
+
+public class UmengManager : MonoBehaviour {
+
+	// Use this for initialization
+	private void Awake () 
+	{
+		DontDestroyOnLoad(transform.gameObject);
+	}
+
+	private void OnApplicationPause(bool isPause)
+	{
+		if(isPause)
+		{
+			Analytics.onPause();
+		}
+		else
+		{
+			Analytics.onResume();
+		}
+	}
+
+	private void OnApplicationQuit()
+	{
+		Analytics.onKillProcess();
+	}
+}
