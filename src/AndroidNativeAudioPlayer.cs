@@ -181,11 +181,11 @@ public static class AndroidNativeAudioPlayer
 
     public static void Unload(string ID, NativeAudioType audioType)
     {
-        int streamId = GetStreamIdByClipName(ID, audioType);
-        if (streamId != 0)
+        int soundId = GetSoundIdByClipName(ID, audioType);
+        if (soundId != 0)
         {
-            AndroidNativeAudio.unload(streamId, audioType);
-            GetStreamIDs(audioType).Remove(GetSoundIdByClipName(ID, audioType));
+            AndroidNativeAudio.unload(soundId, audioType);
+            GetStreamIDs(audioType).Remove(soundId);
             GetIDs(audioType).Remove(ID);
         }
     }

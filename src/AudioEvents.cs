@@ -487,7 +487,7 @@ public class AudioEvents : MonoBehaviour
 
 	private void OnPickUp(TileData data)
 	{
-		if (data.pickupData.type == PickupType.Star)
+		if (data.pickupData.type == PickupType.Point)
 		{
 			player.Play(SoundType.Game_Pickup_Star_01, true, 4f);
 		}
@@ -667,7 +667,7 @@ public class AudioEvents : MonoBehaviour
 		types = new MusicType[3];
 		try
 		{
-			if (ingameEasyMusic == MusicType.Ingame031 || ingameEasyMusic == MusicType.IngameBeat)
+			if (ingameEasyMusic == MusicType.Ingame031 || ingameEasyMusic == MusicType.IngameBeat || ingameEasyMusic == MusicType.Ingame051 || ingameEasyMusic == MusicType.Ingame061)
 			{
 				types[0] = ingameEasyMusic;
 				types[1] = ingameEasyMusic;

@@ -33,7 +33,7 @@ public class BackgroundShaderController : MonoBehaviour
 
     private void LateUpdate()
     {
-        if (GameController.Instance == null || GameController.Instance.state == GameState.WaitingToStart)
+        if (GameController.Instance == null || GameController.Instance.state == GameState.Uninitialized)
         {
             return;
         }

@@ -405,9 +405,9 @@ public class Ball : MonoBehaviour
 
     public void SetWillCheckpoint(TileData tileData, float checkpointAtT = 0)
     {
-        if (willPickUp != null)
+        if (willCheckpoint != null)
         {
-            PickUpNow();
+            CheckpointNow();
         }
 
         willCheckpoint = tileData;

@@ -1,5 +1,5 @@
 /// <summary>
-/// Ball movement actions numbered from 0, from Step at 0 to FallDown at 8.
+/// Ball movement actions numbered from 0, from Step at 0 to FallDown at 8; None (9) is no action.
 /// </summary>
 public enum BallActionType
 {
@@ -11,5 +11,6 @@ public enum BallActionType
     Reveal,
     Slide,
     JumpDown,
-    FallDown
+    FallDown,
+    None
 }

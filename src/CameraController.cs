@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class CameraController : MonoBehaviour
 {
@@ -65,7 +66,7 @@ public class CameraController : MonoBehaviour
 		if (this.useCulling)
 		{
 			this.tiles = new Tile[level.data.tiles.GetLength(0), level.data.tiles.GetLength(1)];
-			Tile[] tiles = level.GetTiles();
+			List<Tile> tiles = level.GetTiles();
 			foreach (Tile tile in tiles)
 			{
 				tile.gameObject.SetActive(false);
@@ -105,7 +106,7 @@ public class CameraController : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if (GameController.Instance == null || GameController.Instance.state == GameState.Initializing)
+		if (GameController.Instance == null || GameController.Instance.state == GameState.Uninitialized)
 		{
 			return;
 		}

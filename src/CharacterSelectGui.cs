@@ -129,7 +129,7 @@ public class CharacterSelectGui : MenuPanel
 
 		foreach (var character in Database.Instance.GetAllCharacters()) 
 		{
-			if (character.id == CharacterId.Type00) continue;
+			if (character.id == CharacterId.Blob) continue;
 
 			productIDs [counter] = character.id.ToString ();
 			++counter;

@@ -449,7 +449,7 @@ public partial class GameController : MonoBehaviour, IInputListener
 
     public void StartGame()
     {
-        if (musicSelectState != MusicSelectState.None)
+        if (musicSelectState != MusicSelectState.Hidden)
         {
             return;
         }
@@ -589,12 +589,12 @@ public partial class GameController : MonoBehaviour, IInputListener
         {
             sceneData.Add("name", stageData.levelResource);
             sceneData.Add("loadTerrain", true);
-            SceneLoader.LoadLevel(Scenes.Editor, false, sceneData, true);
+            SceneLoader.LoadLevel((int)Scenes.TerrainEditor, false, sceneData, true);
             SceneLoader.ActivateLevel();
         }
         else if (IsDailyChallenge)
         {
-            SceneLoader.LoadLevel(Scenes.DailyEditor, false);
+            SceneLoader.LoadLevel((int)Scenes.RandomMenu, false);
             SceneLoader.ActivateLevel();
         }
     }
@@ -624,7 +624,7 @@ public partial class GameController : MonoBehaviour, IInputListener
             AnalyticsManager.LogEvent("IngameMenuPressed", "stage", Instance.tutorialData.sectionNumber.ToString());
         }
 
-        SceneLoader.LoadLevel(Scenes.MainMenu, false, sceneData, true);
+        SceneLoader.LoadLevel((int)Scenes.MainMenu, false, sceneData, true);
     }
 
     public void RestartGame(bool fromCheckpoint)
@@ -716,7 +716,7 @@ public partial class GameController : MonoBehaviour, IInputListener
 
         newLevel.gameObject.SetActive(false);
 
-        SceneLoader.LoadLevel(Scenes.Game, false, levelData, true);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, false, levelData, true);
     }
 
     public void NextLevel()
@@ -753,7 +753,7 @@ public partial class GameController : MonoBehaviour, IInputListener
                 Hashtable sceneData = new Hashtable();
                 sceneData.Add(StageData, data);
 
-                SceneLoader.LoadLevel(Scenes.Game, sceneData);
+                SceneLoader.LoadLevel((int)Scenes.Ingame, sceneData);
             }
         }
         else if (IsTutorial)
@@ -769,7 +769,7 @@ public partial class GameController : MonoBehaviour, IInputListener
                 Hashtable sceneData = new Hashtable();
                 sceneData.Add(TutorialData, newtutorial);
 
-                SceneLoader.LoadLevel(Scenes.Game, sceneData);
+                SceneLoader.LoadLevel((int)Scenes.Ingame, sceneData);
             }
             else
             {
@@ -777,7 +777,7 @@ public partial class GameController : MonoBehaviour, IInputListener
                 Hashtable sceneData = new Hashtable();
                 sceneData.Add("levelToSelect", new StageData(string.Empty, 0, 0));
 
-                SceneLoader.LoadLevel(Scenes.MainMenu, false, sceneData, true);
+                SceneLoader.LoadLevel((int)Scenes.MainMenu, false, sceneData, true);
             }
 
         }
@@ -789,7 +789,7 @@ public partial class GameController : MonoBehaviour, IInputListener
 
     public bool BeginMusicSelect()
     {
-        if (musicSelectState == MusicSelectState.None)
+        if (musicSelectState == MusicSelectState.Hidden)
         {
             SkipIntroAnim();
             musicSelectState = MusicSelectState.Selecting;
@@ -824,7 +824,7 @@ public partial class GameController : MonoBehaviour, IInputListener
             return;
         }
 
-        if (inputType == InputEventType.Click && state == GameState.Initialized)
+        if (inputType == InputEventType.Jump && state == GameState.Initialized)
         {
             SkipIntroAnim();
         }
@@ -832,13 +832,3 @@ public partial class GameController : MonoBehaviour, IInputListener
 
 }
 
-public enum GameState
-{
-    NotInitialized,
-    Initialized,
-    BallAppeared,
-    Playing,
-    FinishedSuccess,
-    FinishedFailed,
-    SkipAppearing
-}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class GuiObjectPlatformChecker : MonoBehaviour {
+public class GuiObjectPlatformChecker : ConditionalObject {
 
 	public List<EnabledPlatformTypes> enabledPlatformTypes;
 	public List<EnabledPlatformTypes> disabledPlatformTypes;
@@ -35,6 +35,11 @@ public class GuiObjectPlatformChecker : MonoBehaviour {
 		{
 			gameObject.SetActive(active);
 		}
+	}
+
+	public override void Check()
+	{
+		Initialize();
 	}
 
 	public void Initialize()

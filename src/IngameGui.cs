@@ -564,7 +564,7 @@ public class IngameGui : MenuPanel, IInputListener
         if (!needTapIndicator)
             return;
 
-        if (inputType == InputEventType.TapDown)
+        if (inputType == InputEventType.Jump)
         {
             float time = GameController.Instance.ballController.BeatTime;
             float jumpTime = GameController.Instance.ballController.JumpTime;

@@ -6,6 +6,8 @@ using UnityEngine.Networking;
 
 public class InternetChecker : MonoBehaviour {
 
+    public string hostToCheck = "example.com";
+
     private static InternetChecker instance;
 
     public static InternetChecker Instance
@@ -36,7 +38,7 @@ public class InternetChecker : MonoBehaviour {
         IPAddress[] ipAdd = null;
         try
         {
-            ipAdd = Dns.GetHostAddresses("example.com");
+            ipAdd = Dns.GetHostAddresses(hostToCheck);
         }
         catch (Exception ex)
         {

@@ -10,7 +10,6 @@
  */
 using System;
 using System.Collections;
-using Microtransactions;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -286,14 +285,14 @@ public class MainMenuGui : MenuPanel {
     }
 
     /// <summary>
-    /// A difficulty of En_Null means none has been chosen for today's challenge yet, so the
+    /// A difficulty of Unselected means none has been chosen for today's challenge yet, so the
     /// difficulty selector opens; otherwise the challenge starts at once.
     /// </summary>
     public void ButtonDailyChallengePressed() {
         AnalyticsManager.LogEvent("DailyChallengePressed");
 
         DailyChallengeData dailyChallengeData = DailyEventController.Instance.GetDailyChallengeDataForToday();
-        if (dailyChallengeData.difficulty == LevelDifficulty.En_Null) {
+        if (dailyChallengeData.difficulty == DailyChallengeDifficulty.Unselected) {
             this.SelectDailyChallengeDifficulty();
         } else {
             this.BeginDailyChallenge(dailyChallengeData);

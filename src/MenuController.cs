@@ -49,7 +49,7 @@ public class MenuController : MonoBehaviour {
 	public void UmengEvent (string eventId)
 	{
 		Debug.Log("UmengEvent");
-		Analytics.Event(eventId);
+		Umeng.Analytics.Event(eventId);
 	}
 
 	public static MenuController Instance

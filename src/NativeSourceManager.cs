@@ -10,7 +10,7 @@ public class NativeSourceManager : MonoBehaviour
 	[System.Serializable]
     public class AudioContainer
     {
-        public Audio.Extension extersion = Audio.Extension.WAV;
+        public Audio.Extension extersion = Audio.Extension.wav;
         public AudioSource audioSourcePrefab = null;
         public bool paused = false;
 
@@ -867,6 +867,7 @@ public class NativeSourceManager : MonoBehaviour
     public void Unload(VoiceType type)
     {
         NativeVoiceSource.Unload(type);
+        voiceAudioDictionary.Remove(type);
     }
 
     #endregion

@@ -62,7 +62,7 @@ public class NotEnoughCoinsPopup : MenuPanel
 			riseUp.SlideDown();
 		}
 
-		if (dailyChallengeData.difficulty == Difficulty.None)
+		if (dailyChallengeData.difficulty == DailyChallengeDifficulty.Unselected)
 		{
 			SelectDailyChallengeDifficulty();
 		}
@@ -84,7 +84,7 @@ public class NotEnoughCoinsPopup : MenuPanel
 
 	private void BeginDailyChallenge(DailyChallengeData dailyChallengeData)
 	{
-		ScreenTransition.Instance.Cover(ScreenTransition.TransitionType.Black);
+		ScreenTransition.Instance.Cover(0);
 		StartCoroutine(LoadLevelAfter(dailyChallengeData, ScreenTransition.Instance.transitionTime));
 	}
 
@@ -92,7 +92,7 @@ public class NotEnoughCoinsPopup : MenuPanel
 	{
 		Hashtable data = new Hashtable();
 		data["dailyChallenge"] = dailyChallengeData;
-		SceneLoader.LoadLevel(SceneLoader.LevelToLoad.Game, true, data, true);
+		SceneLoader.LoadLevel((int)Scenes.Ingame, true, data, true);
 		yield return new WaitForSeconds(seconds);
 		SceneLoader.ActivateLevel();
 	}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GamePlatform;
 using System;
 using UnityEngine;
 

@@ -4,10 +4,10 @@ public class PluginSetupAndroid : IPluginSetup
 {
     public void Setup(PluginManager pluginManager)
     {
-        this.SetupGamePlatform(pluginManager);
-        this.SetupMicrotranzactions(pluginManager);
+        SetupGamePlatform(pluginManager);
+        SetupMicrotranzactions(pluginManager);
         pluginManager.Analytics = new MockAnalytics();
-        this.SetupCloudSave(pluginManager);
+        SetupCloudSave(pluginManager);
     }
 	
 	private void SetupAnalyitcs(PluginManager pluginManager)

@@ -6,9 +6,6 @@ using System;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using SmartLocalization;
-using Microtransactions;
-using GooglePlayEvents = Database.GooglePlayEvents;
-using Lanvorio;
 
 
 /// <summary>

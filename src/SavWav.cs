@@ -80,7 +80,7 @@ public static class SavWav
             }
             if (Mathf.Abs(samples[i]) > max)
             {
-                max = samples[i];
+                max = Mathf.Abs(samples[i]);
             }
             for (int j = 0; j < buckets.Length - 1; j++)
             {
@@ -152,7 +152,7 @@ public static class SavWav
             }
         }
 
-        samples.RemoveRange(i, samples.Count - i);
+        samples.RemoveRange(i + 1, samples.Count - i - 1);
  
         AudioClip clip = AudioClip.Create("TempClip", samples.Count >= 1 ? samples.Count : 1, channels, hz, stream);
         if (samples.Count > 0)

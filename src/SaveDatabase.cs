@@ -188,6 +188,15 @@ public class SaveDatabase : MonoBehaviour
 	{
 		while (!destroyed)
 		{
+			if (!WritePendingSave())
+				break;
+			Thread.Sleep(1000);
+		}
+	}
+
+	// Writes the latest save if one is waiting; false when it could not be serialized.
+	private bool WritePendingSave()
+	{
 			lock (looooock)
 			{
 				if (saveNeeded)
@@ -206,7 +215,7 @@ public class SaveDatabase : MonoBehaviour
 					}
 					
 					if (content == string.Empty)
-						break;
+						return false;
 					
 					try
 					{
@@ -219,13 +228,14 @@ public class SaveDatabase : MonoBehaviour
 					}
 				}
 			}
-			Thread.Sleep(1000);
-		}
+			return true;
 	}
 
+	// The last change is written before the next scene's database reads the file.
 	void OnDestroy()
 	{
 		destroyed = true;
+		WritePendingSave();
 	}
 	
 	public void Syncronize(Action<bool> syncResult)

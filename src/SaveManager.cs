@@ -718,7 +718,7 @@ public class SaveManager : MonoBehaviour {
 	/// <param name="character">Character.</param>
 	public bool HasOwnedCharacter(CharacterId character)
 	{
-		if (character == CharacterId.PAtrick8)
+		if (character == CharacterId.Blob)
 		{
 			//The Default character is owned by default
 			return true;

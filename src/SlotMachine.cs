@@ -232,7 +232,7 @@ public class SlotmachineGui : MenuPanel
 
 		for (int i = 0; i < entries.Length; i++)
 		{
-			if (entries[i].id == CharacterId.CHARACTER_0000)
+			if (entries[i].id == CharacterId.Blob)
 			{
 				continue;
 			}

@@ -95,7 +95,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
         int easyCount = 0;
         foreach (Tile tileData in TerrainEditorController.Instance.level.GetTiles()) {
             if (tileData.pickup != null) {
-                if (tileData.pickup.data.type == PickupType.Normal) {
+                if (tileData.pickup.data.type == PickupType.Point) {
                     if (tileData.data.position.height < 8) {
                         easyCount++;
                     } else if (tileData.data.position.height < 16) {
@@ -342,14 +342,14 @@ public class TerrainEditorPanelController : MonoBehaviour {
                             data.position.height += 1;
                         }
                         if (TerrainEditorController.Instance.level.GetTile(data.position) != null) {
-                            Delete(false, false, true);
+                            TerrainEditorController.Instance.level.DestroyTileAtPosition(data.position);
                         }
                         TerrainEditorController.Instance.level.CreateTile(data);
                     } else {
                         TileData data = TerrainEditorController.Instance.selectedTileData.CreateClone();
                         data.position.height += 2;
                         if (TerrainEditorController.Instance.level.GetTile(data.position) != null) {
-                            Delete(false, false, true);
+                            TerrainEditorController.Instance.level.DestroyTileAtPosition(data.position);
                         }
                         TerrainEditorController.Instance.level.CreateTile(data);
                     }
@@ -455,9 +455,9 @@ public class TerrainEditorPanelController : MonoBehaviour {
 
     public bool Save() {
         bool result = false;
-        result = levelDataManager.SaveLevelData(saveNameInputField.text.ToLower(), TerrainEditorController.Instance.level,
+        result = levelDataManager.SaveLevelData(saveNameInputField.text, TerrainEditorController.Instance.level,
                                        TerrainEditorController.Instance.checkpointValues, true, true,
-                                       FileManager.DirectoryType.GameDirectory, FileManager.FileType.Level);
+                                       FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.Level);
         WarningToStatusBar("Mentés " + (result ? "sikeres" : "sikertelen"));
         TerrainEditorController.Instance.level.Beautify();
         return result;
@@ -522,8 +522,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
     }
 
     private String TilesToString() {
-        Logger.LogWarning("Ez a metódus nincs készen.");
-        return String.Empty;
+        return Uri.EscapeDataString(FileManager.Load(saveNameInputField.text, FileManager.DirectoryType.ResourcesDirectory));
     }
 
     public void ClearEditor() {

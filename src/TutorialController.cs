@@ -52,7 +52,7 @@ public class TutorialController : MonoBehaviour, IInputListener {
 			return;
 		}
 		
-		if(inputType == InputEventType.TAP && tutorialSection < ConfigDatabase.Instance.tutorialConfig.lastTutorial)
+		if(inputType == InputEventType.Jump && tutorialSection < ConfigDatabase.Instance.tutorialConfig.lastTutorial)
 		{	
 			var beatTime = GameController.Instance.ballController.BeatTime;
 			var jumpTime = GameController.Instance.ballController.JumpTime;

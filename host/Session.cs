@@ -1,0 +1,42 @@
+// Starts the game as on a device: resets the engine, points it at the repository's Assets and the
+// save folder, makes the prefabs, registers one scene builder per build index and loads the main
+// menu.
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+	public static class Session
+	{
+		// The host name the internet check looks up: this machine, so the online paths run here.
+		public static string internetHost = "localhost";
+
+		public static void Boot(string dataDir, bool china)
+		{
+			Engine.Reset();
+			Application.dataPath = FindAssets();
+			if (dataDir != null)
+			{
+				Directory.CreateDirectory(dataDir);
+				Application.persistentDataPath = Path.GetFullPath(dataDir);
+			}
+			ChanceAdManager.Instance.china = china;
+
+			Prefabs.Register();
+			Engine.RegisterScene((int)Scenes.MainMenu, Scenes.MainMenu.ToString(), MenuScene.Build);
+			SceneManager.LoadScene((int)Scenes.MainMenu);
+			Engine.Wait(1f);
+		}
+
+		static string FindAssets()
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(System.AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				if (File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+					return Path.Combine(dir.FullName, "Assets");
+			}
+			return Path.GetFullPath("Assets");
+		}
+	}
+}

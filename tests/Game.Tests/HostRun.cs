@@ -1,0 +1,38 @@
+// Drives the game through the host: a fresh start in a new save folder, and commands whose
+// output the tests read.
+using System.IO;
+using Host;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	static class HostRun
+	{
+		public static string NewSaveFolder()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		public static string Boot(string saveFolder = null, bool china = false)
+		{
+			saveFolder = saveFolder ?? NewSaveFolder();
+			UnityEngine.Engine.logEnabled = false;
+			Session.Boot(saveFolder, china);
+			UnityEngine.Engine.logEnabled = false;
+			return saveFolder;
+		}
+
+		public static string Run(params string[] lines)
+		{
+			StringWriter output = new StringWriter();
+			Commands commands = new Commands(output);
+			foreach (string line in lines)
+				commands.Execute(line);
+			return output.ToString();
+		}
+	}
+}
