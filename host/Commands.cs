@@ -48,6 +48,10 @@ namespace Host
 					Engine.Step();
 					output.WriteLine("release");
 					break;
+				case "press":
+					Press(argument);
+					output.WriteLine("pressed " + argument);
+					break;
 				case "back":
 					Press("back");
 					Engine.Wait(1f);
@@ -167,12 +171,12 @@ namespace Host
 					texts.Add(text.text);
 			}
 			Selectable selectable = go.GetComponent<Selectable>();
-			string state = selectable is Toggle toggle ? (toggle.isOn ? " on" : " off") : selectable is Slider slider ? " " + slider.value.ToString(CultureInfo.InvariantCulture) : "";
+			string state = selectable is Toggle toggle ? (toggle.isOn ? " on" : " off") : selectable is Slider slider ? " " + slider.value.ToString(CultureInfo.InvariantCulture) : selectable is InputField field ? " \"" + field.text + "\"" : "";
 			return go.name + state + (texts.Count > 0 ? " [" + string.Join(" ", texts) + "]" : "");
 		}
 
-		// What a player can press now: active objects taking clicks (buttons that are interactable),
-		// those of an open popup first.
+		// What a player can press now: active objects taking clicks (buttons that are interactable);
+		// an open popup covers the rest.
 		static List<GameObject> Clickables()
 		{
 			List<GameObject> found = new List<GameObject>();
@@ -187,7 +191,7 @@ namespace Host
 			}
 			MenuPanel popup = OpenPopup();
 			if (popup != null)
-				found.Sort((a, b) => (b.transform.IsChildOf(popup.transform) ? 1 : 0) - (a.transform.IsChildOf(popup.transform) ? 1 : 0));
+				found.RemoveAll(go => !go.transform.IsChildOf(popup.transform));
 			return found;
 		}
 

@@ -48,9 +48,12 @@ namespace Host
 				database.levelPacks[i].packName = "Stagepack." + (i + 1);
 				database.levelPacks[i].levelResources = Packs[i];
 			}
-			database.tilePrefabEntries = new Database.TileEntry[0];
-			database.pickupPrefabEntries = new Database.PickupEntry[0];
+			database.tilePrefabEntries = Tiles();
+			database.pickupPrefabEntries = new[] { Pickup(PickupType.Point), Pickup(PickupType.Coin) };
 			database.tutorialAnimEntries = new Database.TutorialAnimEntry[0];
+			database.springDotPrefab = Engine.CreatePrefab("SpringDot").AddComponent<RectTransform>();
+			database.checkpointPrefab = Make<Checkpoint>("Checkpoint");
+			Ui.Fill(database.checkpointPrefab);
 
 			saveDatabase = Make<SaveDatabase>("SaveDatabase");
 			configDatabase = Make<ConfigDatabase>("ConfigDatabase");
@@ -88,6 +91,35 @@ namespace Host
 		public static T Make<T>(string name) where T : Component
 		{
 			return Engine.CreatePrefab(name).AddComponent<T>();
+		}
+
+		// One tile prefab per tile type: a column sprite with colourable and glowing parts.
+		static Database.TileEntry[] Tiles()
+		{
+			TileType[] types = (TileType[])Enum.GetValues(typeof(TileType));
+			Database.TileEntry[] entries = new Database.TileEntry[types.Length - 1];
+			for (int i = 1; i < types.Length; i++)
+			{
+				GameObject go = Engine.CreatePrefab("Tile " + types[i]);
+				go.AddComponent<RectTransform>();
+				Tile tile = go.AddComponent<Tile>();
+				tile.cylinderSprite = Ui.Add<Image>(go, "Cylinder");
+				tile.colorableSprites = new[] { Ui.Add<Image>(go, "Top") };
+				tile.glowSprites = new[] { Ui.Add<Image>(go, "Glow") };
+				tile.colorableParticles = new ParticleSystem[0];
+				tile.onlyInEditor = new[] { Ui.Label(go, "EditorMark", types[i].ToString()).gameObject };
+				Ui.Fill(tile);
+				entries[i - 1] = new Database.TileEntry { name = types[i].ToString(), type = types[i], prefab = tile };
+			}
+			return entries;
+		}
+
+		static Database.PickupEntry Pickup(PickupType type)
+		{
+			Pickup pickup = Make<Pickup>("Pickup " + type);
+			pickup.gameObject.AddComponent<RectTransform>();
+			Ui.Fill(pickup);
+			return new Database.PickupEntry { type = type, prefab = pickup };
 		}
 
 		static DailyEventController.Setting Setting(float easy, float medium, float hard, int tiles)

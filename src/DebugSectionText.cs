@@ -7,7 +7,7 @@ public class DebugSectionText : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		if(GameController.Instance != null && GameController.Instance.state != StageState.Invalid && GameController.Instance.IsDailyChallenge)
+		if(GameController.Instance != null && GameController.Instance.state != GameState.Uninitialized && GameController.Instance.IsDailyChallenge)
 		{
 			int index = GameController.Instance.ballController.ball.GetPosition().index;
 			for (int i = 0; i < DailyChallengeBuilder.Instance.generatedSections.Count; i++)

@@ -267,6 +267,7 @@ public class MainMenuGui : MenuPanel {
     public void ButtonEditorPressed() {
         // Loads build scene index 5 directly, without a screen transition.
         SceneLoader.LoadLevel(5);
+        SceneLoader.ActivateLevel();
     }
     public void ButtonExitPressed() {
         if (this.moreGamesActive) {

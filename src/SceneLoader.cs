@@ -15,8 +15,7 @@ using UnityEngine.SceneManagement;
 
 public class SceneLoader : MonoBehaviour
 {
-    // 2 is always the loading scene
-    const int loadingScene = 2;
+    const int loadingScene = (int)Scenes.Loading;
 
     Hashtable levelData;
     bool withLoadingScreen;
@@ -63,7 +62,7 @@ public class SceneLoader : MonoBehaviour
 
         if (async)
         {
-            sceneLoader.sceneLoading = Application.LoadLevelAsync(levelToLoad);
+            sceneLoader.sceneLoading = Application.LoadLevelAsync(withLoadingScreen ? loadingScene : levelToLoad);
             sceneLoader.sceneLoading.allowSceneActivation = false;
             // Only the async path records the static instance, so ActivateLevel returns false
             // after a synchronous load.
@@ -72,7 +71,7 @@ public class SceneLoader : MonoBehaviour
         }
         else
         {
-            Application.LoadLevel(levelToLoad);
+            Application.LoadLevel(withLoadingScreen ? loadingScene : levelToLoad);
             Debug.Log("Scene loading. Loading " + (Scenes)levelToLoad);
         }
     }

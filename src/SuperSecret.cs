@@ -42,7 +42,7 @@ public class SuperSecret : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
             Hashtable hash = new Hashtable();
             hash["initialStart"] = true;
-            SceneLoader.LoadLevel( Level.MenuPipe, false, hash, true);
+            SceneLoader.LoadLevel( (int)Scenes.MainMenu, false, hash, true);
         }
     }
 

@@ -17,16 +17,16 @@ public class UmengManager : MonoBehaviour {
 	{
 		if(isPause)
 		{
-			Analytics.onPause();
+			Umeng.Analytics.onPause();
 		}
 		else
 		{
-			Analytics.onResume();
+			Umeng.Analytics.onResume();
 		}
 	}
 
 	private void OnApplicationQuit()
 	{
-		Analytics.onKillProcess();
+		Umeng.Analytics.onKillProcess();
 	}
 }
