@@ -13,6 +13,43 @@ namespace Host
 		{
 			GameObject camera = new GameObject("Main Camera", typeof(Camera));
 			camera.tag = "MainCamera";
+			MenuSystem menuSystem = Common();
+			PanelManager gui = menuSystem.guiLayer;
+			PanelManager popups = menuSystem.popupLayer;
+			GameObject guiCanvas = gui.canvas.gameObject;
+			GameObject popupCanvas = popups.canvas.gameObject;
+			PackLockedPopup packLocked = Popups.PackLocked(popupCanvas);
+
+			StoreGui store = Store(guiCanvas);
+			NotEnoughCoinsPopup notEnoughCoins = Popups.NotEnoughCoins(popupCanvas, store);
+			DifficutlySelectGui difficulty = Difficulty(guiCanvas);
+			notEnoughCoins.difficultySelectGui = difficulty;
+			LevelSelectGui levelSelect = LevelSelect(Ui.Panel<LevelSelectGui>(guiCanvas, "LevelSelect"), packLocked);
+			Ui.Button(levelSelect.gameObject, "Back", levelSelect.ButtonBackToPreviousScreen);
+			MainMenuGui main = MainMenu(guiCanvas, difficulty, levelSelect, store, packLocked);
+
+			MenuController controller = new GameObject("MenuController").AddComponent<MenuController>();
+			controller.databasePrefab = Prefabs.database;
+			controller.saveDatabasePrefab = Prefabs.saveDatabase;
+			controller.configDatabasePrefab = Prefabs.configDatabase;
+			controller.audioControllerPrefab = Prefabs.audioEvents;
+			controller.saveManagerPrefab = Prefabs.saveManager;
+			controller.qualityManagerPrefab = Prefabs.qualityManager;
+			controller.dailyEventControllerPrefab = Prefabs.dailyEventController;
+			controller.inputControllerPrefab = Prefabs.inputController;
+			controller.mainMenuPanel = main;
+			controller.levelSelectPanel = levelSelect;
+			controller.shopPanel = store;
+
+			Register(gui, main, levelSelect, difficulty, store);
+			Register(popups, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, packLocked, packLocked.packUnlockedPopup);
+		}
+
+		// What every scene with menus holds: the event system, the internet checker, the screen
+		// transition, the waiting blocker, and the menu system with its two layers and the popups
+		// it opens itself.
+		public static MenuSystem Common()
+		{
 			new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
 			new GameObject("InternetChecker", typeof(InternetChecker)).GetComponent<InternetChecker>().hostToCheck = Session.internetHost;
 
@@ -47,31 +84,7 @@ namespace Host
 			menuSystem.waitLoadAd = Ui.Panel<WaitAdBlocker>(popupCanvas, "WaitLoadAdPopup");
 			Ui.Label(menuSystem.waitLoadAd.gameObject, "Message", "Loading ad");
 			Ui.Button(menuSystem.waitLoadAd.gameObject, "Close", menuSystem.waitLoadAd.ButtonCloseCurrentPopup);
-			PackLockedPopup packLocked = Popups.PackLocked(popupCanvas);
-
-			StoreGui store = Store(guiCanvas);
-			NotEnoughCoinsPopup notEnoughCoins = Popups.NotEnoughCoins(popupCanvas, store);
-			DifficutlySelectGui difficulty = Difficulty(guiCanvas);
-			notEnoughCoins.difficultySelectGui = difficulty;
-			LevelSelectGui levelSelect = LevelSelect(Ui.Panel<LevelSelectGui>(guiCanvas, "LevelSelect"), packLocked);
-			Ui.Button(levelSelect.gameObject, "Back", levelSelect.ButtonBackToPreviousScreen);
-			MainMenuGui main = MainMenu(guiCanvas, difficulty, levelSelect, store, packLocked);
-
-			MenuController controller = new GameObject("MenuController").AddComponent<MenuController>();
-			controller.databasePrefab = Prefabs.database;
-			controller.saveDatabasePrefab = Prefabs.saveDatabase;
-			controller.configDatabasePrefab = Prefabs.configDatabase;
-			controller.audioControllerPrefab = Prefabs.audioEvents;
-			controller.saveManagerPrefab = Prefabs.saveManager;
-			controller.qualityManagerPrefab = Prefabs.qualityManager;
-			controller.dailyEventControllerPrefab = Prefabs.dailyEventController;
-			controller.inputControllerPrefab = Prefabs.inputController;
-			controller.mainMenuPanel = main;
-			controller.levelSelectPanel = levelSelect;
-			controller.shopPanel = store;
-
-			Register(gui, main, levelSelect, difficulty, store);
-			Register(popups, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, menuSystem.waitLoadAd, packLocked, packLocked.packUnlockedPopup, notEnoughCoins);
+			return menuSystem;
 		}
 
 		// A layer of panels made in the scene: each panel is its own key, as the panel manager

@@ -51,6 +51,7 @@ namespace Host
 			database.tilePrefabEntries = Tiles();
 			database.pickupPrefabEntries = new[] { Pickup(PickupType.Point), Pickup(PickupType.Coin) };
 			database.tutorialAnimEntries = new Database.TutorialAnimEntry[0];
+			database.ballPrefab = BallPrefab();
 			database.springDotPrefab = Engine.CreatePrefab("SpringDot").AddComponent<RectTransform>();
 			database.checkpointPrefab = Make<Checkpoint>("Checkpoint");
 			Ui.Fill(database.checkpointPrefab);
@@ -114,6 +115,28 @@ namespace Host
 			return entries;
 		}
 
+		// The ball: its movement curves, the splash it leaves when it dies, and the animated face.
+		static Ball BallPrefab()
+		{
+			GameObject go = Engine.CreatePrefab("Ball");
+			go.AddComponent<RectTransform>();
+			Ball ball = go.AddComponent<Ball>();
+			ball.curvesPrefab = Make<BallCurves>("BallCurves");
+			ball.splashPrefab = Make<SplashController>("Splash");
+			ball.splashPrefab.gameObject.AddComponent<RectTransform>();
+			ball.splashPrefab.main = Ui.Add<Image>(ball.splashPrefab.gameObject, "Main");
+			ball.splashPrefab.small = Ui.Add<Image>(ball.splashPrefab.gameObject, "Small");
+			GameObject face = Ui.Node(go, "Sprite");
+			face.AddComponent<Image>();
+			face.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+				.AddState("Hidden").AddState("Appear", 0.5f).AddState("Idle").AddState("Playing").AddState("Glow", 0.3f).AddState("Killed").AddState("Finished")
+				.AddTriggerTransition(null, "Appear", "appear").AddExitTransition("Appear", "Idle")
+				.AddTriggerTransition(null, "Playing", "play").AddExitTransition("Glow", "Playing")
+				.AddTriggerTransition(null, "Killed", "kill").AddTriggerTransition(null, "Finished", "finish");
+			face.AddComponent<BallSpriteAnimation>();
+			return ball;
+		}
+
 		static Database.PickupEntry Pickup(PickupType type)
 		{
 			Pickup pickup = Make<Pickup>("Pickup " + type);
@@ -152,6 +175,8 @@ namespace Host
 				CharacterConfig config = Make<CharacterConfig>("Character " + ids[i]);
 				config.spriteResourceName = ids[i].ToString();
 				config.zodiac = Array.IndexOf(Zodiac, ids[i]) >= 0;
+				foreach (string face in new[] { "_idle", "_blink", "_sing", "_ouch", "_dead" })
+					Engine.RegisterResource(config.spriteResourceName + face, Ui.Sprite(config.spriteResourceName + face));
 				entries[i] = new Database.CharacterEntry { id = ids[i], character = config };
 			}
 			return entries;

@@ -25,6 +25,7 @@ namespace Host
 
 			Prefabs.Register();
 			Engine.RegisterScene((int)Scenes.MainMenu, Scenes.MainMenu.ToString(), MenuScene.Build);
+			Engine.RegisterScene((int)Scenes.Ingame, Scenes.Ingame.ToString(), GameScene.Build);
 			Engine.RegisterScene((int)Scenes.Loading, Scenes.Loading.ToString(), EditorScenes.Loading);
 			Engine.RegisterScene((int)Scenes.EditorMenu, Scenes.EditorMenu.ToString(), EditorScenes.EditorMenu);
 			Engine.RegisterScene((int)Scenes.TerrainEditor, Scenes.TerrainEditor.ToString(), EditorScenes.TerrainEditor);

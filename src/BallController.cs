@@ -1,15 +1,15 @@
 /*
- * The rules of play. The ball stands on a tile (its position) and moves one action per beat.
- * On each beat it lands on the tile it was heading for (an End tile finishes the game), then takes its
- * next move: a tap on the beat makes it the move BallActionHelper picks for the tile (JumpUp before
- * a stair, JumpForward over a spike, SpringNext onto a spring, Slide on a tube entrance), otherwise a
- * Step; a ball standing on a spring always springs to the spring's target. The move lands on the
- * highest tile of the target column it can reach: lower is a JumpDown, none at all is a FallDown.
+ * The rules of play. The ball stands on a tile (its position) and makes one move per beat. On each
+ * beat it lands on the tile it was heading for (an End tile finishes the game) and starts its next
+ * move: a Step, or, after a tap within Epsilon before the beat, the move BallActionHelper picks for
+ * the tile (JumpUp before a stair, JumpForward over a spike, SpringNext onto a spring, Slide on a
+ * tube entrance); on a spring it always springs to the spring's target. A tap within Epsilon after
+ * the beat turns the move already started into that move, and the ball blends into it. A move lands
+ * on the top tile of its target column it can reach: lower is a JumpDown, none at all a FallDown.
  * The ball dies when a cell on the move's path is taken (a wall; tubes let it through), when it lands
- * on a spike, or when it falls. A tap within Epsilon after the beat changes the move already started,
- * and the ball blends into it. A shield saves a ball that would die by making the tap's move for it
- * when the late-tap time is over, if that move is safe. Pickups and checkpoints of the landing tile
- * are taken, and glass tiles the ball falls through break, near the end of the move.
+ * on a spike, or when it falls. When the late taps are over, a shield saves a ball that would die by
+ * making the tap's move for it, if that move is safe. Near the end of the move the landing tile's
+ * pickup and checkpoint are taken and glass tiles the ball falls through break.
  */
 using System;
 using UnityEngine;
@@ -26,8 +26,8 @@ public class BallController : MonoBehaviour, IBeatListener, IInputListener
 	/// The moment of the move, from 0 to 1, when the ball lands: pickups, checkpoints, glass and
 	/// spikes happen then. A fall kills at fallKillAt.
 	/// </summary>
-	public float landAt = 0.9f;
-	public float fallKillAt = 0.75f;
+	public float landAt = 0.8f;
+	public float fallKillAt = 0.7f;
 
 	[HideInInspector]
 	public Ball ball;

@@ -79,27 +79,27 @@ public class BeatController : MonoBehaviour
 		float beatLength = timeline.GetBeatLength();
 		while (playing && nextEntering * beatLength - beatWindow <= currentTime)
 		{
+			int index = nextEntering++;
 			foreach (var listener in listeners)
 			{
-				listener.EnteringBeat(nextEntering, nextEntering * beatLength);
+				listener.EnteringBeat(index, index * beatLength);
 			}
-			nextEntering++;
 		}
 		while (playing && nextBeat * beatLength <= currentTime)
 		{
+			int index = nextBeat++;
 			foreach (var listener in listeners)
 			{
-				listener.Beat(nextBeat, nextBeat * beatLength);
+				listener.Beat(index, index * beatLength);
 			}
-			nextBeat++;
 		}
 		while (playing && nextLeaving * beatLength + beatWindow <= currentTime)
 		{
+			int index = nextLeaving++;
 			foreach (var listener in listeners)
 			{
-				listener.LeavingBeat(nextLeaving, nextLeaving * beatLength);
+				listener.LeavingBeat(index, index * beatLength);
 			}
-			nextLeaving++;
 		}
 	}
 }

@@ -390,6 +390,7 @@ public partial class GameController : MonoBehaviour, IInputListener
 
     void InitBackground()
     {
+        backgroundController.Initialize();
     }
 
     void InitStats()
