@@ -20,13 +20,15 @@ namespace UnityEngine
             var r = new Result { body = Array.Empty<byte>() };
             try
             {
-                var uri = new Uri(url);
-                if (uri.IsFile)
+                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (File.Exists(uri.LocalPath)) { r.body = File.ReadAllBytes(uri.LocalPath); r.code = 200; }
-                    else r.error = "Cannot find file " + uri.LocalPath;
+                    // Extra slashes after the scheme name the same local path, as the engine reads them.
+                    string path = Uri.UnescapeDataString("/" + url.Substring(7).TrimStart('/'));
+                    if (File.Exists(path)) { r.body = File.ReadAllBytes(path); r.code = 200; }
+                    else r.error = "Cannot find file " + path;
                     return r;
                 }
+                var uri = new Uri(url);
                 var req = new HttpRequestMessage(new HttpMethod(method), uri);
                 if (body != null)
                 {
