@@ -86,8 +86,11 @@ namespace UnityEngine
         public static void LogError(object message) => Write("Error: " + Text(message), Text(message), "", LogType.Error);
         public static void LogException(Exception exception)
         {
-            string m = exception.GetType().Name + ": " + exception.Message + (Environment.GetEnvironmentVariable("STANDIN_TRACE") != null ? "\n" + exception.StackTrace : "");
-            Write("Exception: " + m, m, exception.StackTrace ?? "", LogType.Exception);
+            string m = exception.GetType().Name + ": " + exception.Message;
+            string stack = exception.StackTrace ?? "";
+            // The printed line names where it was thrown, the first frame of the stack.
+            string where = stack.Split('\n')[0].Trim();
+            Write("Exception: " + m + (where.Length > 0 ? " (" + where + ")" : ""), m, stack, LogType.Exception);
         }
         public static void Assert(bool condition) { if (!condition) Write("Error: Assertion failed", "Assertion failed", "", LogType.Assert); }
     }
