@@ -27,6 +27,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void InternetCheckOnlineOpensMoreGamesAndOnAnUnknownHostShowsTheNoInternetDialog()
+		{
+			HostRun.Boot();
+			Assert.Contains("More games", HostRun.Run("click MoreGames"));
+
+			Host.Session.internetHost = "no-such-host.invalid";
+			try
+			{
+				HostRun.Boot();
+				string screen = HostRun.Run("click MoreGames", "show");
+				Assert.Contains("PopupLayer: MessagePopup", screen);
+				Assert.Contains(SmartLocalization.LanguageManager.Instance.GetTextValue("Popup.NoInternet.Message"), screen);
+			}
+			finally
+			{
+				Host.Session.internetHost = "localhost";
+			}
+		}
+
+		[Fact]
 		public void DebugLevelFileLoadsIntoLevelData()
 		{
 			HostRun.Boot();

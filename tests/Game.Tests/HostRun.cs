@@ -26,12 +26,16 @@ namespace Game.Tests
 			return saveFolder;
 		}
 
+		// The commands' output, with what the game logs while they run.
 		public static string Run(params string[] lines)
 		{
 			StringWriter output = new StringWriter();
+			UnityEngine.Application.LogCallback log = (message, stack, type) => output.WriteLine(message);
+			UnityEngine.Application.logMessageReceived += log;
 			Commands commands = new Commands(output);
 			foreach (string line in lines)
 				commands.Execute(line);
+			UnityEngine.Application.logMessageReceived -= log;
 			return output.ToString();
 		}
 	}
