@@ -2,7 +2,7 @@
 // files: UI nodes, labels, buttons, panels with their animator, blank art, and a filler that gives
 // every inspector reference the builder left empty a placeholder child.
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -114,7 +114,7 @@ namespace Host
 		}
 
 		// The game's own components that live inside a panel as a part of it, never as a prefab.
-		static readonly ArrayList Widgets = new ArrayList
+		static readonly HashSet<Type> Widgets = new HashSet<Type>
 		{
 			typeof(Subbuttons), typeof(CloudSaveIndicator), typeof(BackButtonController), typeof(LevelGrid),
 			typeof(ProgressBar), typeof(DailyProgressPercent), typeof(DifficultyArrow), typeof(StageInfo),

@@ -197,38 +197,38 @@ public class SaveDatabase : MonoBehaviour
 	// Writes the latest save if one is waiting; false when it could not be serialized.
 	private bool WritePendingSave()
 	{
-			lock (looooock)
+		lock (looooock)
+		{
+			if (saveNeeded)
 			{
-				if (saveNeeded)
+				saveNeeded = false;
+				
+				string content = string.Empty;
+				try
 				{
-					saveNeeded = false;
+					content = Serialize(save);
+					SaveContentToFile(saveFile, content);
+				}
+				catch (Exception)
+				{
 					
-					string content = string.Empty;
-					try
-					{
-						content = Serialize(save);
-						SaveContentToFile(saveFile, content);
-					}
-					catch (Exception)
-					{
-						
-					}
+				}
+				
+				if (content == string.Empty)
+					return false;
+				
+				try
+				{
+					Deserialize(content);
+					SaveContentToFile(backupSaveFile, content);
+				}
+				catch (Exception)
+				{
 					
-					if (content == string.Empty)
-						return false;
-					
-					try
-					{
-						Deserialize(content);
-						SaveContentToFile(backupSaveFile, content);
-					}
-					catch (Exception)
-					{
-						
-					}
 				}
 			}
-			return true;
+		}
+		return true;
 	}
 
 	// The last change is written before the next scene's database reads the file.
