@@ -76,6 +76,7 @@ namespace Host
 			menuSystem.guiLayer.initiallyOpen = ingame;
 			ResultsGui results = Results(guiCanvas, notEnoughCoins, packLocked, comingSoon);
 			gui.resultsPanel = results;
+			Services.Results(results);
 			MusicSelectGui music = MusicSelect(guiCanvas, notEnoughCoins);
 			gui.musicSelectGui = music;
 

@@ -27,6 +27,7 @@ namespace Host
 			LevelSelectGui levelSelect = LevelSelect(Ui.Panel<LevelSelectGui>(guiCanvas, "LevelSelect"), packLocked);
 			Ui.Button(levelSelect.gameObject, "Back", levelSelect.ButtonBackToPreviousScreen);
 			MainMenuGui main = MainMenu(guiCanvas, difficulty, levelSelect, store, packLocked);
+			Services.Menu(main);
 
 			MenuController controller = new GameObject("MenuController").AddComponent<MenuController>();
 			controller.databasePrefab = Prefabs.database;
@@ -201,6 +202,7 @@ namespace Host
 				store.items[i] = new StoreGui.StoreItem { product = products[i], coins = coins[i], priceText = Ui.Label(buy.gameObject, products[i] + "Price") };
 			}
 			Ui.Button(go, "Back", store.ButtonBackToPreviousScreen);
+			Services.Store(store);
 			return store;
 		}
 	}

@@ -133,11 +133,11 @@ public class AchievementController : MonoBehaviour
         int[] achievementIntArray = AchievementsEnumToIntArray("Jump");
         if (GameController.Instance.state == GameState.Playing)
         {
-            for (int i = 0; i < achievementIntArray.Length - 1; i++)
+            for (int i = 0; i < achievementIntArray.Length; i++)
             {
                 if (jumpCount + achievementJumpCount == achievementIntArray[i])
                 {
-                    for (int j = i; j < achievementIntArray.Length - 1; j++)
+                    for (int j = i; j < achievementIntArray.Length; j++)
                     {
                         PluginManager.Instance.GamePlatform.IncrementAchievement
                             ("Jump" + achievementIntArray[j], achievementJumpCount,
@@ -151,7 +151,7 @@ public class AchievementController : MonoBehaviour
         }
         else if (GameController.Instance.state != GameState.Playing)
         {
-            for (int i = 0; i < achievementIntArray.Length - 1; i++)
+            for (int i = 0; i < achievementIntArray.Length; i++)
             {
                 if (jumpCount <= achievementIntArray[i])
                 {
@@ -172,11 +172,11 @@ public class AchievementController : MonoBehaviour
         int[] achievementIntArray = AchievementsEnumToIntArray("JumpOverSpikes");
         if (GameController.Instance.state == GameState.Playing)
         {
-            for (int i = 0; i < achievementIntArray.Length - 1; i++)
+            for (int i = 0; i < achievementIntArray.Length; i++)
             {
                 if (jumpOverSpikesCount + achievementJumpOverSpikesCount == achievementIntArray[i])
                 {
-                    for (int j = i; j < achievementIntArray.Length - 1; j++)
+                    for (int j = i; j < achievementIntArray.Length; j++)
                     {
                         PluginManager.Instance.GamePlatform.IncrementAchievement
                             ("JumpOverSpikes" + achievementIntArray[j], achievementJumpOverSpikesCount,
@@ -190,7 +190,7 @@ public class AchievementController : MonoBehaviour
         }
         else if (GameController.Instance.state != GameState.Playing)
         {
-            for (int i = 0; i < achievementIntArray.Length - 1; i++)
+            for (int i = 0; i < achievementIntArray.Length; i++)
             {
                 if (jumpOverSpikesCount <= achievementIntArray[i])
                 {
@@ -211,11 +211,11 @@ public class AchievementController : MonoBehaviour
         int[] achievementIntArray = AchievementsEnumToIntArray("JumpUp");
         if (GameController.Instance.state == GameState.Playing)
         {
-            for (int i = 0; i < achievementIntArray.Length - 1; i++)
+            for (int i = 0; i < achievementIntArray.Length; i++)
             {
                 if (jumpUpCount + achievementJumpUpCount == achievementIntArray[i])
                 {
-                    for (int j = i; j < achievementIntArray.Length - 1; j++)
+                    for (int j = i; j < achievementIntArray.Length; j++)
                     {
                         PluginManager.Instance.GamePlatform.IncrementAchievement
                             ("JumpUp" + achievementIntArray[j], achievementJumpUpCount,
@@ -229,7 +229,7 @@ public class AchievementController : MonoBehaviour
         }
         else if (GameController.Instance.state != GameState.Playing)
         {
-            for (int i = 0; i < achievementIntArray.Length - 1; i++)
+            for (int i = 0; i < achievementIntArray.Length; i++)
             {
                 if (jumpUpCount <= achievementIntArray[i])
                 {

@@ -50,8 +50,8 @@ public class AdvertManager : MonoBehaviour
     private static AdvertManager instance;
 
     /// <summary>
-    /// Every interstitial call goes through the AdmobAdManager singleton, read afresh on each
-    /// access.
+    /// Every ad call (interstitial, reward video, offer wall) goes through the AdmobAdManager
+    /// singleton, read afresh on each access.
     /// </summary>
     private IAdManager interstitialManager
     {
@@ -135,6 +135,35 @@ public class AdvertManager : MonoBehaviour
         {
             AnalyticsManager.LogEvent("VideoRequested");
         }
+
+        interstitialManager.LoadRewardVideo(delegate(bool loaded)
+        {
+            if (!loaded)
+            {
+                StartCoroutine(ShowLoadAdFailedIfWaiting());
+            }
+
+            if (result != null)
+            {
+                result(loaded);
+            }
+        });
+    }
+
+    /// <summary>
+    /// A reward video that fails to load while the player waits for it (the wait-for-ad popup is
+    /// open) turns the wait into the load-failed popup. It looks half a second later, as the caller
+    /// opens the wait popup after asking for the load.
+    /// </summary>
+    IEnumerator ShowLoadAdFailedIfWaiting()
+    {
+        yield return new WaitForSecondsRealtime(0.5f);
+        MenuSystem menuSystem = FindObjectOfType<MenuSystem>();
+        if (menuSystem != null && menuSystem.popupLayer.CurrentlyOpen == menuSystem.waitLoadAd)
+        {
+            menuSystem.popupLayer.CloseCurrent();
+            menuSystem.LoadAdFailed();
+        }
     }
 
     public bool IsRewardVideoLoaded()
@@ -146,7 +175,7 @@ public class AdvertManager : MonoBehaviour
             return loaded;
         }
 
-        return loaded;
+        return interstitialManager.IsRewardVideoLoaded();
     }
 
     public enum VideoFinishedResult
@@ -169,6 +198,17 @@ public class AdvertManager : MonoBehaviour
 
             return;
         }
+
+        // Sound is muted while the video is open.
+        onVideoAdOpened(true);
+        interstitialManager.ShowRewardVideo(delegate(VideoFinishedResult finished, int amount)
+        {
+            onVideoAdOpened(false);
+            if (result != null)
+            {
+                result(finished, amount);
+            }
+        });
     }
 
     public void LoadOfferWall(System.Action<bool> result = null)
@@ -183,6 +223,8 @@ public class AdvertManager : MonoBehaviour
         {
             AnalyticsManager.LogEvent("OfferWall Requested");
         }
+
+        interstitialManager.LoadOfferWall(result);
     }
 
     public bool IsOfferWallLoaded()
@@ -194,18 +236,20 @@ public class AdvertManager : MonoBehaviour
             return loaded;
         }
 
-        return loaded;
+        return interstitialManager.IsOfferWallLoaded();
     }
 
     public bool LaunchOfferWall(string currencyName)
     {
-        // Returns false when ads are off and true otherwise; currencyName is not read.
+        // Returns false when ads are off; otherwise the offer wall opens and its next credit is
+        // granted (OfferwallOpenedEvent).
         if (PlatformChecker.PlatformType == PlatformTypes.S2 || ConfigDatabase.Instance.featureConfig.noAdsNoRateNoMoreGames)
         {
             return false;
         }
 
-        return true;
+        PlayerPrefs.SetInt("OfferwallOpenedEvent", 1);
+        return interstitialManager.LaunchOfferWall(currencyName);
     }
 
     public void RefreshCoinRewards(System.Action<int> result = null)
@@ -215,6 +259,12 @@ public class AdvertManager : MonoBehaviour
         {
             return;
         }
+
+        // The network reports each credit on its own, so it stands as both the total and the delta.
+        interstitialManager.RefreshCoinRewards(delegate(int coins)
+        {
+            offerWallCoinsReceived(coins, coins, result);
+        });
     }
 
     /// <summary>
@@ -305,7 +355,9 @@ public class AdvertManager : MonoBehaviour
             return false;
         }
 
+        onInterstitalOpened(true);
         interstitialManager.LaunchInterstitial();
+        onInterstitalOpened(false);
         PluginManager.Instance.Analytics.LogEvent(GooglePlayEvents.InterstitialAppeared.ToString(), null, false);
         return true;
     }

@@ -34,10 +34,9 @@ public class PluginLoader : MonoBehaviour
         yield return null;
         bool autoLogin = true;
         GamePlatform gamePlatform = PluginManager.Instance.GamePlatform;
-        // The explicit cast throws InvalidCastException if the platform object is not a
-        // GooglePlayPlatform.
-        GooglePlayPlatform googleGamePlatform = (GooglePlayPlatform)gamePlatform;
-        autoLogin = !googleGamePlatform.IsAutoSignInSupressed();
+        // Only Google Play can suppress the auto sign-in; any other platform signs in.
+        GooglePlayPlatform googleGamePlatform = gamePlatform as GooglePlayPlatform;
+        autoLogin = googleGamePlatform == null || !googleGamePlatform.IsAutoSignInSupressed();
         if (autoLogin)
         {
             // The login result is ignored.

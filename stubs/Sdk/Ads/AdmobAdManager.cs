@@ -2,6 +2,8 @@
 // offer wall), written from the game's calls. No ad is fetched: a Load call makes the ad ready,
 // showing it prints what would be shown and uses it up; a reward video is always watched to the
 // end, and an opened offer wall credits one completed offer, reported by RefreshCoinRewards.
+// With noFill set (the environment setting ADS_NO_FILL=1) the network has no ad to give: every
+// load fails.
 using System;
 using UnityEngine;
 
@@ -11,6 +13,7 @@ public class AdmobAdManager : IAdManager
 
 	public int rewardVideoCoins = 5;
 	public int offerWallCoins = 50;
+	public bool noFill = Environment.GetEnvironmentVariable("ADS_NO_FILL") == "1";
 
 	bool interstitialLoaded;
 	bool rewardVideoLoaded;
@@ -34,8 +37,8 @@ public class AdmobAdManager : IAdManager
 
 	public void LoadInterstitial()
 	{
-		interstitialLoaded = true;
-		Debug.Log("Ads: interstitial loaded");
+		interstitialLoaded = !noFill;
+		Debug.Log(noFill ? "Ads: no interstitial to load" : "Ads: interstitial loaded");
 	}
 
 	public bool IsLoadedInterstitial()
@@ -55,10 +58,10 @@ public class AdmobAdManager : IAdManager
 
 	public void LoadRewardVideo(Action<bool> result = null)
 	{
-		rewardVideoLoaded = true;
-		Debug.Log("Ads: reward video loaded");
+		rewardVideoLoaded = !noFill;
+		Debug.Log(noFill ? "Ads: no reward video to load" : "Ads: reward video loaded");
 		if (result != null)
-			result(true);
+			result(rewardVideoLoaded);
 	}
 
 	public bool IsRewardVideoLoaded()
@@ -83,10 +86,10 @@ public class AdmobAdManager : IAdManager
 
 	public void LoadOfferWall(Action<bool> result = null)
 	{
-		offerWallLoaded = true;
-		Debug.Log("Ads: offer wall loaded");
+		offerWallLoaded = !noFill;
+		Debug.Log(noFill ? "Ads: no offer wall to load" : "Ads: offer wall loaded");
 		if (result != null)
-			result(true);
+			result(offerWallLoaded);
 	}
 
 	public bool IsOfferWallLoaded()
