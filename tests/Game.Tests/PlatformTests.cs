@@ -134,7 +134,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PlayFeedsTheJumpAchievementsUpToTheTopTierAndTheAttemptsLeaderboard()
+		public void PlayFeedsTheJumpAchievementsUpToTheTopTierAndTheAttemptsLeaderboardShownFromTheResults()
 		{
 			HostRun.Boot();
 			GamePlatform editor = PluginManager.Instance.GamePlatform;
@@ -148,6 +148,8 @@ namespace Game.Tests
 				Assert.Contains("Increment JumpUp5000", platform.calls);
 				Assert.Contains("Increment JumpOverSpikes500", platform.calls);
 				Assert.Contains("SubmitScore Attempts", platform.calls);
+				HostRun.Run("click Leaderboard");
+				Assert.Equal("ShowAllLeaderboards", platform.calls[platform.calls.Count - 1]);
 			}
 			finally
 			{
