@@ -158,6 +158,7 @@ namespace Host
 			results.restartButton = Ui.Button(go, "Restart", results.ButtonRestartGame);
 			results.nextButon = Ui.Button(go, "Next", results.ButtonNextLevel);
 			Ui.Button(go, "Menu", results.ButtonReturnToMainMenu);
+			Ui.Button(go, "Shop", results.ButtonShopPressed);
 			Ui.Button(go, "Share", results.ButtonFacebookPressed);
 			results.leaderboardButton = Ui.Button(go, "Leaderboard", results.ButtonLeaderboardPressed);
 			results.rateButton = Ui.Button(go, "Rate", results.ButtonRatePressed);
@@ -182,7 +183,7 @@ namespace Host
 			return results;
 		}
 
-		static MusicSelectGui MusicSelect(GameObject canvas, NotEnoughCoinsPopup notEnoughCoins)
+		public static MusicSelectGui MusicSelect(GameObject canvas, NotEnoughCoinsPopup notEnoughCoins)
 		{
 			MusicSelectGui music = Ui.Panel<MusicSelectGui>(canvas, "MusicSelect");
 			GameObject go = music.gameObject;

@@ -228,7 +228,6 @@ public class MusicSelectGui : MenuPanel {
 			for(int i = 0; i < ConfigDatabase.Instance.musicSelectEntries.Length; i++)
 			{
 				ConfigDatabase.MusicSelectEntry item = ConfigDatabase.Instance.musicSelectEntries[i];
-				allSelectableMusic.Add(item.musicType);
 				if(item.musicType == musicType)
 					selectedMusicIndex = i;
 			}

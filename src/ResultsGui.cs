@@ -1308,6 +1308,7 @@ public class ResultsGui : MenuPanel
     public void ButtonShopPressed()
     {
         OnWillClose();
+        StartCoroutine(ButtonShopAfter(ScreenTransition.Instance.transitionTime));
     }
     
     /// <summary>
@@ -1320,6 +1321,7 @@ public class ResultsGui : MenuPanel
         yield return new WaitForSeconds(seconds);
         
         GameController.Instance.ReturnToMainMenu(true);
+        SceneLoader.ActivateLevel();
     }
 
 

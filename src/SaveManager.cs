@@ -1100,10 +1100,10 @@ public class SaveManager : MonoBehaviour {
 		CharacterConfig ball = Database.Instance.GetBallPrefab (character);
 		if (ball.zodiac)
 			return MusicType.Ingame051;
-		else if (GameController.Instance.IsDailyChallenge) {
+		else if (GameController.Instance != null && GameController.Instance.IsDailyChallenge) {
 			return MusicType.Ingame061;
 		} else
-			return MusicType.Ingame031;
+			return saveDatabase.SaveData.selectedMusic.music;
 	}
 
 	/// <summary>
