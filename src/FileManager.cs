@@ -11,8 +11,8 @@ using System.IO;
 using System;
 
 public class FileManager : MonoBehaviour {
-    static string resourcesPath = Application.dataPath + "/../Assets/Resources";
-    static string gamePath = Application.persistentDataPath;
+    static string resourcesPath { get { return Application.dataPath + "/../Assets/Resources"; } }
+    static string gamePath { get { return Application.persistentDataPath; } }
     static string levelPath = "LevelSaveFiles";
     static string levelBackupPath = "LevelSaveFiles/Backups";
 

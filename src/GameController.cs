@@ -595,7 +595,7 @@ public partial class GameController : MonoBehaviour, IInputListener
         }
         else if (IsDailyChallenge)
         {
-            SceneLoader.LoadLevel((int)Scenes.RandomMenu, false);
+            SceneLoader.LoadLevel((int)Scenes.MainMenu, false);
             SceneLoader.ActivateLevel();
         }
     }
@@ -828,6 +828,12 @@ public partial class GameController : MonoBehaviour, IInputListener
         if (inputType == InputEventType.Jump && state == GameState.Initialized)
         {
             SkipIntroAnim();
+        }
+
+        // A test play from the editor (a stage outside the packs) goes back to the editor.
+        if (inputType == InputEventType.Back && IsNormalStage && stageData.levelPackNumber < 0)
+        {
+            ReturnToEditor();
         }
     }
 

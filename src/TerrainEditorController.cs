@@ -3,7 +3,7 @@
  * levelWidth x levelHeight tiles), the tile data that the panel places at the cursor and the
  * checkpoint values. While selectActive it moves the cursor one tile per press of an arrow button,
  * raising NewPositionSelectedEvent, and hands the create, delete and next/previous buttons to the
- * panel.
+ * panel. The pickup button cycles the pickup on the tile under the cursor: none, a point, a coin.
  */
 using UnityEngine;
 using System;
@@ -19,6 +19,7 @@ public class TerrainEditorController : MonoBehaviour
 	public const string DeleteButton = "delete";
 	public const string NextButton = "next";
 	public const string PreviousButton = "previous";
+	public const string PickupButton = "pickup";
 
 	static TerrainEditorController instance;
 	public static TerrainEditorController Instance
@@ -73,6 +74,19 @@ public class TerrainEditorController : MonoBehaviour
 			TerrainEditorPanelController.Instance.SendMessage("NextObject", true);
 		if (Input.GetButtonDown(PreviousButton))
 			TerrainEditorPanelController.Instance.SendMessage("NextObject", false);
+		if (Input.GetButtonDown(PickupButton))
+			NextPickup();
+	}
+
+	// The panel's RefreshTerrainObject builds the tile again from its data, with the new pickup.
+	void NextPickup()
+	{
+		Tile tile = level.GetTile(selectedTileData.position);
+		if (tile == null)
+			return;
+		PickupData pickup = tile.data.pickupData;
+		tile.data.pickupData = pickup == null ? new PickupData(PickupType.Point) : pickup.type == PickupType.Point ? new PickupData(PickupType.Coin) : null;
+		TerrainEditorPanelController.Instance.SendMessage("RefreshTerrainObject");
 	}
 
 	public Position GetSelectItemActualPosition()
