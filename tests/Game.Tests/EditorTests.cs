@@ -54,7 +54,8 @@ namespace Game.Tests
 				"click NextTile", "press left", "click Create",
 				"click NextTile", "press right", "press right", "press right", "click Create",
 				"click PreviousTile", "click PreviousTile", "click PreviousTile", "click PreviousTile", "click PreviousTile", "press left", "click Create",
-				"click EditCheckpoint", "type CheckpointValue 1", "click Save", "click Save");
+				"click EditCheckpoint", "click CameraRight", "type CheckpointValue 1", "click CameraRight", "click Save", "click Save");
+			Assert.Equal(ConfigDatabase.Instance.levelConfig.tileWidth, Camera.main.transform.position.x);
 			string levels = Path.Combine(Application.dataPath, "Resources", "LevelSaveFiles");
 			string[] backups = Directory.GetFiles(Path.Combine(levels, "Backups"), "MyLevel_*.txt");
 			Assert.Single(backups);
