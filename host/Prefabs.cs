@@ -50,7 +50,7 @@ namespace Host
 			}
 			database.tilePrefabEntries = Tiles();
 			database.pickupPrefabEntries = new[] { Pickup(PickupType.Point), Pickup(PickupType.Coin) };
-			database.tutorialAnimEntries = new Database.TutorialAnimEntry[0];
+			database.tutorialAnimEntries = new[] { new Database.TutorialAnimEntry { section = 1, anim = Engine.CreatePrefab("TutorialAnim") } };
 			database.ballPrefab = BallPrefab();
 			database.springDotPrefab = Engine.CreatePrefab("SpringDot").AddComponent<RectTransform>();
 			database.checkpointPrefab = Make<Checkpoint>("Checkpoint");
@@ -71,6 +71,9 @@ namespace Host
 			dailyEventController.hardSettings = new[] { Setting(0f, 0.4f, 0.6f, 100), Setting(0f, 0.3f, 0.7f, 120) };
 
 			sectionDatabase = Make<SectionDatabase>("SectionDatabase");
+			sectionDatabase.easySections = new[] { "daily_easy_1", "daily_easy_2" };
+			sectionDatabase.mediumSections = new[] { "daily_medium_1", "daily_medium_2" };
+			sectionDatabase.hardSections = new[] { "daily_hard_1", "daily_hard_2" };
 			achievementController = Make<AchievementController>("AchievementController");
 
 			audioEvents = Make<AudioEvents>("AudioController");

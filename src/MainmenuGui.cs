@@ -541,6 +541,7 @@ public class MainMenuGui : MenuPanel {
         Hashtable levelData = new Hashtable();
         levelData.Add("tutorialData", tutorialData);
         SceneLoader.LoadLevel(4, levelData);
+        SceneLoader.ActivateLevel();
     }
 
     private void CheckForUndecidedAutoSync() {
