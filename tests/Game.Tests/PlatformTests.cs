@@ -79,16 +79,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RewardVideoThatFailsToLoadTurnsTheWaitIntoTheLoadFailedPopup()
+		public void RewardVideoFromTheMenusFreeCoinsGivesItsCoinsAndOneThatFailsToLoadShowsTheLoadFailedPopup()
 		{
+			HostRun.Boot();
+			string screen = HostRun.Run("click FreeCoins", "wait 1", "show");
+			Assert.Contains("reward video shown and watched to the end", screen);
+			Assert.Contains("text Coins: 55", screen);
+			Assert.Equal(55, SaveManager.Instance.GetTotalCollectedCoins());
+
 			AdmobAdManager.Instance.noFill = true;
 			try
 			{
-				HostRun.Boot(china: true);
-				PlayDebugLevelToDeath();
-				string screen = HostRun.Run("click CheckpointVideo", "wait 1", "show");
+				HostRun.Boot();
+				screen = HostRun.Run("click FreeCoins", "wait 1", "show");
 				Assert.Contains("no reward video to load", screen);
 				Assert.Contains("PopupLayer: LoadAdFailedPopup", screen);
+				Assert.Equal(50, SaveManager.Instance.GetTotalCollectedCoins());
 			}
 			finally
 			{
