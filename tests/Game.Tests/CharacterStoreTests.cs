@@ -36,6 +36,33 @@ namespace Game.Tests
 			Assert.Contains("playWithCharacter {character=Amigo}", PlayDebugLevel());
 		}
 
+		// The character screen hides its video button on every character, so the video is bought
+		// through the screen's public call.
+		[Fact]
+		public void CharacterBoughtWithAVideoIsOwnedAndUsed()
+		{
+			HostRun.Boot();
+			HostRun.Run("click Characters", "click SwipeRight");
+
+			Object.FindObjectOfType<CharacterSelectGui>().BuySelectedCharacterWithVideo();
+			HostRun.Run("wait 1");
+
+			Assert.True(SaveManager.Instance.HasOwnedCharacter(CharacterId.Amigo));
+			Assert.Equal(CharacterId.Amigo, SaveManager.Instance.GetUsedCharacter());
+			Assert.Equal(50, SaveManager.Instance.GetTotalCollectedCoins());
+		}
+
+		[Fact]
+		public void FreeCoinsVideoAddsItsCoinsWithAPopup()
+		{
+			HostRun.Boot();
+
+			string screen = HostRun.Run("click FreeCoins", "show");
+			Assert.Contains("Thanks for watching! You got 5 coins.", screen);
+			Assert.Contains("text Coins: 55", screen);
+			Assert.Equal(55, SaveManager.Instance.GetTotalCollectedCoins());
+		}
+
 		[Fact]
 		public void SpinDeductsItsCostAndGivesACharacterNotOwned()
 		{
