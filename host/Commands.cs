@@ -91,7 +91,8 @@ namespace Host
 				case "quit":
 					return false;
 				default:
-					output.WriteLine("unknown command: " + words[0]);
+					if (!China.Command(words[0], argument, output))
+						output.WriteLine("unknown command: " + words[0]);
 					break;
 			}
 			return !Engine.quitRequested;

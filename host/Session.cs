@@ -22,6 +22,7 @@ namespace Host
 				Application.persistentDataPath = Path.GetFullPath(dataDir);
 			}
 			ChanceAdManager.Instance.china = china;
+			China.Boot();
 
 			Prefabs.Register();
 			Engine.RegisterScene((int)Scenes.MainMenu, Scenes.MainMenu.ToString(), MenuScene.Build);

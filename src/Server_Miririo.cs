@@ -89,6 +89,7 @@ public class Server_Miririo : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        IsServerGoing = true;
     }
 
     // Update is called once per frame
@@ -417,7 +418,7 @@ public class Server_Miririo : MonoBehaviour
             {
                 DateTime dateTimeWeb = Convert.ToDateTime(w.text);
 
-                int mydaySubtractServer = dateTimeWeb.Date.Day - DateTime.Now.Day;
+                int mydaySubtractServer = (dateTimeWeb.Date - DateTime.Now.Date).Days;
 
                 if (mydaySubtractServer == 0)
                 {
@@ -432,14 +433,14 @@ public class Server_Miririo : MonoBehaviour
                 {
                     if (PlayerPrefs.GetString("TodayTime") == string.Empty)
                     {
-                        PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.Day.ToString());
+                        PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.ToString("yyyy-MM-dd"));
                         isNewDay = true;
                     }
                     else
                     {
-                        if (DateTime.Now.Day.ToString() != PlayerPrefs.GetString("TodayTime"))
+                        if (dateTimeWeb.Date.ToString("yyyy-MM-dd") != PlayerPrefs.GetString("TodayTime"))
                         {
-                            PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.Day.ToString());
+                            PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.ToString("yyyy-MM-dd"));
                             isNewDay = true;
                         }
                         else
@@ -469,10 +470,10 @@ public class Server_Miririo : MonoBehaviour
 
     public IEnumerator Gift_GetPid(string code)
     {
-        string url = "http://203.0.113.10//op/index.php/Api/Excode/verify";
+        string url = exchange;
         WWWForm form = new WWWForm();
         form.AddField("appid", GameAccessName);
-        form.AddField("accesstoken", reward_num);
+        form.AddField("accesstoken", accesstoken);
         form.AddField("code", code);
         WWW getData = new WWW(url, form);
         yield return getData;
@@ -622,13 +623,13 @@ public class Server_Miririo : MonoBehaviour
                     JSONNode N = JSON.Parse(w.text);
                     if (N[Version].Count != 0)
                     {
-                        string ADPlatform = N[Version]["ADPlatform"].Value;
+                        ADPlatform = N[Version]["ADPlatform"].Value;
                         string CMd5Swtich = N[Version]["Md5Swtich"].Value;
                         string WechatShareSwitch = N[Version]["WechatShareSwitch"].Value;
                         string WechatLogo = N[Version]["WechatLogo"].Value;
                         string UpdatePNG = N[Version]["UpdatePNG"].Value;
                         string UpdatePNGLink = N[Version]["UpdatePNGLink"].Value;
-                        string ADProbability = N[Version]["ADProbability"].Value;
+                        ADProbability = N[Version]["ADProbability"].Value;
 
                         if (UpdatePNG != string.Empty)
                             yield return StartCoroutine(LoadPNG(UpdatePNG, "UpdatePNG"));

@@ -175,7 +175,7 @@ public class ShareInstance : MonoBehaviour {
 		// The same content object is registered as the custom content for both WeChat platforms.
 		content.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChat, content);
 		content.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatMoments, content);
-		ssdk.ShowPlatformList(null,content,Screen.width/2, Screen.height/2);
+		ssdk.ShowPlatformList(array,content,Screen.width/2, Screen.height/2);
 
 
 	}
