@@ -33,21 +33,31 @@ namespace Host
 				SceneManager.sceneLoaded += HandOverKeys;
 			}
 
+			Server();
+
+			if (UnityEngine.Object.FindObjectOfType<UmengManager>() == null)
+				new GameObject("UmengManager").AddComponent<UmengManager>();
+			new GameObject("UmengExample").AddComponent<Example>();
+		}
+
+		// The channel-server bootstrap with the score server's session, pointed at the stand-ins.
+		static void Server()
+		{
 			string url = ChannelServer.Start(Path.Combine(Application.dataPath, "..", "stubs", "Sdk", "ChannelServer")).url;
 			Server_Miririo server = new GameObject("Server_Miririo").AddComponent<Server_Miririo>();
-			server.mJFsocket = server.gameObject.AddComponent<JFSocket>();
 			server.serverlocal = url + "setting";
 			server.time = url + "datetime.php";
 			server.exchange = url + "op/index.php/Api/Excode/verify";
-			server.UpLoadSocreWeb = url + "demo.cgi?";
 			server.accesstoken = "channel-token";
 			server.Version = "1.0";
 			server.CurrentChannel = "Miririo";
 			server.LogShow = true;
 
-			if (UnityEngine.Object.FindObjectOfType<UmengManager>() == null)
-				new GameObject("UmengManager").AddComponent<UmengManager>();
-			new GameObject("UmengExample").AddComponent<Example>();
+			ScoreServer score = ScoreServer.Start();
+			server.mJFsocket = server.gameObject.AddComponent<JFSocket>();
+			server.mJFsocket.address = "127.0.0.1";
+			server.mJFsocket.port = score.port;
+			server.UpLoadSocreWeb = score.url + "demo.cgi?";
 		}
 
 		// The device's side of the channel plugin, once it has started: the app's MD5 and the SIM key.
@@ -65,6 +75,7 @@ namespace Host
 		{
 			if (!ChanceAdManager.Instance.IsChina())
 				return;
+			Server();
 			new GameObject("ShareSDK", typeof(ShareSDK), typeof(ShareInstance), typeof(cn.sharesdk.unity3d.sdkporter.ManagePlatforms));
 
 			GameObject canvas = popups.canvas.gameObject;
@@ -82,8 +93,8 @@ namespace Host
 			Ui.Button(results.gameObject, "FreeCheckpointsOffer", () => results.ButtonOpenPopup(popup2));
 		}
 
-		// gift CODE: redeems a gift code; gui LABEL: presses an IMGUI button; focus on|off: the app
-		// gains or loses focus.
+		// gift CODE: redeems a gift code; network off: the score server's session drops; gui LABEL:
+		// presses an IMGUI button; focus on|off: the app gains or loses focus.
 		public static bool Command(string verb, string argument, TextWriter output)
 		{
 			switch (verb)
@@ -103,6 +114,11 @@ namespace Host
 					Engine.PressGUIButton(argument);
 					Engine.Step();
 					output.WriteLine("pressed " + argument);
+					return true;
+				case "network":
+					Server_Miririo.Instance.mJFsocket.enabled = argument != "off";
+					Engine.Step();
+					output.WriteLine("network " + argument);
 					return true;
 				case "focus":
 					Engine.SetFocus(argument != "off");

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The channel server's socket client that Server_Miririo holds in its inspector field mJFsocket.
+/// The score server's session that Server_Miririo holds in its inspector field mJFsocket: a TCP
+/// protobuf session to the score server at its inspector address and port.
 /// </summary>
-public class JFSocket : MonoBehaviour
+public class JFSocket : Project.Net.NetworkInstance
 {
 }

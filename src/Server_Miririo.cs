@@ -6,6 +6,8 @@ using System;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using SimpleJSON;
+using Project.Net;
+using pelvavio.game;
 
 public class Server_Miririo : MonoBehaviour
 {
@@ -72,6 +74,8 @@ public class Server_Miririo : MonoBehaviour
 
     //排行榜
     public string UpLoadSocreWeb = "http://192.168.1.8/demo.cgi?";
+    public static int Rank = -1;
+    public static int RankPercent = -1;
 
     public string Version = string.Empty;
     public string CurrentChannel = string.Empty;
@@ -517,10 +521,26 @@ public class Server_Miririo : MonoBehaviour
             MyMac = ni.GetPhysicalAddress().ToString();
             print("Mac = " + ni.GetPhysicalAddress());
         }
+
+        mJFsocket.receiveHandler = Receive;
+        MessageUploadScoreReq req = new MessageUploadScoreReq();
+        req.mac = MyMac;
+        req.newscore = MyScore;
+        if (!mJFsocket.SendProtocol(NetworkInstance.SessionId, req))
+        {
+            StartCoroutine(UploadSorceToServerWeb(MyScore));
+        }
     }
 
     void Receive(object ob, System.EventArgs ar)
     {
+        MessageUploadScoreNoti noti = ob as MessageUploadScoreNoti;
+        if (noti != null)
+        {
+            Rank = noti.rank;
+            RankPercent = noti.percent;
+            PrintLocal("[UploadSorceToServer:Success] rank " + Rank + ", percent " + RankPercent);
+        }
     }
 
     IEnumerator UploadSorceToServerWeb(int MyScore)

@@ -2,6 +2,36 @@ using System.Collections.Generic;
 
 namespace ME.Net
 {
+	public struct DataBlock
+	{
+		public static readonly DataBlock Empty = new DataBlock(null);
+
+		public byte[] data;
+		public int offset;
+		public int size;
+
+		public DataBlock(byte[] data)
+		{
+			this.data = data;
+			if(data != null)
+			{
+				this.offset = 0;
+				this.size = data.Length;
+			}
+			else
+			{
+				this.offset = 0;
+				this.size = -1;
+			}
+		}
+
+		public bool IsEmpty()
+		{
+			return size == -1;
+		}
+
+	}
+
 	public class DataBlockQueue
 	{
 		public int count {

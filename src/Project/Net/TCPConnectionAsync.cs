@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Project.Net;
 using StreamWriter = ME.Net.StreamWriter;
+using StreamReader = ME.Net.StreamReader;
 
 //1.打包解包
 namespace Project.Net
@@ -151,7 +152,7 @@ namespace Project.Net
 						throw new InvalidDataException(String.Format("invalid packet length {0}", len + 12));
 					stream.Write(data,12 , len );
 					stream.Position = 0;
-					if(MessageReceived != null)
+					if(MessageReceived != null && ProtocolConfig.GetProtocolType(protocolID) != null)
 						MessageReceived(ProtoBuf.Serializer.NonGeneric.Deserialize(
                             ProtocolConfig.GetProtocolType(protocolID), stream), sessionID, this);
 				}
@@ -261,6 +262,7 @@ namespace Project.Net
 					return;
 				}
 				db.offset += sz;
+				db.size -= sz;
 				if(db.size > 0)
 				{
 					_sock.BeginSend(db.data, db.offset, db.size, SocketFlags.None, _OnBeginSend, db);

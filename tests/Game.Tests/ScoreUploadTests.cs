@@ -1,0 +1,71 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Project.Net;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ScoreUploadTests
+	{
+		static readonly string[] Start = { "click Editor", "type SaveName giu1_001", "click TestLevel", "wait 3", "click Play" };
+
+		[Fact]
+		public void FinishedRunsScoreGoesOverTcpAndTheRankComesBack()
+		{
+			HostRun.Boot(china: true);
+			Server_Miririo.Rank = -1;
+			string run = HostRun.Run(Start) + HostRun.Run("wait 20");
+			Assert.Contains("Score server (TCP): mac", run);
+			Assert.Contains("[UploadSorceToServer:Success] rank " + Server_Miririo.Rank, run);
+			Assert.True(Server_Miririo.Rank >= 1);
+		}
+
+		[Fact]
+		public void WithTheSessionDownTheScoreGoesOverTheWeb()
+		{
+			HostRun.Boot(china: true);
+			Server_Miririo.Rank = -1;
+			HostRun.Run(Start);
+			string run = HostRun.Run("network off", "wait 20");
+			Assert.Contains("Score server (web): mac", run);
+			Assert.DoesNotContain("Score server (TCP)", run);
+			Assert.Equal(-1, Server_Miririo.Rank);
+		}
+
+		// A frame of a protocol the session does not know is skipped; the next one is read.
+		[Fact]
+		public void SessionSkipsAnUnregisteredProtocolAndReadsTheNext()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			ProtocolConfig.Init();
+			TCPConnectionAsync tcp = new TCPConnectionAsync();
+			object received = null;
+			tcp.MessageReceived += (inst, session, connection) => received = inst;
+			tcp.BeginConnect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+			using (TcpClient client = listener.AcceptTcpClient())
+			{
+				MemoryStream body = new MemoryStream();
+				ProtoBuf.Serializer.Serialize(body, new pelvavio.game.MessageUploadScoreNoti { rank = 3 });
+				ME.Net.StreamWriter writer = new ME.Net.StreamWriter();
+				foreach (int id in new[] { 4353, 4356 })
+				{
+					writer.WriteInt32((int)body.Length + 12);
+					writer.WriteInt32(id);
+					writer.WriteInt32(0);
+					writer.WriteBytes(body.ToArray());
+				}
+				client.GetStream().Write(writer.Flush());
+				for (int i = 0; i < 200 && received == null; i++)
+				{
+					System.Threading.Thread.Sleep(10);
+					tcp.Update();
+				}
+			}
+			listener.Stop();
+			tcp.Close();
+			Assert.Equal(3, Assert.IsType<pelvavio.game.MessageUploadScoreNoti>(received).rank);
+		}
+	}
+}
