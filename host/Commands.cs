@@ -38,6 +38,10 @@ namespace Host
 					Press("jump");
 					output.WriteLine("tap");
 					break;
+				case "hold" when argument.Length > 0:
+				case "release" when argument.Length > 0:
+					output.WriteLine(Pointer.Press(argument, words[0] == "hold"));
+					break;
 				case "hold":
 					Engine.SetButton("jump", true);
 					Engine.Step();

@@ -43,6 +43,7 @@ namespace Host
 
 			Register(gui, main, levelSelect, difficulty, store);
 			Register(popups, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, packLocked, packLocked.packUnlockedPopup);
+			OptionsPanel.Add(menuSystem, main);
 		}
 
 		// What every scene with menus holds: the event system, the internet checker, the screen

@@ -16,6 +16,10 @@ namespace Host
 					dataDir = args[++i];
 				else if (args[i] == "--china")
 					china = true;
+				else if (args[i] == "--assets" && i + 1 < args.Length)
+					Session.assetsDir = System.IO.Path.GetFullPath(args[++i]);
+				else if (args[i] == "--android")
+					UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
 			}
 
 			Session.Boot(dataDir, china);

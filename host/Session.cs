@@ -11,11 +11,13 @@ namespace Host
 	{
 		// The host name the internet check looks up: this machine, so the online paths run here.
 		public static string internetHost = "localhost";
+		// The game's data folder when not the repository's Assets (a copy, e.g. with debug mode on).
+		public static string assetsDir;
 
 		public static void Boot(string dataDir, bool china)
 		{
 			Engine.Reset();
-			Application.dataPath = FindAssets();
+			Application.dataPath = assetsDir ?? FindAssets();
 			if (dataDir != null)
 			{
 				Directory.CreateDirectory(dataDir);

@@ -43,6 +43,7 @@ public class SuperSecret : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             Hashtable hash = new Hashtable();
             hash["initialStart"] = true;
             SceneLoader.LoadLevel( (int)Scenes.MainMenu, false, hash, true);
+            SceneLoader.ActivateLevel();
         }
     }
 

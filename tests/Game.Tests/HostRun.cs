@@ -21,6 +21,7 @@ namespace Game.Tests
 		{
 			saveFolder = saveFolder ?? NewSaveFolder();
 			UnityEngine.Engine.logEnabled = false;
+			new Commands(TextWriter.Null).Quit();
 			Session.Boot(saveFolder, china);
 			UnityEngine.Engine.logEnabled = false;
 			return saveFolder;
