@@ -122,6 +122,7 @@ namespace Host
 			{
 				GameObject pack = Ui.Node(ingame.shieldPanel, "Shield" + value);
 				Toggle toggle = pack.AddComponent<Toggle>();
+				pack.AddComponent<ToggleController>();
 				ShieldToggleGraphics graphics = pack.AddComponent<ShieldToggleGraphics>();
 				graphics.shieldValue = value;
 				graphics.coinsText = Ui.Label(pack, "Cost");
