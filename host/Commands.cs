@@ -88,6 +88,9 @@ namespace Host
 						output.WriteLine("slid " + words[1] + " to " + slider.value.ToString(CultureInfo.InvariantCulture));
 					}
 					break;
+				case "call":
+					Calls.Call(argument, output);
+					break;
 				case "quit":
 					return false;
 				default:

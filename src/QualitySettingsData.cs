@@ -27,6 +27,7 @@ public class QualitySettingsData {
 		if(other == null)
 			other = new QualitySettingsData();
 
+		this.preset = other.preset;
 		this.showBackground = other.showBackground;
 		this.showBackgroundParticles = other.showBackgroundParticles;
 		this.showBlobParticles = other.showBlobParticles;

@@ -29,9 +29,9 @@ public class SaveData
 	public SaveData(SaveData other)
 	{
 		settings = new SettingsSave(other.Settings);
-        qualitySettings = new QualitySettingsData(QualityManager.Instance.GetQuality());
+        qualitySettings = other.qualitySettings == null ? null : new QualitySettingsData(other.qualitySettings);
         player = new PlayerSave(other.Player);
-        voiceMakerSettingsSave = new VoiceMakerSave();
+        voiceMakerSettingsSave = new VoiceMakerSave(other.VoiceMakerSettingsSave);
         ownedMusicList = new List<MusicSave>();
         for (int i = 0; i < other.OwnedMusicList.Count; i++)
         {
@@ -399,6 +399,11 @@ public class SaveData
             {
                 existsVoiceType = new List<VoiceType>();
             }
+        }
+
+        public VoiceMakerSave(VoiceMakerSave other)
+        {
+            existsVoiceType = new List<VoiceType>(other.existsVoiceType);
         }
     }
 

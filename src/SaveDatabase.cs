@@ -160,7 +160,7 @@ public class SaveDatabase : MonoBehaviour
 	public void Save()
 	{
 		Logger.Log ("local it is.");
-		Save(saveData);
+		Save(SaveData);
 	}
 	
 	public void Save(SaveData save)
@@ -188,14 +188,14 @@ public class SaveDatabase : MonoBehaviour
 	{
 		while (!destroyed)
 		{
-			if (!WritePendingSave())
-				break;
+			WritePendingSave();
 			Thread.Sleep(1000);
 		}
 	}
 
-	// Writes the latest save if one is waiting; false when it could not be serialized.
-	private bool WritePendingSave()
+	// Writes the latest save if one is waiting; one that cannot be serialized is dropped and the
+	// thread goes on with the next change.
+	private void WritePendingSave()
 	{
 		lock (looooock)
 		{
@@ -215,7 +215,7 @@ public class SaveDatabase : MonoBehaviour
 				}
 				
 				if (content == string.Empty)
-					return false;
+					return;
 				
 				try
 				{
@@ -228,7 +228,6 @@ public class SaveDatabase : MonoBehaviour
 				}
 			}
 		}
-		return true;
 	}
 
 	// The last change is written before the next scene's database reads the file.
@@ -384,6 +383,9 @@ public class SaveDatabase : MonoBehaviour
 	
 	public void CreateEmptySaveOnDisk()
 	{
+		// a change still waiting to be written would bring the old progress back
+		lock (looooock) saveNeeded = false;
+		
 		// save new save to disk
 		SaveData save = CreateEmptySave();
 		string json = Serialize(save);

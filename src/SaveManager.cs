@@ -1112,7 +1112,7 @@ public class SaveManager : MonoBehaviour {
 	/// <param name="music">Music.</param>
 	public void SetSelectedMusic(MusicType music)
 	{
-		saveDatabase.SaveData.selectedMusic.music = music;
+		saveDatabase.SaveData.SelectedMusic.music = music;
 		saveDatabase.Save ();
 	}
 
