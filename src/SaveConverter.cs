@@ -86,8 +86,8 @@ public static class SaveConverter
 				saveData = JsonUtility.FromJson<GIU1Save>(savedJson);
 				saveData.PostJSONStuff ();
 				LoadGIU1Save(saveData);
-				PlayerPrefs.DeleteKey("saveData");
                 LoadAchievementData();
+                AnalyticsManager.LogEvent("giu1SaveConversionSucceded");
             }
 			catch(System.Exception)
 			{
@@ -95,7 +95,7 @@ public static class SaveConverter
 				AnalyticsManager.LogEvent ("giu1SaveConversionFailed");
 				saveData = new GIU1Save();
 			}
-            AnalyticsManager.LogEvent("giu1SaveConversionSucceded");
+			PlayerPrefs.DeleteKey("saveData");
             return InjectGIU1Save();
 		}
 

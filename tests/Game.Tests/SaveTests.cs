@@ -71,5 +71,46 @@ namespace Game.Tests
 			HostRun.Boot(folder);
 			Assert.Contains("text Coins: 50", HostRun.Run("show"));
 		}
+			// The old game's save: a JsonUtility object of strings, its lists written as JSON inside them.
+		const string Legacy = "{\"HS2\":\"[]\",\"HT2\":\"[\\\"3\\\",\\\"7\\\"]\",\"HR2\":\"[\\\"28\\\",\\\"12\\\"]\","
+			+ "\"CHARS\":\"[\\\"1\\\",\\\"2\\\"]\",\"USEDCHAR\":\"1\",\"COINS\":\"120\",\"ISE\":\"1\"}";
+
+		static string BootWithLegacySave(string json)
+		{
+			string folder = HostRun.NewSaveFolder();
+			Application.persistentDataPath = folder;
+			PlayerPrefs.SetString(SaveDatabase.saveFileName, json);
+			PlayerPrefs.SetInt("PlayCount", 12);
+			return HostRun.Boot(folder);
+		}
+
+		[Fact]
+		public void ALegacySaveInPlayerPrefsIsConvertedOnce()
+		{
+			string folder = BootWithLegacySave(Legacy);
+
+			Assert.False(PlayerPrefs.HasKey(SaveDatabase.saveFileName));
+			SaveManager.Instance.AddCoinsOutsideOfStage(5);
+			HostRun.Boot(folder);
+
+			SaveManager save = SaveManager.Instance;
+			Assert.Equal(125, save.GetTotalCollectedCoins());
+			Assert.Equal(CharacterId.Chloe, save.GetUsedCharacter());
+			Assert.True(save.HasOwnedCharacter(CharacterId.Flex));
+			Assert.Equal(12, save.GetPlayCount());
+		}
+
+		[Fact]
+		public void ALegacySaveThatCannotBeConvertedIsNotTriedAgain()
+		{
+			string folder = BootWithLegacySave("{broken");
+			int coins = SaveManager.Instance.GetTotalCollectedCoins();
+
+			Assert.False(PlayerPrefs.HasKey(SaveDatabase.saveFileName));
+			SaveManager.Instance.AddCoinsOutsideOfStage(5);
+			HostRun.Boot(folder);
+
+			Assert.Equal(coins + 5, SaveManager.Instance.GetTotalCollectedCoins());
+		}
 	}
 }
