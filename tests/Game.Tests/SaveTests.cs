@@ -20,7 +20,6 @@ namespace Game.Tests
 			save.MasterVolume = 0.5f;
 			save.ChangeLanguage("zh-CHS");
 			save.ExistsVoiceMakers = new System.Collections.Generic.List<VoiceType> { VoiceType.Jump001 };
-			QualityManager.Instance.SetQuality(QualityPreset.Low);
 
 			HostRun.Boot(folder);
 
@@ -30,12 +29,26 @@ namespace Game.Tests
 			Assert.Equal(CharacterId.Chloe, save.GetUsedCharacter());
 			Assert.True(save.HasOwnedCharacter(CharacterId.Chloe));
 			Assert.True(save.HasMusic(MusicType.Ingame011));
-			Assert.Equal(MusicType.Ingame011, Object.FindObjectOfType<SaveDatabase>().SaveData.SelectedMusic.music);
+			Assert.Equal(MusicType.Ingame011, save.GetSelectedMusic());
 			Assert.Equal(0.5f, save.MasterVolume);
 			Assert.Equal("zh-CHS", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 			Assert.Equal(new[] { VoiceType.Jump001 }, save.ExistsVoiceMakers);
+		}
+
+		[Fact]
+		public void TheChosenQualityComesBackAfterARestartAndDrivesTheGameEffects()
+		{
+			string folder = HostRun.Boot();
+			QualityManager.Instance.SetQuality(QualityPreset.Low);
+			HostRun.Boot(folder);
+
 			Assert.Equal(QualityPreset.Low, QualityManager.Instance.GetQuality().preset);
-			Assert.False(QualityManager.Instance.GetQuality().animateTiles);
+			HostRun.Run("click 1", "wait 3");
+			Assert.False(GameController.Instance.backgroundController.gameObject.activeSelf);
+			Tile[] tiles = Object.FindObjectsOfType<Tile>();
+			Assert.NotEmpty(tiles);
+			Assert.All(tiles, tile => Assert.False(tile.animator.enabled));
+			Assert.All(Object.FindObjectsOfType<Pickup>(), pickup => Assert.False(pickup.animator.enabled));
 		}
 
 		[Fact]
@@ -72,7 +85,7 @@ namespace Game.Tests
 			Assert.Contains("text Coins: 50", HostRun.Run("show"));
 		}
 			// The old game's save: a JsonUtility object of strings, its lists written as JSON inside them.
-		const string Legacy = "{\"HS2\":\"[]\",\"HT2\":\"[\\\"3\\\",\\\"7\\\"]\",\"HR2\":\"[\\\"28\\\",\\\"12\\\"]\","
+		const string Legacy = "{\"HS2\":\"[\\\"100\\\",\\\"40\\\"]\",\"HT2\":\"[\\\"3\\\",\\\"7\\\"]\",\"HR2\":\"[\\\"28\\\",\\\"12\\\"]\","
 			+ "\"CHARS\":\"[\\\"1\\\",\\\"2\\\"]\",\"USEDCHAR\":\"1\",\"COINS\":\"120\",\"ISE\":\"1\"}";
 
 		static string BootWithLegacySave(string json)
@@ -94,6 +107,9 @@ namespace Game.Tests
 			HostRun.Boot(folder);
 
 			SaveManager save = SaveManager.Instance;
+			Assert.Contains("LevelButton(Clone) [1 100%], LevelButton(Clone) [2 40%]", HostRun.Run("show"));
+			Assert.Equal(3, save.GetLevelProgress(0, 0).tries);
+			Assert.Equal(28, save.GetLevelProgress(0, 0).recordsPerLane[0].index);
 			Assert.Equal(125, save.GetTotalCollectedCoins());
 			Assert.Equal(CharacterId.Chloe, save.GetUsedCharacter());
 			Assert.True(save.HasOwnedCharacter(CharacterId.Flex));
