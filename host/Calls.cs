@@ -1,7 +1,8 @@
 // The host's "call" command: calls a public method or property of a game manager's static
-// Instance, as the game's screens do, and prints what it returns (a field is read). "call SaveManager.AddOwnedCharacter
-// Chloe", "call SaveManager.MasterVolume 0.5", "call SaveManager.GetLevelProgress 0 1". An argument is
-// a number, a word, an enum name, a comma list for a list, or comma numbers for a struct (7,0).
+// Instance, as the game's screens do, and prints what it returns (a field is read):
+// "call SaveManager.AddOwnedCharacter Chloe", "call SaveManager.MasterVolume 0.5",
+// "call SaveManager.GetLevelProgress 0 1". An argument is a number, a word, an enum name, a comma
+// list for a list, or comma numbers for a struct (7,0).
 using System;
 using System.Collections;
 using System.Collections.Generic;
