@@ -6,6 +6,8 @@ using System;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using SimpleJSON;
+using Project.Net;
+using pelvavio.game;
 
 public class Server_Miririo : MonoBehaviour
 {
@@ -72,6 +74,8 @@ public class Server_Miririo : MonoBehaviour
 
     //排行榜
     public string UpLoadSocreWeb = "http://192.168.1.8/demo.cgi?";
+    public static int Rank = -1;
+    public static int RankPercent = -1;
 
     public string Version = string.Empty;
     public string CurrentChannel = string.Empty;
@@ -89,6 +93,7 @@ public class Server_Miririo : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        IsServerGoing = true;
     }
 
     // Update is called once per frame
@@ -417,7 +422,7 @@ public class Server_Miririo : MonoBehaviour
             {
                 DateTime dateTimeWeb = Convert.ToDateTime(w.text);
 
-                int mydaySubtractServer = dateTimeWeb.Date.Day - DateTime.Now.Day;
+                int mydaySubtractServer = (dateTimeWeb.Date - DateTime.Now.Date).Days;
 
                 if (mydaySubtractServer == 0)
                 {
@@ -432,14 +437,14 @@ public class Server_Miririo : MonoBehaviour
                 {
                     if (PlayerPrefs.GetString("TodayTime") == string.Empty)
                     {
-                        PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.Day.ToString());
+                        PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.ToString("yyyy-MM-dd"));
                         isNewDay = true;
                     }
                     else
                     {
-                        if (DateTime.Now.Day.ToString() != PlayerPrefs.GetString("TodayTime"))
+                        if (dateTimeWeb.Date.ToString("yyyy-MM-dd") != PlayerPrefs.GetString("TodayTime"))
                         {
-                            PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.Day.ToString());
+                            PlayerPrefs.SetString("TodayTime", dateTimeWeb.Date.ToString("yyyy-MM-dd"));
                             isNewDay = true;
                         }
                         else
@@ -469,10 +474,10 @@ public class Server_Miririo : MonoBehaviour
 
     public IEnumerator Gift_GetPid(string code)
     {
-        string url = "http://203.0.113.10//op/index.php/Api/Excode/verify";
+        string url = exchange;
         WWWForm form = new WWWForm();
         form.AddField("appid", GameAccessName);
-        form.AddField("accesstoken", reward_num);
+        form.AddField("accesstoken", accesstoken);
         form.AddField("code", code);
         WWW getData = new WWW(url, form);
         yield return getData;
@@ -516,10 +521,26 @@ public class Server_Miririo : MonoBehaviour
             MyMac = ni.GetPhysicalAddress().ToString();
             print("Mac = " + ni.GetPhysicalAddress());
         }
+
+        mJFsocket.receiveHandler = Receive;
+        MessageUploadScoreReq req = new MessageUploadScoreReq();
+        req.mac = MyMac;
+        req.newscore = MyScore;
+        if (!mJFsocket.SendProtocol(NetworkInstance.SessionId, req))
+        {
+            StartCoroutine(UploadSorceToServerWeb(MyScore));
+        }
     }
 
     void Receive(object ob, System.EventArgs ar)
     {
+        MessageUploadScoreNoti noti = ob as MessageUploadScoreNoti;
+        if (noti != null)
+        {
+            Rank = noti.rank;
+            RankPercent = noti.percent;
+            PrintLocal("[UploadSorceToServer:Success] rank " + Rank + ", percent " + RankPercent);
+        }
     }
 
     IEnumerator UploadSorceToServerWeb(int MyScore)
@@ -622,13 +643,13 @@ public class Server_Miririo : MonoBehaviour
                     JSONNode N = JSON.Parse(w.text);
                     if (N[Version].Count != 0)
                     {
-                        string ADPlatform = N[Version]["ADPlatform"].Value;
+                        ADPlatform = N[Version]["ADPlatform"].Value;
                         string CMd5Swtich = N[Version]["Md5Swtich"].Value;
                         string WechatShareSwitch = N[Version]["WechatShareSwitch"].Value;
                         string WechatLogo = N[Version]["WechatLogo"].Value;
                         string UpdatePNG = N[Version]["UpdatePNG"].Value;
                         string UpdatePNGLink = N[Version]["UpdatePNGLink"].Value;
-                        string ADProbability = N[Version]["ADProbability"].Value;
+                        ADProbability = N[Version]["ADProbability"].Value;
 
                         if (UpdatePNG != string.Empty)
                             yield return StartCoroutine(LoadPNG(UpdatePNG, "UpdatePNG"));
