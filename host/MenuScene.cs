@@ -47,6 +47,7 @@ namespace Host
 			MenuPanels.Build(menuSystem, main, store, notEnoughCoins);
 			China.Menu();
 			OptionsPanel.Add(menuSystem, main);
+			DailyParts.Menu(gui);
 		}
 
 		// What every scene with menus holds: the event system, the internet checker, the screen
@@ -178,7 +179,7 @@ namespace Host
 			return button;
 		}
 
-		static DifficutlySelectGui Difficulty(GameObject canvas)
+		public static DifficutlySelectGui Difficulty(GameObject canvas)
 		{
 			DifficutlySelectGui difficulty = Ui.Panel<DifficutlySelectGui>(canvas, "DifficultySelect");
 			GameObject go = difficulty.gameObject;

@@ -894,6 +894,7 @@ public class ResultsGui : MenuPanel
                     doubleCoinSubbuttons.Open();
                 }
                 
+                doubleCoinButton.gameObject.SetActive(true);
                 // Show the amount of coins
                 if (dubleCoinButtonCoinsText != null)
                 {
@@ -921,6 +922,7 @@ public class ResultsGui : MenuPanel
                 }
                 
 
+                doubleCoinButton.gameObject.SetActive(true);
                 // Show the amount of coins
                 if (dubleCoinButtonCoinsText != null)
                 {
