@@ -99,6 +99,7 @@ namespace Game.Tests
 		[Fact]
 		public void DebugDailySetupStartsALevelFromItsSeedAndTilesInDebugModeOnly()
 		{
+			Host.Session.assetsDir = null;
 			HostRun.Boot();
 			Assert.DoesNotContain("DailyGo", HostRun.Run("click Options", "show"));
 
