@@ -88,6 +88,9 @@ namespace Host
 						output.WriteLine("slid " + words[1] + " to " + slider.value.ToString(CultureInfo.InvariantCulture));
 					}
 					break;
+				case "focus":
+					AudioShow.Focus(argument != "off", output);
+					break;
 				case "quit":
 					return false;
 				default:
@@ -160,6 +163,7 @@ namespace Host
 			foreach (GameObject go in Clickables())
 				buttons.Add(Label(go));
 			output.WriteLine("buttons: " + string.Join(", ", buttons));
+			AudioShow.Print(output);
 		}
 
 		static string Label(GameObject go)

@@ -80,7 +80,7 @@ namespace Host
 			gui.musicSelectGui = music;
 
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
-			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon);
+			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon, VoiceMaker.InfoPopup(popupCanvas, music));
 		}
 
 		static T Labelled<T>(string name, System.Action<T, Text> set) where T : Component
@@ -196,10 +196,7 @@ namespace Host
 			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack);
 			Ui.Button(go, "BuyMusic", music.ButtonBuyMusic);
 			Ui.Button(go, "VoiceMaker", music.ButtonShowVoiceMaker);
-			music.voicemakerController = Ui.Add<VoicemakerController>(go, "VoiceMaker");
-			music.voicemakerController.audioSource = music.voicemakerController.gameObject.AddComponent<AudioSource>();
-			music.voiceMakerRecordButton = Ui.Button(music.voicemakerController.gameObject, "Record", null);
-			Ui.Fill(music.voicemakerController);
+			music.voicemakerController = VoiceMaker.Build(music);
 			return music;
 		}
 	}

@@ -197,7 +197,7 @@ namespace Host
 			VoiceType[] voices = (VoiceType[])Enum.GetValues(typeof(VoiceType));
 			audio.voiceEntrties = new AudioDatabase.VoiceEntry[voices.Length];
 			for (int i = 0; i < voices.Length; i++)
-				audio.voiceEntrties[i] = new AudioDatabase.VoiceEntry { type = voices[i], eqvivalentSoundType = voices[i] == VoiceType.BallKilled ? SoundType.Game_Die_01 : SoundType.Game_StartAnim_01, extension = Audio.Extension.wav, sourcePrefab = Source(voices[i].ToString(), 1f, false), clipSize = 1f, minPitch = 0.9f, maxPitch = 1.1f };
+				audio.voiceEntrties[i] = new AudioDatabase.VoiceEntry { type = voices[i], eqvivalentSoundType = voices[i] == VoiceType.BallKilled ? SoundType.Game_Die_01 : voices[i] == VoiceType.BallBorn ? SoundType.Game_Blob_Reveal_01 : SoundType.None, extension = Audio.Extension.wav, sourcePrefab = Source(voices[i].ToString(), 1f, false), clipSize = 1f, minPitch = 0.9f, maxPitch = 1.1f };
 			return audio;
 		}
 

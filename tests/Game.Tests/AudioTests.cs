@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AudioTests
+	{
+		static string AudioLine(string output)
+		{
+			return output.Split('\n').Last(line => line.StartsWith("audio:")).Trim();
+		}
+
+		[Fact]
+		public void MenuMusicPlaysAtTheMasterVolumeAndPausesForMoreGamesAndFocusLoss()
+		{
+			HostRun.Boot();
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("show")));
+
+			SaveManager.Instance.MasterVolume = 0f;
+			Assert.Contains("Menu001 0", AudioLine(HostRun.Run("show")));
+			SaveManager.Instance.MasterVolume = 1f;
+
+			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("focus off", "show")));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("focus on", "show")));
+			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("click MoreGames", "show")));
+		}
+
+		// A stage of floor with a spring up into the medium lane, a stretch there and a step back down.
+		static string LaneLevel()
+		{
+			const int height = 10;
+			StringBuilder tiles = new StringBuilder();
+			for (int x = 0; x < 22; x++)
+			{
+				TileType[] column = new TileType[height];
+				bool up = x >= 7 && x <= 14;
+				column[up ? 9 : 0] = x == 1 ? TileType.Start : x == 6 ? TileType.Spring : x == 7 ? TileType.SpringTarget : x == 21 ? TileType.End : TileType.Basic;
+				foreach (TileType type in column)
+					tiles.Append(((int)type).ToString("00"));
+			}
+			return "{\"$version\":\"1\",\"property\":{\"width\":22,\"height\":" + height + ",\"checksum\":0},\"tiles\":\"" + tiles + "\",\"pickups\":\"\",\"cv\":[]}";
+		}
+
+		[Fact]
+		public void InGameOnlyTheBallsLaneIsHeardAndALaneChangeFadesOverOneBeat()
+		{
+			HostRun.Boot();
+			string assets = HostRun.NewSaveFolder();
+			Directory.CreateDirectory(Path.Combine(assets, "Resources", "LevelSaveFiles"));
+			File.WriteAllText(Path.Combine(assets, "Resources", "LevelSaveFiles", "lanes.txt"), LaneLevel());
+			string data = UnityEngine.Application.dataPath;
+			UnityEngine.Application.dataPath = assets;
+			try
+			{
+				HostRun.Run("click Editor", "type SaveName lanes", "click TestLevel", "wait 2", "click MusicSelect", "click NextMusic", "click SelectMusic");
+				Assert.Contains("Ingame001 1, Ingame002 0, Ingame003 0", AudioLine(HostRun.Run("click Play", "show")));
+
+				string medium = AudioLine(HostRun.Run("wait 1.3", "show"));
+				Assert.Contains("Ingame001 0, Ingame002 1, Ingame003 0", medium);
+
+				float beat = BeatController.Instance.Timeline.GetBeatLength();
+				string fading = AudioLine(HostRun.Run("wait 2.4", "show"));
+				for (int i = 0; fading.Contains("Ingame001 0,") && i < 20; i++)
+					fading = AudioLine(HostRun.Run("frames 1", "show"));
+				Assert.Matches("Ingame001 0\\.\\d+, Ingame002 0\\.\\d+", fading);
+				Assert.Contains("Ingame001 1, Ingame002 0,", AudioLine(HostRun.Run("wait " + beat.ToString(System.Globalization.CultureInfo.InvariantCulture), "show")));
+			}
+			finally
+			{
+				UnityEngine.Application.dataPath = data;
+			}
+		}
+
+		[Fact]
+		public void ARecordedVoiceIsAValidWavFileAndReplacesTheBirthAndDeathSoundsInTheNextRun()
+		{
+			string folder = HostRun.Boot();
+			HostRun.Run("click Editor", "type SaveName giu1_001", "click TestLevel", "wait 2", "click MusicSelect", "click VoiceMaker",
+			            "click PreviousVoice", "click Record", "click PreviousVoice", "click Record");
+			Assert.Contains("VoiceMaker 1", AudioLine(HostRun.Run("click PlayVoice", "show")));
+			Assert.Equal(new[] { VoiceType.BallKilled, VoiceType.BallBorn }, SaveManager.Instance.ExistsVoiceMakers.OrderBy(v => v));
+
+			byte[] wav = File.ReadAllBytes(Path.Combine(folder, "Voice", "BallKilled.wav"));
+			Assert.Equal("RIFF", Encoding.ASCII.GetString(wav, 0, 4));
+			Assert.Equal("WAVE", Encoding.ASCII.GetString(wav, 8, 4));
+			Assert.Equal(16, BitConverter.ToInt16(wav, 34));
+			Assert.Equal(wav.Length - 44, BitConverter.ToInt32(wav, 40));
+			short[] samples = Enumerable.Range(0, (wav.Length - 44) / 2).Select(i => BitConverter.ToInt16(wav, 44 + 2 * i)).ToArray();
+			Assert.Equal(32767, samples.Max());
+
+			HostRun.Boot(folder);
+			Assert.Contains("BallBorn", AudioLine(HostRun.Run("click Editor", "type SaveName giu1_001", "click TestLevel", "show")));
+			Assert.Contains("BallKilled", AudioLine(HostRun.Run("wait 2", "click Play", "wait 2", "show")));
+		}
+	
+		[Fact]
+		public void NormalizingScalesByThePeakOfEitherSign()
+		{
+			UnityEngine.AudioClip clip = UnityEngine.AudioClip.Create("voice", 3, 1, 44100, false);
+			clip.SetData(new[] { 0.1f, -0.5f, 0.25f }, 0);
+
+			float[] samples = new float[3];
+			SavWav.Normalize(clip, 4).GetData(samples, 0);
+
+			Assert.Equal(new[] { 0.2f, -1f, 0.5f }, samples);
+		}
+	}
+}
