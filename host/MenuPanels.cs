@@ -29,6 +29,7 @@ namespace Host
 			layer.listOfPanelsSameOrderAsPrefabs.AddRange(panels);
 			foreach (MenuPanel panel in panels)
 				Ui.Fill(panel);
+			VoiceMaker.AddInfoPopup(menuSystem.popupLayer, music);
 		}
 
 		static CharacterSelectGui CharacterSelect(GameObject canvas, MainMenuGui main, SlotmachineGui slotmachine, NotEnoughCoinsPopup notEnoughCoins)

@@ -2,6 +2,7 @@
 // its playback source, one icon per voice type, the hint line it shares with the panel, and the
 // buttons that tell it what to do (each a VoicemakerButtonPressed with its action); its debug part,
 // shown in debug mode only; and its help popup.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -27,6 +28,14 @@ namespace Host
 			Action(voice, "PreviousVoice", VoicemakerController.ActionType.PreviousVoice);
 			Ui.Add<DebugVoiceMakerGui>(go, "DebugVoiceMaker");
 			return voice;
+		}
+
+		// The help popup added to a scene's popup layer after its other popups.
+		public static void AddInfoPopup(PanelManager popups, MusicSelectGui music)
+		{
+			VoicemakerInfoPopup info = InfoPopup(popups.canvas.gameObject, music);
+			popups.screenPrefabs = popups.screenPrefabs.Concat(new MenuPanel[] { info }).ToArray();
+			popups.listOfPanelsSameOrderAsPrefabs.Add(info);
 		}
 
 		// The voice maker's help: pages turned with previous and next, opened from the voice maker.

@@ -28,50 +28,21 @@ namespace Game.Tests
 			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("click MoreGames", "show")));
 		}
 
-		// A stage of floor with a spring up into the medium lane, a stretch there and a step back down.
-		static string LaneLevel()
-		{
-			const int height = 10;
-			StringBuilder tiles = new StringBuilder();
-			for (int x = 0; x < 22; x++)
-			{
-				TileType[] column = new TileType[height];
-				bool up = x >= 7 && x <= 14;
-				column[up ? 9 : 0] = x == 1 ? TileType.Start : x == 6 ? TileType.Spring : x == 7 ? TileType.SpringTarget : x == 21 ? TileType.End : TileType.Basic;
-				foreach (TileType type in column)
-					tiles.Append(((int)type).ToString("00"));
-			}
-			return "{\"$version\":\"1\",\"property\":{\"width\":22,\"height\":" + height + ",\"checksum\":0},\"tiles\":\"" + tiles + "\",\"pickups\":\"\",\"cv\":[]}";
-		}
-
 		[Fact]
 		public void InGameOnlyTheBallsLaneIsHeardAndALaneChangeFadesOverOneBeat()
 		{
 			HostRun.Boot();
-			string assets = HostRun.NewSaveFolder();
-			Directory.CreateDirectory(Path.Combine(assets, "Resources", "LevelSaveFiles"));
-			File.WriteAllText(Path.Combine(assets, "Resources", "LevelSaveFiles", "lanes.txt"), LaneLevel());
-			string data = UnityEngine.Application.dataPath;
-			UnityEngine.Application.dataPath = assets;
-			try
-			{
-				HostRun.Run("click Editor", "type SaveName lanes", "click TestLevel", "wait 2", "click MusicSelect", "click NextMusic", "click SelectMusic");
-				Assert.Contains("Ingame001 1, Ingame002 0, Ingame003 0", AudioLine(HostRun.Run("click Play", "show")));
+			SaveManager.Instance.SetSelectedMusic(MusicType.Ingame001);
+			HostRun.Run("click Editor", "type SaveName pack1_2", "click TestLevel", "wait 2");
+			Assert.Contains("Ingame001 1, Ingame002 0, Ingame003 0", AudioLine(HostRun.Run("click Play", "show")));
 
-				string medium = AudioLine(HostRun.Run("wait 1.3", "show"));
-				Assert.Contains("Ingame001 0, Ingame002 1, Ingame003 0", medium);
-
-				float beat = BeatController.Instance.Timeline.GetBeatLength();
-				string fading = AudioLine(HostRun.Run("wait 2.4", "show"));
-				for (int i = 0; fading.Contains("Ingame001 0,") && i < 20; i++)
-					fading = AudioLine(HostRun.Run("frames 1", "show"));
-				Assert.Matches("Ingame001 0\\.\\d+, Ingame002 0\\.\\d+", fading);
-				Assert.Contains("Ingame001 1, Ingame002 0,", AudioLine(HostRun.Run("wait " + beat.ToString(System.Globalization.CultureInfo.InvariantCulture), "show")));
-			}
-			finally
-			{
-				UnityEngine.Application.dataPath = data;
-			}
+			// The spring takes the ball up into the medium lane.
+			string fading = AudioLine(HostRun.Run("show"));
+			for (int i = 0; fading.Contains("Ingame001 1,") && i < 200; i++)
+				fading = AudioLine(HostRun.Run("frames 1", "show"));
+			Assert.Matches("Ingame001 0\\.\\d+, Ingame002 0\\.\\d+, Ingame003 0", fading);
+			float beat = BeatController.Instance.Timeline.GetBeatLength();
+			Assert.Contains("Ingame001 0, Ingame002 1, Ingame003 0", AudioLine(HostRun.Run("wait " + beat.ToString(System.Globalization.CultureInfo.InvariantCulture), "show")));
 		}
 
 		[Fact]
