@@ -188,7 +188,7 @@ namespace Host
 			{
 				if (!(behaviour is IPointerClickHandler) && !(behaviour is Slider) && !(behaviour is InputField))
 					continue;
-				if (behaviour is Selectable selectable && !selectable.IsInteractable())
+				if (behaviour.GetComponent<Selectable>() is Selectable selectable && !selectable.IsInteractable())
 					continue;
 				if (!found.Contains(behaviour.gameObject))
 					found.Add(behaviour.gameObject);

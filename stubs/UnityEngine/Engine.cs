@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine, written from what the game's scripts call.
 // Engine: the host's side of the stand-in (not Unity's API): frames, prefabs, scenes, resources, input.
 using System;
+using System.Linq;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
@@ -76,8 +77,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in Runtime.objects.ToArray())
-                if (!go.destroyed && go._transform.parentT == null) Runtime.DestroyNow(go);
+            // Until none is left: an OnDestroy may make a new object (a singleton it reaches for).
+            GameObject[] roots;
+            while ((roots = Runtime.objects.Where(go => !go.destroyed && go._transform.parentT == null).ToArray()).Length > 0)
+                foreach (var go in roots) Runtime.DestroyNow(go);
             Runtime.objects.Clear(); Runtime.behaviours.Clear(); Runtime.tickers.Clear();
             Runtime.coroutines.Clear(); Runtime.pendingDestroy.Clear(); Runtime.pendingStart.Clear();
             Runtime.pendingAwake.Clear(); Runtime.invokes.Clear();

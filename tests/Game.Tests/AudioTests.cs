@@ -26,6 +26,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("focus off", "show")));
 			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("focus on", "show")));
 			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("click MoreGames", "show")));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("back", "show")));
 		}
 
 		[Fact]
@@ -50,7 +51,7 @@ namespace Game.Tests
 		{
 			string folder = HostRun.Boot();
 			HostRun.Run("click Editor", "type SaveName giu1_001", "click TestLevel", "wait 2", "click MusicSelect", "click VoiceMaker",
-			            "click PreviousVoice", "click Record", "click PreviousVoice", "click Record");
+			            "click PreviousVoice", "click Record", "click PreviousVoice", "click Record", "wait 0.5");
 			Assert.Contains("VoiceMaker 1", AudioLine(HostRun.Run("click PlayVoice", "show")));
 			Assert.Equal(new[] { VoiceType.BallKilled, VoiceType.BallBorn }, SaveManager.Instance.ExistsVoiceMakers.OrderBy(v => v));
 
