@@ -184,7 +184,7 @@ namespace Host
 			{
 				if (!(behaviour is IPointerClickHandler) && !(behaviour is Slider) && !(behaviour is InputField))
 					continue;
-				if (behaviour is Selectable selectable && !selectable.IsInteractable())
+				if (behaviour is Selectable selectable && !selectable.IsInteractable() || !behaviour.isActiveAndEnabled)
 					continue;
 				if (!found.Contains(behaviour.gameObject))
 					found.Add(behaviour.gameObject);
