@@ -95,6 +95,9 @@ namespace Host
 				case "call":
 					Calls.Call(argument, output);
 					break;
+				case "focus":
+					AudioShow.Focus(argument != "off", output);
+					break;
 				case "quit":
 					return false;
 				default:
@@ -168,6 +171,7 @@ namespace Host
 			foreach (GameObject go in Clickables())
 				buttons.Add(Label(go));
 			output.WriteLine("buttons: " + string.Join(", ", buttons));
+			AudioShow.Print(output);
 		}
 
 		static string Label(GameObject go)
