@@ -76,12 +76,14 @@ namespace Host
 			menuSystem.guiLayer.initiallyOpen = ingame;
 			ResultsGui results = Results(guiCanvas, notEnoughCoins, packLocked, comingSoon);
 			gui.resultsPanel = results;
+			Services.Results(results);
 			MusicSelectGui music = MusicSelect(guiCanvas, notEnoughCoins);
 			gui.musicSelectGui = music;
 
 			GameplayParts.Place(world, game.levelController.levelPrefab, ingame, results);
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
-			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon);
+			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon, VoiceMaker.InfoPopup(popupCanvas, music));
+			China.Game(results, menuSystem.popupLayer);
 		}
 
 		static T Labelled<T>(string name, System.Action<T, Text> set) where T : Component
@@ -123,6 +125,7 @@ namespace Host
 			{
 				GameObject pack = Ui.Node(ingame.shieldPanel, "Shield" + value);
 				Toggle toggle = pack.AddComponent<Toggle>();
+				pack.AddComponent<ToggleController>();
 				ShieldToggleGraphics graphics = pack.AddComponent<ShieldToggleGraphics>();
 				graphics.shieldValue = value;
 				graphics.coinsText = Ui.Label(pack, "Cost");
@@ -159,6 +162,7 @@ namespace Host
 			results.restartButton = Ui.Button(go, "Restart", results.ButtonRestartGame);
 			results.nextButon = Ui.Button(go, "Next", results.ButtonNextLevel);
 			Ui.Button(go, "Menu", results.ButtonReturnToMainMenu);
+			Ui.Button(go, "Shop", results.ButtonShopPressed);
 			Ui.Button(go, "Share", results.ButtonFacebookPressed);
 			results.leaderboardButton = Ui.Button(go, "Leaderboard", results.ButtonLeaderboardPressed);
 			results.rateButton = Ui.Button(go, "Rate", results.ButtonRatePressed);
@@ -183,7 +187,7 @@ namespace Host
 			return results;
 		}
 
-		static MusicSelectGui MusicSelect(GameObject canvas, NotEnoughCoinsPopup notEnoughCoins)
+		public static MusicSelectGui MusicSelect(GameObject canvas, NotEnoughCoinsPopup notEnoughCoins)
 		{
 			MusicSelectGui music = Ui.Panel<MusicSelectGui>(canvas, "MusicSelect");
 			GameObject go = music.gameObject;
@@ -197,10 +201,7 @@ namespace Host
 			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack);
 			Ui.Button(go, "BuyMusic", music.ButtonBuyMusic);
 			Ui.Button(go, "VoiceMaker", music.ButtonShowVoiceMaker);
-			music.voicemakerController = Ui.Add<VoicemakerController>(go, "VoiceMaker");
-			music.voicemakerController.audioSource = music.voicemakerController.gameObject.AddComponent<AudioSource>();
-			music.voiceMakerRecordButton = Ui.Button(music.voicemakerController.gameObject, "Record", null);
-			Ui.Fill(music.voicemakerController);
+			music.voicemakerController = VoiceMaker.Build(music);
 			return music;
 		}
 	}

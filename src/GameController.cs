@@ -522,6 +522,9 @@ public partial class GameController : MonoBehaviour, IInputListener
             Plugin_Miririo.Instance.EventInLevel("fail", "SelectedLevel", "跟着节奏来");
         }
 
+        if (Server_Miririo.Instance != null)
+            Server_Miririo.Instance.UploadSorceToServer(Mathf.RoundToInt(PlayStats.progress * 100));
+
         onGameEnded(success);
 
         beatController.Stop();
@@ -595,7 +598,7 @@ public partial class GameController : MonoBehaviour, IInputListener
         }
         else if (IsDailyChallenge)
         {
-            SceneLoader.LoadLevel((int)Scenes.RandomMenu, false);
+            SceneLoader.LoadLevel((int)Scenes.MainMenu, false);
             SceneLoader.ActivateLevel();
         }
     }
@@ -828,6 +831,12 @@ public partial class GameController : MonoBehaviour, IInputListener
         if (inputType == InputEventType.Jump && state == GameState.Initialized)
         {
             SkipIntroAnim();
+        }
+
+        // A test play from the editor (a stage outside the packs) goes back to the editor.
+        if (inputType == InputEventType.Back && IsNormalStage && stageData.levelPackNumber < 0)
+        {
+            ReturnToEditor();
         }
     }
 
