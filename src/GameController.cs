@@ -511,7 +511,7 @@ public partial class GameController : MonoBehaviour, IInputListener
         {
             state = GameState.FinishedSuccess;
 
-            MenuController.Instance.UmengEvent("StageSuccess");
+            Umeng.Analytics.Event("StageSuccess");
             Plugin_Miririo.Instance.EventInLevel("success", "SelectedLevel", null);
             Debug.Log("EndGame_success");
         }
@@ -638,11 +638,15 @@ public partial class GameController : MonoBehaviour, IInputListener
 
             var analyticsData = new Dictionary<string, string>();
 
-            var packIndex = Instance.stageData.levelPackNumber;
-
-            var stage = packIndex * ConfigDatabase.Instance.stagesInPack + Instance.stageData.levelNumber + 1;
-
-            var tries = SaveManager.Instance.GetLevelProgress(packIndex, Instance.stageData.levelNumber).tries;
+            // A daily or tutorial run has no stage: stage -1 and the daily tries, as at the game's end.
+            var stage = -1;
+            var tries = SaveManager.Instance.GetDailyChallengeProgress().tries;
+            if (IsNormalStage)
+            {
+                var packIndex = Instance.stageData.levelPackNumber;
+                stage = packIndex * ConfigDatabase.Instance.stagesInPack + Instance.stageData.levelNumber + 1;
+                tries = SaveManager.Instance.GetLevelProgress(packIndex, Instance.stageData.levelNumber).tries;
+            }
             analyticsData.Add("stage", stage.ToString());
             analyticsData.Add("tries", AnalyticsManager.RoundDown(tries, 10).ToString());
 
@@ -742,7 +746,7 @@ public partial class GameController : MonoBehaviour, IInputListener
             {
                 currentLevel++;
             }
-            if (SaveManager.Instance.IsLevelUnlcokked(currentLevelPack, currentLevel))
+            if (currentLevelPack < prefabDatabase.levelPacks.Length && SaveManager.Instance.IsLevelUnlcokked(currentLevelPack, currentLevel))
             {
                 string nextLevelName = prefabDatabase.levelPacks[currentLevelPack].levelResources[currentLevel];
 

@@ -1212,6 +1212,15 @@ public class ResultsGui : MenuPanel
 
 
             }
+            else if (!SaveManager.Instance.IsLevelUnlcokked(nextLevelPack, nextLevelNumber))
+            {
+                // The next pack is still locked: nothing would load, so the pack locked popup tells why.
+                Hashtable data = new Hashtable();
+                data.Add(PackLockedPopup.starsData, ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
+                data.Add(PackLockedPopup.collectedStarsData, SaveManager.Instance.GetTotalCollectedStars());
+                data.Add(PackLockedPopup.levelPackNumberData, nextLevelPack);
+                menuSystem.popupLayer.OpenPanel(packLockedPopup, data);
+            }
             else
             {
 
@@ -1633,7 +1642,7 @@ public class ResultsGui : MenuPanel
 
             if (connected)
             {
-                MenuController.Instance.UmengEvent("Share");
+                Umeng.Analytics.Event("Share");
 
                 if (ChanceAdManager.Instance.IsChina())
                 {

@@ -82,7 +82,9 @@ public class RiseUp : MonoBehaviour
 
             if(!shoudBeVisible)
             {
-                StartCoroutine(Slide());
+                // SlideDown has started Slide: this slide ends here.
+                slideFromTop = false;
+                yield break;
             }
         }
 
@@ -109,7 +111,8 @@ public class RiseUp : MonoBehaviour
 
             if(shoudBeVisible)
             {
-                StartCoroutine(SlideFromTop());
+                // SlideUp has started SlideFromTop: this slide ends here.
+                yield break;
             }
         }        
     }
