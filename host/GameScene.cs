@@ -77,6 +77,7 @@ namespace Host
 			ResultsGui results = Results(guiCanvas, notEnoughCoins, packLocked, comingSoon);
 			gui.resultsPanel = results;
 			Services.Results(results);
+			BetweenRuns.Place(guiCanvas, results);
 			MusicSelectGui music = MusicSelect(guiCanvas, notEnoughCoins);
 			gui.musicSelectGui = music;
 
