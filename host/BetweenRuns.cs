@@ -1,13 +1,14 @@
-// The game scene's debug parts as the scene file would place them: the debug buttons over the game
-// GUI (shown only in debug mode) with the daily section label, and the checkpoint button's
-// sub-button controller on the results.
+// The game scene's parts between runs as the scene file would place them: the debug buttons over
+// the game GUI (shown only in debug mode) with the daily section label, the checkpoint button's
+// sub-button controller, and the vending machine the results open.
+using System.Linq;
 using UnityEngine;
 
 namespace Host
 {
 	static class BetweenRuns
 	{
-		public static void Place(GameObject guiCanvas, ResultsGui results)
+		public static void Place(GameObject guiCanvas, ResultsGui results, PanelManager guiLayer)
 		{
 			DebugIngameGui debug = Ui.Add<DebugIngameGui>(guiCanvas, "DebugIngame");
 			GameObject go = debug.gameObject;
@@ -19,6 +20,11 @@ namespace Host
 			Ui.Add<DebugSectionText>(go, "DebugSection").text = Ui.Label(go, "DebugSectionText");
 
 			results.checkpointButtonReferences[0].gameObject.AddComponent<ResultsCheckpointSubButtonsController>();
+
+			results.slotmachineGui = MenuPanels.Slotmachine(guiCanvas, results.coinPopup.storeGui, results.coinPopup);
+			guiLayer.screenPrefabs = guiLayer.screenPrefabs.Append(results.slotmachineGui).ToArray();
+			guiLayer.listOfPanelsSameOrderAsPrefabs.Add(results.slotmachineGui);
+			Ui.Fill(results.slotmachineGui);
 		}
 	}
 }

@@ -77,12 +77,12 @@ namespace Host
 			ResultsGui results = Results(guiCanvas, notEnoughCoins, packLocked, comingSoon);
 			gui.resultsPanel = results;
 			Services.Results(results);
-			BetweenRuns.Place(guiCanvas, results);
 			MusicSelectGui music = MusicSelect(guiCanvas, notEnoughCoins);
 			gui.musicSelectGui = music;
 
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
 			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon);
+			BetweenRuns.Place(guiCanvas, results, menuSystem.guiLayer);
 		}
 
 		static T Labelled<T>(string name, System.Action<T, Text> set) where T : Component

@@ -81,6 +81,8 @@ namespace Game.Tests
 			HostRun.Run("click Play", "tap", "wait 1.95", "tap", "wait 1.95", "tap", "wait 2", "tap", "wait 3");
 			Assert.Equal(GameState.FinishedSuccess, GameController.Instance.state);
 			Assert.Contains("Facebook share: ", HostRun.Run("click Share"));
+			Assert.Contains("GuiLayer: Slotmachine", HostRun.Run("click Slotmachine", "show"));
+			Assert.Contains("GuiLayer: Results", HostRun.Run("click Menu", "show"));
 			Assert.Contains("stageNumberText: Stage 2", HostRun.Run("click Next", "wait 2", "show"));
 			Assert.Equal("pack1_2", GameController.Instance.stageData.levelResource);
 
