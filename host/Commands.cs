@@ -38,6 +38,10 @@ namespace Host
 					Press("jump");
 					output.WriteLine("tap");
 					break;
+				case "hold" when argument.Length > 0:
+				case "release" when argument.Length > 0:
+					output.WriteLine(Pointer.Press(argument, words[0] == "hold"));
+					break;
 				case "hold":
 					Engine.SetButton("jump", true);
 					Engine.Step();
@@ -88,10 +92,17 @@ namespace Host
 						output.WriteLine("slid " + words[1] + " to " + slider.value.ToString(CultureInfo.InvariantCulture));
 					}
 					break;
+				case "call":
+					Calls.Call(argument, output);
+					break;
+				case "focus":
+					AudioShow.Focus(argument != "off", output);
+					break;
 				case "quit":
 					return false;
 				default:
-					output.WriteLine("unknown command: " + words[0]);
+					if (!China.Command(words[0], argument, output))
+						output.WriteLine("unknown command: " + words[0]);
 					break;
 			}
 			return !Engine.quitRequested;
@@ -160,6 +171,7 @@ namespace Host
 			foreach (GameObject go in Clickables())
 				buttons.Add(Label(go));
 			output.WriteLine("buttons: " + string.Join(", ", buttons));
+			AudioShow.Print(output);
 		}
 
 		static string Label(GameObject go)

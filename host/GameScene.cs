@@ -81,7 +81,8 @@ namespace Host
 			gui.musicSelectGui = music;
 
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
-			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon);
+			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon, VoiceMaker.InfoPopup(popupCanvas, music));
+			China.Game(results, menuSystem.popupLayer);
 			BetweenRuns.Place(guiCanvas, results, menuSystem.guiLayer);
 		}
 
@@ -124,6 +125,7 @@ namespace Host
 			{
 				GameObject pack = Ui.Node(ingame.shieldPanel, "Shield" + value);
 				Toggle toggle = pack.AddComponent<Toggle>();
+				pack.AddComponent<ToggleController>();
 				ShieldToggleGraphics graphics = pack.AddComponent<ShieldToggleGraphics>();
 				graphics.shieldValue = value;
 				graphics.coinsText = Ui.Label(pack, "Cost");
@@ -199,10 +201,7 @@ namespace Host
 			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack);
 			Ui.Button(go, "BuyMusic", music.ButtonBuyMusic);
 			Ui.Button(go, "VoiceMaker", music.ButtonShowVoiceMaker);
-			music.voicemakerController = Ui.Add<VoicemakerController>(go, "VoiceMaker");
-			music.voicemakerController.audioSource = music.voicemakerController.gameObject.AddComponent<AudioSource>();
-			music.voiceMakerRecordButton = Ui.Button(music.voicemakerController.gameObject, "Record", null);
-			Ui.Fill(music.voicemakerController);
+			music.voicemakerController = VoiceMaker.Build(music);
 			return music;
 		}
 	}

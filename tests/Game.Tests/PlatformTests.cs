@@ -79,16 +79,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RewardVideoThatFailsToLoadTurnsTheWaitIntoTheLoadFailedPopup()
+		public void RewardVideoFromTheMenusFreeCoinsGivesItsCoinsAndOneThatFailsToLoadShowsTheLoadFailedPopup()
 		{
+			HostRun.Boot();
+			string screen = HostRun.Run("click FreeCoins", "wait 1", "show");
+			Assert.Contains("reward video shown and watched to the end", screen);
+			Assert.Contains("text Coins: 55", screen);
+			Assert.Equal(55, SaveManager.Instance.GetTotalCollectedCoins());
+
 			AdmobAdManager.Instance.noFill = true;
 			try
 			{
-				HostRun.Boot(china: true);
-				PlayDebugLevelToDeath();
-				string screen = HostRun.Run("click CheckpointVideo", "wait 1", "show");
+				HostRun.Boot();
+				screen = HostRun.Run("click FreeCoins", "wait 1", "show");
 				Assert.Contains("no reward video to load", screen);
 				Assert.Contains("PopupLayer: LoadAdFailedPopup", screen);
+				Assert.Equal(50, SaveManager.Instance.GetTotalCollectedCoins());
 			}
 			finally
 			{
@@ -134,7 +140,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PlayFeedsTheJumpAchievementsUpToTheTopTierAndTheAttemptsLeaderboard()
+		public void PlayFeedsTheJumpAchievementsUpToTheTopTierAndTheAttemptsLeaderboardShownFromTheResults()
 		{
 			HostRun.Boot();
 			GamePlatform editor = PluginManager.Instance.GamePlatform;
@@ -148,6 +154,8 @@ namespace Game.Tests
 				Assert.Contains("Increment JumpUp5000", platform.calls);
 				Assert.Contains("Increment JumpOverSpikes500", platform.calls);
 				Assert.Contains("SubmitScore Attempts", platform.calls);
+				HostRun.Run("click Leaderboard");
+				Assert.Equal("ShowAllLeaderboards", platform.calls[platform.calls.Count - 1]);
 			}
 			finally
 			{
