@@ -80,8 +80,11 @@ namespace Host
 			MusicSelectGui music = MusicSelect(guiCanvas, notEnoughCoins);
 			gui.musicSelectGui = music;
 
+			GameplayParts.Place(world, game.levelController.levelPrefab, ingame, results);
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
 			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon, VoiceMaker.InfoPopup(popupCanvas, music));
+			China.Game(results, menuSystem.popupLayer);
+			BetweenRuns.Place(guiCanvas, results, menuSystem.guiLayer);
 		}
 
 		static T Labelled<T>(string name, System.Action<T, Text> set) where T : Component
@@ -123,6 +126,7 @@ namespace Host
 			{
 				GameObject pack = Ui.Node(ingame.shieldPanel, "Shield" + value);
 				Toggle toggle = pack.AddComponent<Toggle>();
+				pack.AddComponent<ToggleController>();
 				ShieldToggleGraphics graphics = pack.AddComponent<ShieldToggleGraphics>();
 				graphics.shieldValue = value;
 				graphics.coinsText = Ui.Label(pack, "Cost");

@@ -45,6 +45,8 @@ namespace Host
 			Register(gui, main, levelSelect, difficulty, store);
 			Register(popups, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, packLocked, packLocked.packUnlockedPopup);
 			MenuPanels.Build(menuSystem, main, store, notEnoughCoins);
+			China.Menu();
+			OptionsPanel.Add(menuSystem, main);
 		}
 
 		// What every scene with menus holds: the event system, the internet checker, the screen
