@@ -19,9 +19,8 @@ namespace Game.Tests
 			HostRun.Boot();
 			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("show")));
 
-			SaveManager.Instance.MasterVolume = 0f;
-			Assert.Contains("Menu001 0", AudioLine(HostRun.Run("show")));
-			SaveManager.Instance.MasterVolume = 1f;
+			Assert.Contains("Menu001 0", AudioLine(HostRun.Run("click Options", "click Sound", "show")));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("click Sound", "click Back", "show")));
 
 			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("focus off", "show")));
 			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("focus on", "show")));
