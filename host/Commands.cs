@@ -91,7 +91,7 @@ namespace Host
 				case "quit":
 					return false;
 				default:
-					if (!China.Command(words[0], argument, output))
+					if (!China.Command(words[0], argument, output) && !Utilities.Command(words[0], argument, output))
 						output.WriteLine("unknown command: " + words[0]);
 					break;
 			}

@@ -83,6 +83,7 @@ namespace Host
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
 			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon);
 			China.Game(results, menuSystem.popupLayer);
+			Utilities.Game(cameraObject.GetComponent<Camera>(), guiCanvas, results);
 		}
 
 		static T Labelled<T>(string name, System.Action<T, Text> set) where T : Component

@@ -46,6 +46,7 @@ namespace Host
 			Register(popups, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, packLocked, packLocked.packUnlockedPopup);
 			MenuPanels.Build(menuSystem, main, store, notEnoughCoins);
 			China.Menu();
+			Utilities.Menu(camera.GetComponent<Camera>(), main, popups);
 		}
 
 		// What every scene with menus holds: the event system, the internet checker, the screen
