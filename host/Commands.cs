@@ -38,6 +38,10 @@ namespace Host
 					Press("jump");
 					output.WriteLine("tap");
 					break;
+				case "hold" when argument.Length > 0:
+				case "release" when argument.Length > 0:
+					output.WriteLine(Pointer.Press(argument, words[0] == "hold"));
+					break;
 				case "hold":
 					Engine.SetButton("jump", true);
 					Engine.Step();
@@ -87,6 +91,12 @@ namespace Host
 						Engine.Step();
 						output.WriteLine("slid " + words[1] + " to " + slider.value.ToString(CultureInfo.InvariantCulture));
 					}
+					break;
+				case "call":
+					Calls.Call(argument, output);
+					break;
+				case "focus":
+					AudioShow.Focus(argument != "off", output);
 					break;
 				case "quit":
 					return false;
@@ -161,6 +171,7 @@ namespace Host
 			foreach (GameObject go in Clickables())
 				buttons.Add(Label(go));
 			output.WriteLine("buttons: " + string.Join(", ", buttons));
+			AudioShow.Print(output);
 		}
 
 		static string Label(GameObject go)
@@ -185,7 +196,7 @@ namespace Host
 			{
 				if (!(behaviour is IPointerClickHandler) && !(behaviour is Slider) && !(behaviour is InputField))
 					continue;
-				if (behaviour is Selectable selectable && !selectable.IsInteractable())
+				if (behaviour is Selectable selectable && !selectable.IsInteractable() || !behaviour.isActiveAndEnabled)
 					continue;
 				if (!found.Contains(behaviour.gameObject))
 					found.Add(behaviour.gameObject);

@@ -80,9 +80,11 @@ namespace Host
 			MusicSelectGui music = MusicSelect(guiCanvas, notEnoughCoins);
 			gui.musicSelectGui = music;
 
+			GameplayParts.Place(world, game.levelController.levelPrefab, ingame, results);
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
-			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon);
+			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon, VoiceMaker.InfoPopup(popupCanvas, music));
 			China.Game(results, menuSystem.popupLayer);
+			BetweenRuns.Place(guiCanvas, results, menuSystem.guiLayer);
 			Utilities.Game(cameraObject.GetComponent<Camera>(), guiCanvas, results);
 		}
 
@@ -125,6 +127,7 @@ namespace Host
 			{
 				GameObject pack = Ui.Node(ingame.shieldPanel, "Shield" + value);
 				Toggle toggle = pack.AddComponent<Toggle>();
+				pack.AddComponent<ToggleController>();
 				ShieldToggleGraphics graphics = pack.AddComponent<ShieldToggleGraphics>();
 				graphics.shieldValue = value;
 				graphics.coinsText = Ui.Label(pack, "Cost");
@@ -200,10 +203,7 @@ namespace Host
 			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack);
 			Ui.Button(go, "BuyMusic", music.ButtonBuyMusic);
 			Ui.Button(go, "VoiceMaker", music.ButtonShowVoiceMaker);
-			music.voicemakerController = Ui.Add<VoicemakerController>(go, "VoiceMaker");
-			music.voicemakerController.audioSource = music.voicemakerController.gameObject.AddComponent<AudioSource>();
-			music.voiceMakerRecordButton = Ui.Button(music.voicemakerController.gameObject, "Record", null);
-			Ui.Fill(music.voicemakerController);
+			music.voicemakerController = VoiceMaker.Build(music);
 			return music;
 		}
 	}

@@ -46,6 +46,7 @@ namespace Host
 			Register(popups, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, packLocked, packLocked.packUnlockedPopup);
 			MenuPanels.Build(menuSystem, main, store, notEnoughCoins);
 			China.Menu();
+			OptionsPanel.Add(menuSystem, main);
 			Utilities.Menu(camera.GetComponent<Camera>(), main, popups);
 		}
 
