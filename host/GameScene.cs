@@ -85,6 +85,7 @@ namespace Host
 			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon, VoiceMaker.InfoPopup(popupCanvas, music));
 			China.Game(results, menuSystem.popupLayer);
 			BetweenRuns.Place(guiCanvas, results, menuSystem.guiLayer);
+			Utilities.Game(cameraObject.GetComponent<Camera>(), guiCanvas, results);
 		}
 
 		static T Labelled<T>(string name, System.Action<T, Text> set) where T : Component

@@ -47,6 +47,7 @@ namespace Host
 			MenuPanels.Build(menuSystem, main, store, notEnoughCoins);
 			China.Menu();
 			OptionsPanel.Add(menuSystem, main);
+			Utilities.Menu(camera.GetComponent<Camera>(), main, popups);
 		}
 
 		// What every scene with menus holds: the event system, the internet checker, the screen
