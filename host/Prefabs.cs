@@ -113,6 +113,8 @@ namespace Host
 				tile.colorableParticles = new ParticleSystem[0];
 				tile.onlyInEditor = new[] { Ui.Label(go, "EditorMark", types[i].ToString()).gameObject };
 				Ui.Fill(tile);
+				if (types[i] == TileType.GlassBreak || types[i] == TileType.GlassSafe)
+					tile.cylinderSprite = null; // a pane, not a column: Beautify leaves it out of the stack below
 				entries[i - 1] = new Database.TileEntry { name = types[i].ToString(), type = types[i], prefab = tile };
 			}
 			return entries;

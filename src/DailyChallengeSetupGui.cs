@@ -62,6 +62,7 @@ public class DailyChallengeSetupGui : MonoBehaviour {
 		DailyChallengeData dailyChallengeData = new DailyChallengeData(seed, easyValue, mediumValue, hardValue, tilesAhead, valuableTileCount, DailyChallengeDifficulty.Medium);
 		data["dailyChallenge"] = dailyChallengeData;
 		SceneLoader.LoadLevel(4, true, data, true);
+		SceneLoader.ActivateLevel();
 			
 	}
 }
