@@ -80,7 +80,7 @@ namespace Host
 			MusicSelectGui music = MusicSelect(guiCanvas, notEnoughCoins);
 			gui.musicSelectGui = music;
 
-			GameplayParts.Place(world, game.levelController.levelPrefab, ingame, results);
+			GameplayParts.Place(game, ingame, results);
 			MenuScene.Register(menuSystem.guiLayer, ingame, results, music, store);
 			MenuScene.Register(menuSystem.popupLayer, menuSystem.messgePopupPrefab, menuSystem.getCoins, menuSystem.loadAdFailed, notEnoughCoins, menuSystem.waitLoadAd, gui.tutorialPopupGui, packLocked, gui.packUnlockedPopup, comingSoon, VoiceMaker.InfoPopup(popupCanvas, music));
 			China.Game(results, menuSystem.popupLayer);

@@ -1,7 +1,8 @@
 // The game scene's gameplay decorations as the scene file would place them: the shield counter
 // with its breaking-shield effect, the daily percent, particles and a daily-only backdrop behind
 // the level, the red circle where the ball dies, and on the results the stars earned and the best
-// percent as labels the host shows.
+// percent as labels the host shows. The game camera sees the screen's height in world units, the
+// tiles' scale, so it culls only what is off screen.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,9 +11,11 @@ namespace Host
 {
 	static class GameplayParts
 	{
-		public static void Place(GameObject world, Level levelPrefab, IngameGui ingame, ResultsGui results)
+		public static void Place(GameController game, IngameGui ingame, ResultsGui results)
 		{
-			levelPrefab.gameObject.AddComponent<TerrainObjectController>();
+			GameObject world = game.transform.parent.gameObject;
+			game.cameraController.gameCamera.orthographicSize = Screen.height / 2f;
+			game.levelController.levelPrefab.gameObject.AddComponent<TerrainObjectController>();
 			ShieldCounter counter = ingame.shield.transform.parent.gameObject.AddComponent<ShieldCounter>();
 			counter.shieldBreakPrefab.Add(ShieldBreakPrefab());
 
