@@ -16,6 +16,12 @@ namespace Game.Tests
 			HostRun.Boot(china: true);
 			Server_Miririo.Rank = -1;
 			string run = HostRun.Run(Start) + HostRun.Run("wait 20");
+			// The rank comes back from the server's thread in real time.
+			for (int i = 0; i < 50 && Server_Miririo.Rank < 1; i++)
+			{
+				System.Threading.Thread.Sleep(100);
+				run += HostRun.Run("frames 1");
+			}
 			Assert.Contains("Score server (TCP): mac", run);
 			Assert.Contains("[UploadSorceToServer:Success] rank " + Server_Miririo.Rank, run);
 			Assert.True(Server_Miririo.Rank >= 1);
