@@ -120,11 +120,6 @@ namespace Host
 					Engine.Step();
 					output.WriteLine("network " + argument);
 					return true;
-				case "focus":
-					Engine.SetFocus(argument != "off");
-					Engine.Step();
-					output.WriteLine("focus " + argument);
-					return true;
 			}
 			return false;
 		}

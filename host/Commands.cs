@@ -95,10 +95,13 @@ namespace Host
 				case "call":
 					Calls.Call(argument, output);
 					break;
+				case "focus":
+					AudioShow.Focus(argument != "off", output);
+					break;
 				case "quit":
 					return false;
 				default:
-					if (!China.Command(words[0], argument, output))
+					if (!China.Command(words[0], argument, output) && !Utilities.Command(words[0], argument, output))
 						output.WriteLine("unknown command: " + words[0]);
 					break;
 			}
@@ -168,6 +171,7 @@ namespace Host
 			foreach (GameObject go in Clickables())
 				buttons.Add(Label(go));
 			output.WriteLine("buttons: " + string.Join(", ", buttons));
+			AudioShow.Print(output);
 		}
 
 		static string Label(GameObject go)
@@ -192,7 +196,7 @@ namespace Host
 			{
 				if (!(behaviour is IPointerClickHandler) && !(behaviour is Slider) && !(behaviour is InputField))
 					continue;
-				if (behaviour is Selectable selectable && !selectable.IsInteractable())
+				if (behaviour.GetComponent<Selectable>() is Selectable selectable && !selectable.IsInteractable() || !behaviour.isActiveAndEnabled)
 					continue;
 				if (!found.Contains(behaviour.gameObject))
 					found.Add(behaviour.gameObject);

@@ -1,6 +1,6 @@
 // The daily challenge's parts that the scenes hold beside the main menu's daily button: the debug
-// daily setup inside the options' debug options (shown in debug mode), the daily percent in the
-// game's background, and in the game scene the difficulty select the not-enough-coins popup opens.
+// daily setup inside the options' debug options (shown in debug mode), and in the game scene the
+// difficulty select the not-enough-coins popup opens.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,11 +33,8 @@ namespace Host
 			return slider;
 		}
 
-		public static void Game(GameObject world, PanelManager gui, NotEnoughCoinsPopup notEnoughCoins)
+		public static void Game(PanelManager gui, NotEnoughCoinsPopup notEnoughCoins)
 		{
-			BackgroundPercent percent = Ui.Add<BackgroundPercent>(world, "BackgroundPercent");
-			percent.text = Ui.Label(percent.gameObject, "DailyBackgroundPercent");
-
 			DifficutlySelectGui difficulty = notEnoughCoins.difficultySelectGui = MenuScene.Difficulty(gui.canvas.gameObject);
 			gui.screenPrefabs = gui.screenPrefabs.Append(difficulty).ToArray();
 			gui.listOfPanelsSameOrderAsPrefabs.Add(difficulty);

@@ -63,5 +63,6 @@ public class DailyChallengeSetupGui : MonoBehaviour {
 		data["dailyChallenge"] = dailyChallengeData;
 		SceneLoader.LoadLevel(4, true, data, true);
 		SceneLoader.ActivateLevel();
+			
 	}
 }

@@ -54,7 +54,7 @@ namespace Game.Tests
 			int total = SaveManager.Instance.GetTotalCollectedCoins();
 			Assert.True(coins > 0 && percent > 0);
 			Assert.Contains("dubleCoinButtonCoinsText: +" + coins, results);
-			Assert.Contains("DailyBackgroundPercent: " + percent + "%", results);
+			Assert.Contains("text DailyPercent: " + percent + "%", results);
 			Assert.Equal(percent, SaveManager.Instance.GetDailyChallengePercentage());
 			Assert.Equal(percent, GameController.Instance.saveDatabase.SaveData.player.dailyChallengeLeaderboardScore);
 

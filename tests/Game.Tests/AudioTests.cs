@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AudioTests
+	{
+		static string AudioLine(string output)
+		{
+			return output.Split('\n').Last(line => line.StartsWith("audio:")).Trim();
+		}
+
+		[Fact]
+		public void MenuMusicPlaysAtTheMasterVolumeAndPausesForMoreGamesAndFocusLoss()
+		{
+			HostRun.Boot();
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("show")));
+
+			Assert.Contains("Menu001 0", AudioLine(HostRun.Run("click Options", "click Sound", "show")));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("click Sound", "click Back", "show")));
+
+			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("focus off", "show")));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("focus on", "show")));
+			Assert.DoesNotContain("Menu001", AudioLine(HostRun.Run("click MoreGames", "show")));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("back", "show")));
+		}
+
+		[Fact]
+		public void InGameOnlyTheBallsLaneIsHeardAndALaneChangeFadesOverOneBeat()
+		{
+			HostRun.Boot();
+			SaveManager.Instance.SetSelectedMusic(MusicType.Ingame001);
+			HostRun.Run("click Editor", "type SaveName pack1_2", "click TestLevel", "wait 2");
+			Assert.Contains("Ingame001 1, Ingame002 0, Ingame003 0", AudioLine(HostRun.Run("click Play", "show")));
+
+			// The spring takes the ball up into the medium lane.
+			string fading = AudioLine(HostRun.Run("show"));
+			for (int i = 0; fading.Contains("Ingame001 1,") && i < 200; i++)
+				fading = AudioLine(HostRun.Run("frames 1", "show"));
+			Assert.Matches("Ingame001 0\\.\\d+, Ingame002 0\\.\\d+, Ingame003 0", fading);
+			float beat = BeatController.Instance.Timeline.GetBeatLength();
+			Assert.Contains("Ingame001 0, Ingame002 1, Ingame003 0", AudioLine(HostRun.Run("wait " + beat.ToString(System.Globalization.CultureInfo.InvariantCulture), "show")));
+		}
+
+		[Fact]
+		public void ARecordedVoiceIsAValidWavFileAndReplacesTheBirthAndDeathSoundsInTheNextRun()
+		{
+			string folder = HostRun.Boot();
+			HostRun.Run("click Editor", "type SaveName giu1_001", "click TestLevel", "wait 2", "click MusicSelect", "click VoiceMaker",
+			            "click PreviousVoice", "click Record", "click PreviousVoice", "click Record", "wait 0.5");
+			Assert.Contains("VoiceMaker 1", AudioLine(HostRun.Run("click PlayVoice", "show")));
+			Assert.Equal(new[] { VoiceType.BallKilled, VoiceType.BallBorn }, SaveManager.Instance.ExistsVoiceMakers.OrderBy(v => v));
+
+			byte[] wav = File.ReadAllBytes(Path.Combine(folder, "Voice", "BallKilled.wav"));
+			Assert.Equal("RIFF", Encoding.ASCII.GetString(wav, 0, 4));
+			Assert.Equal("WAVE", Encoding.ASCII.GetString(wav, 8, 4));
+			Assert.Equal(16, BitConverter.ToInt16(wav, 34));
+			Assert.Equal(wav.Length - 44, BitConverter.ToInt32(wav, 40));
+			short[] samples = Enumerable.Range(0, (wav.Length - 44) / 2).Select(i => BitConverter.ToInt16(wav, 44 + 2 * i)).ToArray();
+			Assert.Equal(32767, samples.Max());
+
+			HostRun.Boot(folder);
+			Assert.Contains("BallBorn", AudioLine(HostRun.Run("click Editor", "type SaveName giu1_001", "click TestLevel", "show")));
+			Assert.Contains("BallKilled", AudioLine(HostRun.Run("wait 2", "click Play", "wait 2", "show")));
+		}
+	
+		[Fact]
+		public void NormalizingScalesByThePeakOfEitherSign()
+		{
+			UnityEngine.AudioClip clip = UnityEngine.AudioClip.Create("voice", 3, 1, 44100, false);
+			clip.SetData(new[] { 0.1f, -0.5f, 0.25f }, 0);
+
+			float[] samples = new float[3];
+			SavWav.Normalize(clip, 4).GetData(samples, 0);
+
+			Assert.Equal(new[] { 0.2f, -1f, 0.5f }, samples);
+		}
+	}
+}
