@@ -160,15 +160,7 @@ namespace Game.Tests
 			Assert.Equal(Color.red, new Color(circle.sprite.color.r, circle.sprite.color.g, circle.sprite.color.b));
 			Assert.Equal(1.5f, circle.transform.localScale.x);
 
-			string assets = Path.Combine(HostRun.NewSaveFolder(), "Assets");
-			foreach (string file in Directory.GetFiles(Application.dataPath, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(assets, Path.GetRelativePath(Application.dataPath, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			File.WriteAllText(Path.Combine(assets, "Resources", "debugMode.txt"), "1");
-			Application.dataPath = assets;
+			Application.dataPath = HostRun.CopyAssets(Path.Combine(HostRun.NewSaveFolder(), "Assets"), true);
 			EnterStage(0, 0);
 
 			int coins = SaveManager.Instance.GetTotalCollectedCoins();

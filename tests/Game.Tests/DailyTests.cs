@@ -103,15 +103,7 @@ namespace Game.Tests
 			HostRun.Boot();
 			Assert.DoesNotContain("DailyGo", HostRun.Run("click Options", "show"));
 
-			string assets = HostRun.NewSaveFolder();
-			foreach (string file in Directory.GetFiles(Application.dataPath, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(assets, Path.GetRelativePath(Application.dataPath, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			File.WriteAllText(Path.Combine(assets, "Resources", "debugMode.txt"), "1");
-			Host.Session.assetsDir = assets;
+			Host.Session.assetsDir = HostRun.CopyAssets(HostRun.NewSaveFolder(), true);
 			try
 			{
 				HostRun.Boot();

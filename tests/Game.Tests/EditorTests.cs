@@ -13,14 +13,7 @@ namespace Game.Tests
 			saveFolder = HostRun.Boot(saveFolder);
 			string assets = Path.Combine(saveFolder, "Assets");
 			if (!Directory.Exists(assets))
-			{
-				foreach (string file in Directory.GetFiles(Application.dataPath, "*", SearchOption.AllDirectories))
-				{
-					string copy = Path.Combine(assets, Path.GetRelativePath(Application.dataPath, file));
-					Directory.CreateDirectory(Path.GetDirectoryName(copy));
-					File.Copy(file, copy);
-				}
-			}
+				HostRun.CopyAssets(assets, false);
 			Application.dataPath = assets;
 			return saveFolder;
 		}

@@ -17,6 +17,21 @@ namespace Game.Tests
 			return dir;
 		}
 
+		// A copy of the game's data (Assets) in the folder given, for the editor and debug mode to
+		// write and read there and never in the repository.
+		public static string CopyAssets(string assets, bool debugMode)
+		{
+			foreach (string file in Directory.GetFiles(UnityEngine.Application.dataPath, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(assets, Path.GetRelativePath(UnityEngine.Application.dataPath, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			if (debugMode)
+				File.WriteAllText(Path.Combine(assets, "Resources", "debugMode.txt"), "1");
+			return assets;
+		}
+
 		public static string Boot(string saveFolder = null, bool china = false)
 		{
 			saveFolder = saveFolder ?? NewSaveFolder();
