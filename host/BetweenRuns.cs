@@ -1,7 +1,6 @@
 // The game scene's parts between runs as the scene file would place them: the debug buttons over
 // the game GUI (shown only in debug mode) with the daily section label, the checkpoint button's
 // sub-button controller, and the vending machine the results open.
-using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -22,9 +21,7 @@ namespace Host
 			results.checkpointButtonReferences[0].gameObject.AddComponent<ResultsCheckpointSubButtonsController>();
 
 			results.slotmachineGui = MenuPanels.Slotmachine(guiCanvas, results.coinPopup.storeGui, results.coinPopup);
-			guiLayer.screenPrefabs = guiLayer.screenPrefabs.Append(results.slotmachineGui).ToArray();
-			guiLayer.listOfPanelsSameOrderAsPrefabs.Add(results.slotmachineGui);
-			Ui.Fill(results.slotmachineGui);
+			MenuScene.Register(guiLayer, results.slotmachineGui);
 		}
 	}
 }

@@ -5,7 +5,6 @@
 // hands over the app's MD5 and the SIM key. And the commands those parts need.
 using System;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 using cn.sharesdk.unity3d;
 using UnityEngine;
@@ -85,8 +84,7 @@ namespace Host
 			MessagePopup_2 popup2 = Ui.Panel<MessagePopup_2>(canvas, "MessagePopup_2");
 			Ui.Button(popup2.gameObject, "Buy", popup2.ChenkPoint);
 			Ui.Button(popup2.gameObject, "Close", popup2.ButtonCloseCurrentPopup);
-			popups.screenPrefabs = popups.screenPrefabs.Concat(new MenuPanel[] { popup1, popup2 }).ToArray();
-			popups.listOfPanelsSameOrderAsPrefabs.AddRange(new MenuPanel[] { popup1, popup2 });
+			MenuScene.Add(popups, popup1, popup2);
 
 			results.messagePopup = popup1;
 			Ui.Button(results.gameObject, "FreeCheckpoints", results.GrantFreeCheckpoints_before);
@@ -94,7 +92,7 @@ namespace Host
 		}
 
 		// gift CODE: redeems a gift code; network off: the score server's session drops; gui LABEL:
-		// presses an IMGUI button; focus on|off: the app gains or loses focus.
+		// presses an IMGUI button.
 		public static bool Command(string verb, string argument, TextWriter output)
 		{
 			switch (verb)

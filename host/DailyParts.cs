@@ -36,9 +36,7 @@ namespace Host
 		public static void Game(PanelManager gui, NotEnoughCoinsPopup notEnoughCoins)
 		{
 			DifficutlySelectGui difficulty = notEnoughCoins.difficultySelectGui = MenuScene.Difficulty(gui.canvas.gameObject);
-			gui.screenPrefabs = gui.screenPrefabs.Append(difficulty).ToArray();
-			gui.listOfPanelsSameOrderAsPrefabs.Add(difficulty);
-			Ui.Fill(difficulty);
+			MenuScene.Register(gui, difficulty);
 		}
 	}
 }

@@ -1,7 +1,6 @@
 // The main menu's character select, vending machine, music select and free-coins button, as the
 // engine's scene file would hold them: the panels in the menu's gui layer and the main menu's
 // buttons that open them.
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,12 +22,7 @@ namespace Host
 			Ui.Button(main.gameObject, "Music", () => main.ButtonOpenScreen(music));
 			FreeCoins(main.gameObject, main);
 
-			PanelManager layer = menuSystem.guiLayer;
-			MenuPanel[] panels = { characters, slotmachine, music };
-			layer.screenPrefabs = layer.screenPrefabs.Concat(panels).ToArray();
-			layer.listOfPanelsSameOrderAsPrefabs.AddRange(panels);
-			foreach (MenuPanel panel in panels)
-				Ui.Fill(panel);
+			MenuScene.Register(menuSystem.guiLayer, characters, slotmachine, music);
 			VoiceMaker.AddInfoPopup(menuSystem.popupLayer, music);
 		}
 

@@ -1,6 +1,7 @@
 // The main menu scene (build index 2) as the engine's scene file would hold it: the menu controller
 // with its prefabs, the menu system's two layers with their panels, the screen transition, the
 // waiting blocker, the internet checker, the event system and a camera.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -100,15 +101,23 @@ namespace Host
 			PanelManager layer = Ui.Add<PanelManager>(parent, name);
 			layer.canvas = Ui.Add<Canvas>(layer.gameObject, name + "Canvas");
 			layer.useOldWayWithInstantiating = false;
+			layer.screenPrefabs = new MenuPanel[0];
 			return layer;
 		}
 
+		// Panels added to a layer, with their unset fields filled.
 		public static void Register(PanelManager layer, params MenuPanel[] panels)
 		{
-			layer.screenPrefabs = panels;
-			layer.listOfPanelsSameOrderAsPrefabs.AddRange(panels);
+			Add(layer, panels);
 			foreach (MenuPanel panel in panels)
 				Ui.Fill(panel);
+		}
+
+		// Panels added to a layer as they are.
+		public static void Add(PanelManager layer, params MenuPanel[] panels)
+		{
+			layer.screenPrefabs = layer.screenPrefabs.Concat(panels).ToArray();
+			layer.listOfPanelsSameOrderAsPrefabs.AddRange(panels);
 		}
 
 		static MainMenuGui MainMenu(GameObject canvas, DifficutlySelectGui difficulty, LevelSelectGui levelSelectPanel, StoreGui store, PackLockedPopup packLocked)

@@ -51,8 +51,7 @@ namespace Host
 			main.Logo.AddComponent<SuperSecret>();
 			Ui.Add<LoadingCircle>(Object.FindObjectOfType<WaitingBlocker>().waitingBlockerPopupPrefab.gameObject, "Spinner");
 
-			gui.screenPrefabs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(gui.screenPrefabs, options));
-			gui.listOfPanelsSameOrderAsPrefabs.Add(options);
+			MenuScene.Add(gui, options);
 			Ui.Fill(options);
 			return options;
 		}

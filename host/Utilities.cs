@@ -49,8 +49,7 @@ namespace Host
 			Ui.Button(conflict.gameObject, "KeepLocal", conflict.ButtonKeepLocal);
 			Ui.Button(conflict.gameObject, "KeepRemote", conflict.ButtonKeepRemote);
 			Ui.Button(conflict.gameObject, "Cancel", conflict.ButtonCancel);
-			popups.screenPrefabs = popups.screenPrefabs.Concat(new MenuPanel[] { conflict }).ToArray();
-			popups.listOfPanelsSameOrderAsPrefabs.Add(conflict);
+			MenuScene.Add(popups, conflict);
 
 			if (ChanceAdManager.Instance.IsChina())
 			{

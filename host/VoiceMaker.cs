@@ -2,7 +2,6 @@
 // its playback source, one icon per voice type, the hint line it shares with the panel, and the
 // buttons that tell it what to do (each a VoicemakerButtonPressed with its action); its debug part,
 // shown in debug mode only; and its help popup.
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,8 +33,7 @@ namespace Host
 		public static void AddInfoPopup(PanelManager popups, MusicSelectGui music)
 		{
 			VoicemakerInfoPopup info = InfoPopup(popups.canvas.gameObject, music);
-			popups.screenPrefabs = popups.screenPrefabs.Concat(new MenuPanel[] { info }).ToArray();
-			popups.listOfPanelsSameOrderAsPrefabs.Add(info);
+			MenuScene.Add(popups, info);
 		}
 
 		// The voice maker's help: pages turned with previous and next, opened from the voice maker.
