@@ -51,8 +51,7 @@ namespace Host
 			main.Logo.AddComponent<SuperSecret>();
 			Ui.Add<LoadingCircle>(Object.FindObjectOfType<WaitingBlocker>().waitingBlockerPopupPrefab.gameObject, "Spinner");
 
-			MenuScene.Add(gui, options);
-			Ui.Fill(options);
+			MenuScene.Register(gui, options);
 			return options;
 		}
 

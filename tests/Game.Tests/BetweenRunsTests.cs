@@ -1,4 +1,3 @@
-using System.Collections;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -13,14 +12,6 @@ namespace Game.Tests
 		static readonly string[] DieAfterCheckpoint = { "click LevelButton(Clone)", "wait 1", "click Play", "tap", "wait 1.95", "tap", "wait 3" };
 		// From the checkpoint on: the second stair (beat 3) and the second spike (beat 9), then the end.
 		static readonly string[] FinishFromCheckpoint = { "click Play", "tap", "wait 1.95", "tap", "wait 3" };
-
-		static void EnterStage(int pack, int level)
-		{
-			Hashtable data = new Hashtable { { "stageData", new StageData(Database.Instance.levelPacks[pack].levelResources[level], pack, level) } };
-			SceneLoader.LoadLevel((int)Scenes.Ingame, false, data, true);
-			SceneLoader.ActivateLevel();
-			Engine.Wait(2f);
-		}
 
 		static Position Ball()
 		{
@@ -95,12 +86,12 @@ namespace Game.Tests
 		public void NextAfterAPacksLastStageOpensThePackLockedPopupOrComingSoonAfterTheLastPack()
 		{
 			HostRun.Boot();
-			EnterStage(0, 4);
+			HostRun.EnterStage(0, 4);
 			HostRun.Run("click Play", "wait 3");
 			Assert.Contains("PopupLayer: PackLockedPopup", HostRun.Run("click Next", "show"));
 
 			SaveManager.Instance.UnlockAll();
-			EnterStage(2, 4);
+			HostRun.EnterStage(2, 4);
 			HostRun.Run("click Play", "wait 3");
 			Assert.Contains("PopupLayer: ComingSoonPopup", HostRun.Run("click Next", "show"));
 		}
@@ -161,7 +152,7 @@ namespace Game.Tests
 			Assert.Equal(1.5f, circle.transform.localScale.x);
 
 			Application.dataPath = HostRun.CopyAssets(Path.Combine(HostRun.NewSaveFolder(), "Assets"), true);
-			EnterStage(0, 0);
+			HostRun.EnterStage(0, 0);
 
 			int coins = SaveManager.Instance.GetTotalCollectedCoins();
 			string stage = HostRun.Run("click AddCoins", "click Invincible", "show");

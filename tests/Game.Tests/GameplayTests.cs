@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -8,21 +7,12 @@ namespace Game.Tests
 {
 	public class GameplayTests
 	{
-		// The game scene with a stage of a pack, as the level select starts it.
-		static void EnterStage(int pack, int level)
-		{
-			Hashtable data = new Hashtable { { "stageData", new StageData(Database.Instance.levelPacks[pack].levelResources[level], pack, level) } };
-			SceneLoader.LoadLevel((int)Scenes.Ingame, false, data, true);
-			SceneLoader.ActivateLevel();
-			Engine.Wait(2f);
-		}
-
 		// Every level the game names: the packs' stages, the tutorial sections and the daily sections.
 		[Fact]
 		public void EveryNamedLevelFileLoadsWithAStartAndAnEnd()
 		{
 			HostRun.Boot();
-			EnterStage(0, 0);
+			HostRun.EnterStage(0, 0);
 			List<string> names = Database.Instance.levelPacks.SelectMany(pack => pack.levelResources).ToList();
 			for (int i = ConfigDatabase.Instance.tutorialConfig.firstTutorial; i <= ConfigDatabase.Instance.tutorialConfig.lastTutorial; i++)
 				names.Add("tutorial" + i);
@@ -46,7 +36,7 @@ namespace Game.Tests
 		public void TapsOnTheBeatFinishTheStageWithStarsAndTheNextStageStaysUnlocked()
 		{
 			string folder = HostRun.Boot();
-			EnterStage(0, 0);
+			HostRun.EnterStage(0, 0);
 			Assert.Contains("text stageNumberText: Stage 1", HostRun.Run("show"));
 
 			string results = HostRun.Run(TapsOfStage1.Append("show").ToArray());
@@ -71,7 +61,7 @@ namespace Game.Tests
 		public void WithoutTapsTheBallDiesAtTheFirstStairAndTheResultsShowThePercent()
 		{
 			HostRun.Boot();
-			EnterStage(0, 0);
+			HostRun.EnterStage(0, 0);
 
 			string results = HostRun.Run("click Play", "wait 3", "show");
 
@@ -86,7 +76,7 @@ namespace Game.Tests
 		public void AShieldBoughtWithCoinsAbsorbsOneDeath()
 		{
 			HostRun.Boot();
-			EnterStage(0, 0);
+			HostRun.EnterStage(0, 0);
 
 			string bought = HostRun.Run("toggle Shield1", "click Play", "show");
 			Assert.Contains("text Coins: 40", bought);
@@ -107,7 +97,7 @@ namespace Game.Tests
 		public void ACheckpointPassedIsOfferedOnTheResults()
 		{
 			HostRun.Boot();
-			EnterStage(0, 0);
+			HostRun.EnterStage(0, 0);
 
 			string results = HostRun.Run("click Play", "tap", "wait 1.95", "tap", "wait 5", "show");
 
@@ -121,7 +111,7 @@ namespace Game.Tests
 		public void ASpringIntoTheMediumLaneChangesTheArrowAndTheColours()
 		{
 			HostRun.Boot();
-			EnterStage(0, 1);
+			HostRun.EnterStage(0, 1);
 
 			string screen = HostRun.Run("click Play", "wait 1.5", "show");
 

@@ -1,5 +1,6 @@
 // Drives the game through the host: a fresh start in a new save folder, and commands whose
 // output the tests read.
+using System.Collections;
 using System.IO;
 using Host;
 using Xunit;
@@ -40,6 +41,15 @@ namespace Game.Tests
 			Session.Boot(saveFolder, china);
 			UnityEngine.Engine.logEnabled = false;
 			return saveFolder;
+		}
+
+		// The game scene with a stage of a pack, as the level select starts it.
+		public static void EnterStage(int pack, int level)
+		{
+			Hashtable data = new Hashtable { { "stageData", new StageData(Database.Instance.levelPacks[pack].levelResources[level], pack, level) } };
+			SceneLoader.LoadLevel((int)Scenes.Ingame, false, data, true);
+			SceneLoader.ActivateLevel();
+			UnityEngine.Engine.Wait(2f);
 		}
 
 		// The commands' output, with what the game logs while they run.
