@@ -37,7 +37,6 @@ namespace Game.Tests
 		{
 			saveFolder = saveFolder ?? NewSaveFolder();
 			UnityEngine.Engine.logEnabled = false;
-			new Commands(TextWriter.Null).Quit();
 			Session.Boot(saveFolder, china);
 			UnityEngine.Engine.logEnabled = false;
 			return saveFolder;
