@@ -201,7 +201,7 @@ namespace Host
 			music.musicCostText = Ui.Label(go, "MusicCost");
 			music.nextButton = Ui.Button(go, "NextMusic", music.ButtonNextMusic);
 			Ui.Button(go, "PreviousMusic", music.ButtonPreviousMusic);
-			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack);
+			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack).gameObject.AddComponent<BackButtonController>();
 			Ui.Button(go, "BuyMusic", music.ButtonBuyMusic);
 			Ui.Button(go, "VoiceMaker", music.ButtonShowVoiceMaker);
 			music.voicemakerController = VoiceMaker.Build(music);

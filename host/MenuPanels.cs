@@ -117,6 +117,7 @@ namespace Host
 			slot.machine = machine;
 
 			slot.menuButton = Ui.Button(go, "Menu", slot.ButtonBackToPreviousScreen);
+			slot.menuButton.gameObject.AddComponent<BackButtonController>();
 			slot.addCoinButton = Ui.Button(go, "MoreCoins", slot.ButtonMoreCoinsPressed);
 			Ui.Button(go, "OfferWall", slot.ButtonOfferWall);
 			return slot;

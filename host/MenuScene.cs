@@ -113,11 +113,14 @@ namespace Host
 				Ui.Fill(panel);
 		}
 
-		// Panels added to a layer as they are.
+		// Panels added to a layer as they are; the back key presses each one's Back or Close button,
+		// a popup's before the screen under it.
 		public static void Add(PanelManager layer, params MenuPanel[] panels)
 		{
 			layer.screenPrefabs = layer.screenPrefabs.Concat(panels).ToArray();
 			layer.listOfPanelsSameOrderAsPrefabs.AddRange(panels);
+			foreach (Button button in panels.SelectMany(panel => panel.GetComponentsInChildren<Button>(true)).Where(button => button.name == "Back" || button.name == "Close"))
+				button.gameObject.AddComponent<BackButtonController>().priority = layer == layer.GetComponentInParent<MenuSystem>().popupLayer ? BackPriority.Popup : BackPriority.Normal;
 		}
 
 		static MainMenuGui MainMenu(GameObject canvas, DifficutlySelectGui difficulty, LevelSelectGui levelSelectPanel, StoreGui store, PackLockedPopup packLocked)

@@ -13,6 +13,7 @@ namespace Host
 			popup.message = Ui.Label(go, "Message");
 			popup.buttonsContainer = (RectTransform)Ui.Node(go, "Buttons").transform;
 			popup.buttonsPositions = new float[] { 0f, 0f, 0f };
+			Ui.Button(go, "Close", popup.ButtonCloseCurrentPopup);
 			popup.buttons = new PopupButton[3];
 			for (int i = 0; i < 3; i++)
 			{

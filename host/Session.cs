@@ -24,6 +24,8 @@ namespace Host
 				Application.persistentDataPath = Path.GetFullPath(dataDir);
 			}
 			ChanceAdManager.Instance.china = china;
+			// The back key's shared throttle as a new process has it: the engine's time starts again at 0.
+			typeof(BackButtonController).GetField("lastClickTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
 			China.Boot();
 
 			Prefabs.Register();

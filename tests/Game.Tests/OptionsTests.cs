@@ -110,6 +110,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BackClosesTheScreenOrPopupOnTopAndThenExits()
+		{
+			HostRun.Boot();
+
+			Assert.Contains("GuiLayer: MainMenu", HostRun.Run("click Options", "back", "show"));
+			Assert.Contains("GuiLayer: Store\nPopupLayer: -", HostRun.Run("click Store", "click BuySmallCoinPack", "back", "show"));
+			Assert.Contains("GuiLayer: MainMenu", HostRun.Run("back", "show"));
+			Assert.False(Engine.quitRequested);
+			HostRun.Run("back");
+			Assert.True(Engine.quitRequested);
+		}
+
+		[Fact]
 		public void DebugOptionsShowOnlyInDebugModeAndResetProgressOrSkipTheTutorial()
 		{
 			HostRun.Boot();
