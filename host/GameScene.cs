@@ -202,7 +202,11 @@ namespace Host
 			music.nextButton = Ui.Button(go, "NextMusic", music.ButtonNextMusic);
 			Ui.Button(go, "PreviousMusic", music.ButtonPreviousMusic);
 			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack);
-			Ui.Button(go, "BuyMusic", music.ButtonBuyMusic);
+			GameObject buy = Ui.Button(go, "BuyMusic", music.ButtonBuyMusic).gameObject;
+			// The deck's animator shows the buy button on its trigger and hides it on the other.
+			music.djDeckAnimator = music.djDeck.gameObject.AddComponent<Animator>();
+			music.djDeckAnimator.runtimeAnimatorController = new RuntimeAnimatorController().AddState("Buy Hidden", buy, false).AddState("Buy Shown", buy, true)
+				.AddTriggerTransition(null, "Buy Shown", "show buy button").AddTriggerTransition(null, "Buy Hidden", "hide buy button");
 			Ui.Button(go, "VoiceMaker", music.ButtonShowVoiceMaker);
 			music.voicemakerController = VoiceMaker.Build(music);
 			return music;

@@ -52,7 +52,7 @@ namespace UnityEngine
     // The states and transitions of an animator (the stand-in's own form of the engine's controller asset).
     public class RuntimeAnimatorController : Object
     {
-        internal class State { public string name; public float length; public bool loop; }
+        internal class State { public string name; public float length; public bool loop; public GameObject shows; public bool active; }
         internal class Transition { public string from, to, param; public bool value; public int kind; }   // kind: 0 bool, 1 trigger, 2 exit
         internal readonly List<State> states = new List<State>();
         internal readonly List<Transition> transitions = new List<Transition>();
@@ -62,6 +62,14 @@ namespace UnityEngine
         {
             states.Add(new State { name = name, length = length, loop = loop });
             defaultState ??= name;
+            return this;
+        }
+        // A state whose clip sets an object's active flag: entering it shows or hides the object.
+        public RuntimeAnimatorController AddState(string name, GameObject shows, bool active)
+        {
+            AddState(name);
+            states[states.Count - 1].shows = shows;
+            states[states.Count - 1].active = active;
             return this;
         }
         public RuntimeAnimatorController AddTransition(string from, string to, string boolParameter, bool value)
@@ -127,7 +135,11 @@ namespace UnityEngine
         }
         RuntimeAnimatorController.State StateFor(string name) =>
             m_Controller?.Find(name) ?? new RuntimeAnimatorController.State { name = name, length = 1f };
-        void Enter(string name, float normalizedTime) { current = StateFor(name); time = normalizedTime; }
+        void Enter(string name, float normalizedTime)
+        {
+            current = StateFor(name); time = normalizedTime;
+            if (current.shows != null) current.shows.SetActive(current.active);
+        }
 
         // Fires the first transition whose conditions hold; repeats a few times for chains.
         void Check()

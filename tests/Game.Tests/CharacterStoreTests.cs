@@ -99,6 +99,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OwnedOrFreeMusicOffersNoBuyButton()
+		{
+			HostRun.Boot();
+			SaveManager.Instance.AddCoinsOutsideOfStage(250);
+
+			Assert.DoesNotContain("BuyMusic", HostRun.Run("click Music", "show"));
+			Assert.Contains("no clickable BuyMusic", HostRun.Run("click NextMusic", "click BuyMusic", "click BuyMusic"));
+			Assert.Equal(150, SaveManager.Instance.GetTotalCollectedCoins());
+			Assert.Single(SaveManager.Instance.GetOwnedMusicList(), MusicType.Ingame011);
+		}
+
+		[Fact]
 		public void StoreOpensFromTheResultsAndItsPurchaseFailsUnpaid()
 		{
 			HostRun.Boot();
