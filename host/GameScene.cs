@@ -198,11 +198,15 @@ namespace Host
 			music.djDeck = Ui.Add<DjDeck>(go, "DjDeck");
 			music.djDeck.musicNameText = Ui.Label(music.djDeck.gameObject, "MusicName");
 			music.coinsText = Ui.Label(go, "Coins");
-			music.musicCostText = Ui.Label(go, "MusicCost");
 			music.nextButton = Ui.Button(go, "NextMusic", music.ButtonNextMusic);
 			Ui.Button(go, "PreviousMusic", music.ButtonPreviousMusic);
 			Ui.Button(go, "SelectMusic", music.ButtonSelectMusicAndBack).gameObject.AddComponent<BackButtonController>();
-			Ui.Button(go, "BuyMusic", music.ButtonBuyMusic);
+			GameObject buy = Ui.Button(go, "BuyMusic", music.ButtonBuyMusic).gameObject;
+			music.musicCostText = Ui.Label(buy, "MusicCost");
+			// The deck's animator shows the buy button on its trigger and hides it on the other.
+			music.djDeckAnimator = music.djDeck.gameObject.AddComponent<Animator>();
+			music.djDeckAnimator.runtimeAnimatorController = new RuntimeAnimatorController().AddState("Buy Hidden", buy, false).AddState("Buy Shown", buy, true)
+				.AddTriggerTransition(null, "Buy Shown", "show buy button").AddTriggerTransition(null, "Buy Hidden", "hide buy button");
 			Ui.Button(go, "VoiceMaker", music.ButtonShowVoiceMaker);
 			music.voicemakerController = VoiceMaker.Build(music);
 			return music;

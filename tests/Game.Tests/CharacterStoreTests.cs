@@ -88,7 +88,7 @@ namespace Game.Tests
 
 			string locked = HostRun.Run("click Music", "click NextMusic", "show");
 			Assert.Contains("text MusicName: Jump Street", locked);
-			Assert.Contains("text MusicCost: 150", locked);
+			Assert.Contains("BuyMusic [150]", locked);
 
 			HostRun.Run("click BuyMusic", "click SelectMusic");
 			Assert.Equal(0, SaveManager.Instance.GetTotalCollectedCoins());
@@ -96,6 +96,18 @@ namespace Game.Tests
 
 			PlayDebugLevel("frames 1");
 			Assert.Contains(Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip.name == MusicType.Ingame011.ToString());
+		}
+
+		[Fact]
+		public void OwnedOrFreeMusicOffersNoBuyButton()
+		{
+			HostRun.Boot();
+			SaveManager.Instance.AddCoinsOutsideOfStage(250);
+
+			Assert.DoesNotContain("BuyMusic", HostRun.Run("click Music", "show"));
+			Assert.Contains("no clickable BuyMusic", HostRun.Run("click NextMusic", "click BuyMusic", "click BuyMusic"));
+			Assert.Equal(150, SaveManager.Instance.GetTotalCollectedCoins());
+			Assert.Single(SaveManager.Instance.GetOwnedMusicList(), MusicType.Ingame011);
 		}
 
 		[Fact]
