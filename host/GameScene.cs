@@ -124,10 +124,12 @@ namespace Host
 			ingame.coinsText = Ui.Label(go, "Coins");
 			ingame.shieldPanel = Ui.Node(go, "ShieldPanel");
 			ingame.shield = Ui.Label(Ui.Node(go, "ShieldCounter"), "Shields");
+			ToggleGroup group = ingame.shieldPanel.AddComponent<ToggleGroup>();
 			for (int value = 1; value <= 3; value++)
 			{
 				GameObject pack = Ui.Node(ingame.shieldPanel, "Shield" + value);
 				Toggle toggle = pack.AddComponent<Toggle>();
+				toggle.group = group;
 				pack.AddComponent<ToggleController>();
 				ShieldToggleGraphics graphics = pack.AddComponent<ShieldToggleGraphics>();
 				graphics.shieldValue = value;

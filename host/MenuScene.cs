@@ -185,6 +185,14 @@ namespace Host
 			button.levelNumberText = Ui.Label(go, "Number");
 			button.progressText = Ui.Label(go, "Progress");
 			button.lockObject = Ui.Node(go, "Unlocked");
+			button.starsActiveImage = new Image[3];
+			for (int i = 0; i < button.starsActiveImage.Length; i++)
+			{
+				button.starsActiveImage[i] = Ui.Add<Image>(go, "Star" + (i + 1));
+				Ui.Label(button.starsActiveImage[i].gameObject, "Star", "*");
+			}
+			button.maxImage = Ui.Add<Image>(go, "Max");
+			Ui.Label(button.maxImage.gameObject, "Max", "max");
 			Ui.Fill(button);
 			return button;
 		}

@@ -100,6 +100,7 @@ public class LevelButton : MonoBehaviour
 
     private void SetMax(bool max)
     {
+        maxImage.gameObject.SetActive(max);
     }
 
     private void SetLocked(bool locked)
@@ -110,7 +111,10 @@ public class LevelButton : MonoBehaviour
 
     public void SetStars(int stars)
     {
-
+        for (int i = 0; i < starsActiveImage.Length; i++)
+        {
+            starsActiveImage[i].gameObject.SetActive(i < stars);
+        }
     }
 
     public void OnClick()

@@ -1,6 +1,6 @@
 // Part of the stand-in for the Unity engine, written from what the game's scripts call.
 // UnityEngine.UI: graphics (Text, Image, RawImage), selectables (Button, Toggle, Slider, InputField),
-// ScrollRect, CanvasGroup, Canvas, GridLayoutGroup, Navigation, ColorBlock. No layout or drawing.
+// ToggleGroup, ScrollRect, CanvasGroup, Canvas, GridLayoutGroup, Navigation, ColorBlock. No layout or drawing.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -157,6 +157,7 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
+        [SerializeField] ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
@@ -166,9 +167,15 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
+                if (value && m_Group != null)
+                    foreach (Toggle other in m_Group.transform.root.GetComponentsInChildren<Toggle>(true))
+                        if (other != this && other.m_Group == m_Group) other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
+
+        // A toggle turned on turns the others of its group (under the same root) off first.
+        public ToggleGroup group { get => m_Group; set => m_Group = value; }
 
         void Flip()
         {
@@ -177,6 +184,8 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Flip(); }
         public virtual void OnSubmit(BaseEventData eventData) => Flip();
     }
+
+    public class ToggleGroup : UIBehaviour { }
 
     public class Slider : Selectable
     {

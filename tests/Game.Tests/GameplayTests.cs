@@ -52,7 +52,7 @@ namespace Game.Tests
 
 			HostRun.Boot(folder);
 			string menu = HostRun.Run("show");
-			Assert.Contains("LevelButton(Clone) [1 100%], LevelButton(Clone) [2 0%]", menu);
+			Assert.Contains("LevelButton(Clone) [1 100% *], LevelButton(Clone) [2 0%]", menu);
 			Assert.DoesNotContain("[3 0%]", menu);
 			Assert.Equal(52, SaveManager.Instance.GetTotalCollectedCoins());
 		}
@@ -91,6 +91,21 @@ namespace Game.Tests
 			string results = HostRun.Run("wait 3", "show");
 			Assert.Equal(GameState.FinishedFailed, GameController.Instance.state);
 			Assert.Contains("text BigPercent: 36%", results);
+		}
+
+		[Fact]
+		public void ASecondShieldPackTurnsTheFirstOffAndOnlyItsCoinsAreTaken()
+		{
+			HostRun.Boot();
+			HostRun.EnterStage(0, 0);
+
+			string chosen = HostRun.Run("toggle Shield1", "toggle Shield2", "show");
+			Assert.Contains("Shield1 off [10], Shield2 on [25], Shield3 off [40]", chosen);
+			Assert.Contains("text Coins: 25", chosen);
+			Assert.Contains("text Shields: 2", chosen);
+
+			HostRun.Run("click Play");
+			Assert.Equal(25, SaveManager.Instance.GetTotalCollectedCoins());
 		}
 
 		[Fact]

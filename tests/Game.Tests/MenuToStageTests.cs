@@ -40,6 +40,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStageButtonShowsItsStarAndItsMax()
+		{
+			HostRun.Boot();
+			SaveManager.Instance.RegisterTutorialCompleted();
+			SaveData.LevelProgressSave progress = SaveManager.Instance.GetLevelProgress(0, 0);
+			progress.percent = 1f;
+			progress.pointsCollected = ConfigDatabase.Instance.pointsConfig.TotalPoints;
+
+			Assert.Contains("LevelButton(Clone) [1 100% * max], LevelButton(Clone) [2 0%]\n", HostRun.Run("click Play", "show"));
+		}
+
+		[Fact]
 		public void TheLockedPacksPopupNamesTheMissingStarsAndBuyingItEarlyFails()
 		{
 			HostRun.Boot();

@@ -107,7 +107,7 @@ namespace Game.Tests
 			HostRun.Boot(folder);
 
 			SaveManager save = SaveManager.Instance;
-			Assert.Contains("LevelButton(Clone) [1 100%], LevelButton(Clone) [2 40%]", HostRun.Run("show"));
+			Assert.Contains("LevelButton(Clone) [1 100% *], LevelButton(Clone) [2 40%]", HostRun.Run("show"));
 			Assert.Equal(3, save.GetLevelProgress(0, 0).tries);
 			Assert.Equal(28, save.GetLevelProgress(0, 0).recordsPerLane[0].index);
 			Assert.Equal(125, save.GetTotalCollectedCoins());
