@@ -2,7 +2,7 @@
  * The beat clock of a run. Play starts CurrentTime at 0 and advances it with the frame time; beat i
  * falls at i * beat length. Every listener, in the order it was added, gets EnteringBeat beatWindow
  * seconds before each beat, Beat on it and LeavingBeat beatWindow seconds after it. Stop halts the
- * clock.
+ * clock, also inside a beat: the listeners after the one that stopped it do not hear that beat.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -90,6 +90,10 @@ public class BeatController : MonoBehaviour
 			int index = nextBeat++;
 			foreach (var listener in listeners)
 			{
+				if (!playing)
+				{
+					break;
+				}
 				listener.Beat(index, index * beatLength);
 			}
 		}

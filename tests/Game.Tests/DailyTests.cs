@@ -63,6 +63,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFinishedDailyKeepsItsBackgroundPercentAt100()
+		{
+			BootAfterTutorial();
+			HostRun.Run("click DailyChallenge", "wait 1", "click Easy", "wait 3");
+			GameController.Instance.ballController.DebugInvincible = true;
+			string results = HostRun.Run("click Play", "wait 40", "show");
+			Assert.Contains("text BigPercent: 100%", results);
+			Assert.Contains("text DailyPercent: 100%", results);
+		}
+
+		[Fact]
 		public void ASaveLastLaunchedOnAnEarlierDayClearsTheDailyProgressAndTheStreakFollowsWins()
 		{
 			string save = BootAfterTutorial();
