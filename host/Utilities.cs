@@ -97,7 +97,13 @@ namespace Host
 			switch (verb)
 			{
 				case "screenshot":
-					UnityEngine.Object.FindObjectOfType<ScreenshotCreator>().TakeScreenshot();
+					ScreenshotCreator creator = UnityEngine.Object.FindObjectOfType<ScreenshotCreator>();
+					if (creator == null)
+					{
+						output.WriteLine("no ScreenshotCreator");
+						return true;
+					}
+					creator.TakeScreenshot();
 					Engine.Step();
 					FileInfo shot = new DirectoryInfo(Path.Combine(Application.persistentDataPath, "Screenshots")).GetFiles("*.png").OrderBy(f => f.LastWriteTimeUtc).Last();
 					output.WriteLine("screenshot " + shot.Name + " (" + shot.Length + " bytes)");
@@ -129,6 +135,11 @@ namespace Host
 					request.OnResponse();
 					return true;
 				case "announce":
+					if (Announcement.Instance == null)
+					{
+						output.WriteLine("no Announcement");
+						return true;
+					}
 					Announcement.Instance.ReShow(argument);
 					Engine.Step(2);
 					Texture shown = Announcement.Instance.GetComponent<Renderer>().material.mainTexture;
