@@ -42,7 +42,7 @@ namespace Host
 		// The channel-server bootstrap with the score server's session, pointed at the stand-ins.
 		static void Server()
 		{
-			string url = ChannelServer.Start(Path.Combine(Application.dataPath, "..", "stubs", "Sdk", "ChannelServer")).url;
+			string url = ChannelServer.Start(Path.Combine(Session.FindAssets(), "..", "stubs", "Sdk", "ChannelServer")).url;
 			Server_Miririo server = new GameObject("Server_Miririo").AddComponent<Server_Miririo>();
 			server.serverlocal = url + "setting";
 			server.time = url + "datetime.php";

@@ -36,7 +36,7 @@ namespace Host
 			Engine.Wait(1f);
 		}
 
-		static string FindAssets()
+		public static string FindAssets()
 		{
 			for (DirectoryInfo dir = new DirectoryInfo(System.AppContext.BaseDirectory); dir != null; dir = dir.Parent)
 			{
