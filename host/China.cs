@@ -14,12 +14,12 @@ namespace Host
 {
 	static class China
 	{
-		// Each start is a new device start: no channel plugin yet, no gift redeemed.
+		// Each start is a new device start: no channel plugin yet, no settings loaded.
 		public static void Boot()
 		{
 			Plugin_Miririo._plugin = null;
 			Plugin_Miririo.SaveAppMD5 = Plugin_Miririo.SimKey = string.Empty;
-			Server_Miririo.reward_type = Server_Miririo.reward_num = "-1";
+			Server_Miririo.GameAccessName = Server_Miririo.GameAccessID = Server_Miririo.Security = Server_Miririo.Md5Swtich = string.Empty;
 		}
 
 		public static void Menu()
@@ -104,6 +104,7 @@ namespace Host
 						output.WriteLine("no Server_Miririo");
 						return true;
 					}
+					Server_Miririo.reward_type = Server_Miririo.reward_num = "-1";
 					server.StartCoroutine(server.Gift_GetPid(argument));
 					Engine.Wait(0.5f);
 					output.WriteLine("gift " + argument + ": reward type " + Server_Miririo.reward_type + ", number " + Server_Miririo.reward_num);

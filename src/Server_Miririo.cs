@@ -290,6 +290,10 @@ public class Server_Miririo : MonoBehaviour
                     }
                     else
                     {
+                        GameAccessName = PlayerPrefs.GetString("GameAccessNameBuff");
+                        GameAccessID = PlayerPrefs.GetString("GameAccessIDBuff");
+                        Security = PlayerPrefs.GetString("SecurityBuff");
+                        Md5Swtich = PlayerPrefs.GetString("Md5SwtichBuff");
                         PrintLocal("[LoadLocalAccess]:Using Defalt,Courrent Verison " + isUpDate);
                     }
                 }

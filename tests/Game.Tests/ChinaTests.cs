@@ -79,11 +79,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GiftCodeSetsTheRewardAndAnUnknownOneIsRefused()
+		public void GiftCodeSetsTheRewardAnUnknownOrUsedOneIsRefusedAlsoOnALaterStart()
 		{
-			HostRun.Boot(china: true);
+			string folder = HostRun.Boot(china: true);
 			Assert.Contains("reward type -1, number -1", HostRun.Run("gift NOCODE"));
 			Assert.Contains("reward type 1, number 100", HostRun.Run("gift GIFT100"));
+			// A later start of the save keeps the settings saved by the first.
+			HostRun.Boot(folder, true);
+			Assert.Contains("reward type -1, number -1", HostRun.Run("gift GIFT100"));
+			Assert.Contains("reward type 1, number 500", HostRun.Run("gift GIFT500"));
 		}
 
 		[Fact]
