@@ -522,10 +522,10 @@ public partial class GameController : MonoBehaviour, IInputListener
             Plugin_Miririo.Instance.EventInLevel("fail", "SelectedLevel", "跟着节奏来");
         }
 
+        onGameEnded(success);
+
         if (Server_Miririo.Instance != null)
             Server_Miririo.Instance.UploadSorceToServer(Mathf.RoundToInt(PlayStats.progress * 100));
-
-        onGameEnded(success);
 
         beatController.Stop();
     }

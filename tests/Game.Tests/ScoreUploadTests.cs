@@ -11,18 +11,18 @@ namespace Game.Tests
 		static readonly string[] Start = { "click Editor", "type SaveName giu1_001", "click TestLevel", "wait 3", "click Play" };
 
 		[Fact]
-		public void FinishedRunsScoreGoesOverTcpAndTheRankComesBack()
+		public void WonRunsScoreOf100GoesOverTcpAndTheRankComesBack()
 		{
 			HostRun.Boot(china: true);
 			Server_Miririo.Rank = -1;
-			string run = HostRun.Run(Start) + HostRun.Run("wait 20");
+			string run = HostRun.Run("click 1", "click Play", "tap", "wait 1.95", "tap", "wait 1.95", "tap", "wait 1.95", "tap", "wait 3");
 			// The rank comes back from the server's thread in real time.
 			for (int i = 0; i < 50 && Server_Miririo.Rank < 1; i++)
 			{
 				System.Threading.Thread.Sleep(100);
 				run += HostRun.Run("frames 1");
 			}
-			Assert.Contains("Score server (TCP): mac", run);
+			Assert.Matches(@"Score server \(TCP\): mac \w*, score 100 ", run);
 			Assert.Contains("[UploadSorceToServer:Success] rank " + Server_Miririo.Rank, run);
 			Assert.True(Server_Miririo.Rank >= 1);
 		}
