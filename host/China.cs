@@ -14,12 +14,12 @@ namespace Host
 {
 	static class China
 	{
-		// Each start is a new device start: no channel plugin yet, no gift redeemed.
+		// Each start is a new device start: no channel plugin yet, no settings loaded.
 		public static void Boot()
 		{
 			Plugin_Miririo._plugin = null;
 			Plugin_Miririo.SaveAppMD5 = Plugin_Miririo.SimKey = string.Empty;
-			Server_Miririo.reward_type = Server_Miririo.reward_num = "-1";
+			Server_Miririo.GameAccessName = Server_Miririo.GameAccessID = Server_Miririo.Security = Server_Miririo.Md5Swtich = string.Empty;
 		}
 
 		public static void Menu()
@@ -42,7 +42,7 @@ namespace Host
 		// The channel-server bootstrap with the score server's session, pointed at the stand-ins.
 		static void Server()
 		{
-			string url = ChannelServer.Start(Path.Combine(Application.dataPath, "..", "stubs", "Sdk", "ChannelServer")).url;
+			string url = ChannelServer.Start(Path.Combine(Session.FindAssets(), "..", "stubs", "Sdk", "ChannelServer")).url;
 			Server_Miririo server = new GameObject("Server_Miririo").AddComponent<Server_Miririo>();
 			server.serverlocal = url + "setting";
 			server.time = url + "datetime.php";
@@ -104,6 +104,7 @@ namespace Host
 						output.WriteLine("no Server_Miririo");
 						return true;
 					}
+					Server_Miririo.reward_type = Server_Miririo.reward_num = "-1";
 					server.StartCoroutine(server.Gift_GetPid(argument));
 					Engine.Wait(0.5f);
 					output.WriteLine("gift " + argument + ": reward type " + Server_Miririo.reward_type + ", number " + Server_Miririo.reward_num);
