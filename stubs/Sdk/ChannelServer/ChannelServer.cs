@@ -1,7 +1,8 @@
 // Stand-in for the China channel's server that Server_Miririo talks to: a small HTTP server on
 // 127.0.0.1 that serves the remote settings from the files it holds (the URL path names the file
 // under its folder), its clock as datetime.php, and the gift-code check (Excode/verify) against
-// its codes file, where each code can be redeemed once.
+// its codes file, where each code can be redeemed once (the codes redeemed are kept in
+// giftcodes-redeemed.txt in the save folder, so they stay redeemed on the next start).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,7 +19,7 @@ public class ChannelServer
 
 	readonly string folder;
 	readonly HttpListener listener = new HttpListener();
-	readonly HashSet<string> redeemed = new HashSet<string>();
+	readonly object redeemed = new object();
 
 	public string url;
 
@@ -94,8 +95,10 @@ public class ChannelServer
 		{
 			if (reward == null)
 				return Error("1", "unknown code");
-			if (!redeemed.Add(code))
+			string file = Path.Combine(UnityEngine.Application.persistentDataPath, "giftcodes-redeemed.txt");
+			if (File.Exists(file) && Array.IndexOf(File.ReadAllLines(file), code) >= 0)
 				return Error("3", "code already redeemed");
+			File.AppendAllText(file, code + "\n");
 		}
 		return new JObject { ["errorcode"] = "0", ["reward_type"] = reward["reward_type"], ["reward_num"] = reward["reward_num"] }.ToString();
 	}
