@@ -23,9 +23,9 @@ namespace Host
 		// Level packs: the stage files each pack plays, in order.
 		static readonly string[][] Packs =
 		{
-			new[] { "pack1_1", "pack1_2", "pack1_3", "pack1_4", "pack1_5" },
-			new[] { "pack2_1", "pack2_2", "pack2_3", "pack2_4", "pack2_5" },
-			new[] { "pack3_1", "pack3_2", "pack3_3", "pack3_4", "pack3_5" }
+			new[] { "pack1_1", "pack1_2", "pack1_3", "pack1_4", "pack1_5", "pack1_6", "pack1_7", "pack1_8", "pack1_9", "pack1_10", "pack1_11", "pack1_12" },
+			new[] { "pack2_1", "pack2_2", "pack2_3", "pack2_4", "pack2_5", "pack2_6", "pack2_7", "pack2_8", "pack2_9", "pack2_10", "pack2_11", "pack2_12" },
+			new[] { "pack3_1", "pack3_2", "pack3_3", "pack3_4", "pack3_5", "pack3_6", "pack3_7", "pack3_8", "pack3_9", "pack3_10", "pack3_11", "pack3_12" }
 		};
 
 		static readonly CharacterId[] Zodiac =

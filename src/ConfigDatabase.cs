@@ -75,9 +75,10 @@ public class ConfigDatabase : MonoBehaviour
 	public class ProgressConfig
 	{
 		/// <summary>
-		/// Stars needed to open each pack; the first pack is open from the start.
+		/// Stars needed to open each pack, one for each stage of the packs before it: the lock counts a
+		/// star for each finished stage, and a pack opens with the last stage of the one before.
 		/// </summary>
-		public int[] levelpackRequirements = new int[] { 0, 3, 6 };
+		public int[] levelpackRequirements = new int[] { 0, 12, 24 };
 	}
 
 	[Serializable]
@@ -141,7 +142,7 @@ public class ConfigDatabase : MonoBehaviour
 		}
 	}
 
-	public int stagesInPack = 5;
+	public int stagesInPack = 12;
 	public LevelConfig levelConfig = new LevelConfig();
 	public TutorialConfig tutorialConfig = new TutorialConfig();
 	public PointsConfig pointsConfig = new PointsConfig();

@@ -86,12 +86,12 @@ namespace Game.Tests
 		public void NextAfterAPacksLastStageOpensThePackLockedPopupOrComingSoonAfterTheLastPack()
 		{
 			HostRun.Boot();
-			HostRun.EnterStage(0, 4);
+			HostRun.EnterStage(0, 11);
 			HostRun.Run("click Play", "wait 3");
 			Assert.Contains("PopupLayer: PackLockedPopup", HostRun.Run("click Next", "show"));
 
 			SaveManager.Instance.UnlockAll();
-			HostRun.EnterStage(2, 4);
+			HostRun.EnterStage(2, 11);
 			HostRun.Run("click Play", "wait 3");
 			Assert.Contains("PopupLayer: ComingSoonPopup", HostRun.Run("click Next", "show"));
 		}

@@ -19,7 +19,7 @@ namespace Game.Tests
 			SectionDatabase sections = SectionDatabase.Instance;
 			names.AddRange(sections.easySections.Concat(sections.mediumSections).Concat(sections.hardSections));
 
-			Assert.Equal(24, names.Count);
+			Assert.Equal(45, names.Count);
 			foreach (string name in names)
 			{
 				LevelData level = LevelData.CreateFromSave(name);

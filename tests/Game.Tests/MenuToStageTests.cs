@@ -48,40 +48,41 @@ namespace Game.Tests
 
 			string popup = HostRun.Run("click Play", "click NextPack", "click PackLock", "show");
 			Assert.Contains("PopupLayer: PackLockedPopup", popup);
-			Assert.Contains("text Message: Collect 2 more stars to unlock this pack.", popup);
-			Assert.Contains("text Stars: 1/3", popup);
+			Assert.Contains("text Message: Collect 11 more stars to unlock this pack.", popup);
+			Assert.Contains("text Stars: 1/12", popup);
 
 			string failed = HostRun.Run("click UnlockEarly", "show");
 			Assert.Contains("text Message: Purchase failed.", failed);
 			Assert.False(SaveManager.Instance.IsLevelPackUnlocked(1));
 		}
 
-		// Stages 1 to 4 done with two stars between them; the last stage's points bring the third.
+		// Stages 1 to 11 done, a star each: the lock asks for one more; the last stage's points bring it.
 		[Fact]
 		public void FinishingPack1WithEnoughStarsUnlocksPack2WithItsPopup()
 		{
 			string folder = HostRun.Boot();
-			int[] points = { 14, 11, 9, 9 };
-			for (int i = 0; i < points.Length; i++)
+			for (int i = 0; i < 11; i++)
 			{
 				SaveData.LevelProgressSave progress = SaveManager.Instance.GetLevelProgress(0, i);
 				progress.percent = progress.bestPercent = 1f;
-				progress.pointsCollected = points[i];
+				progress.pointsCollected = ConfigDatabase.Instance.pointsConfig.easyPoints;
 			}
 			SaveManager.Instance.RegisterTutorialCompleted();
-			Assert.Contains("LevelButton(Clone) [5 0%]", HostRun.Run("click Play", "show"));
+			string locked = HostRun.Run("click Play", "click NextPack", "click PackLock", "show", "click Close", "click PreviousPack", "show");
+			Assert.Contains("text Message: Collect 1 more stars to unlock this pack.", locked);
+			Assert.Contains("LevelButton(Clone) [12 0%]", locked);
 
-			string results = HostRun.Run("click 5", "click Play", "wait 0.32", "tap", "wait 2.63", "tap", "wait 1.3", "tap", "wait 1.63", "tap", "wait 4", "show");
+			string results = HostRun.Run("click 12", "click Play", "wait 0.66", "tap", "wait 2.63", "tap", "wait 1.3", "tap", "wait 1.63", "tap", "wait 4", "show");
 			Assert.Contains("PopupLayer: PackUnlockedPopup", results);
 			Assert.Contains("text PackName: On the Beat", results);
-			Assert.Contains("text Stars: 3/3", results);
+			Assert.Contains("text Stars: 12/12", results);
 			Assert.True(SaveManager.Instance.IsLevelPackUnlocked(1));
 
 			Assert.Contains("text PackName: Warm Up", HostRun.Run("click Close", "click Menu", "show"));
 			HostRun.Boot(folder);
 			string menu = HostRun.Run("show");
 			Assert.Contains("text PackName: On the Beat", menu);
-			Assert.Contains("LevelButton(Clone) [6 0%]", menu);
+			Assert.Contains("LevelButton(Clone) [13 0%]", menu);
 		}
 	}
 }

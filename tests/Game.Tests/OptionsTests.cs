@@ -157,5 +157,16 @@ namespace Game.Tests
 			HostRun.Run("click Rate", "click " + Text("Popup.Rate.RateNow"));
 			Assert.Contains("details?id=", Engine.lastOpenedURL);
 		}
+
+		// The game asks by itself on the first finish of the eighth stage.
+		[Fact]
+		public void TheFirstFinishOfStage8AsksForARating()
+		{
+			HostRun.Boot();
+			HostRun.EnterStage(0, 7);
+			string results = HostRun.Run("click Play", "wait 2.37", "tap", "wait 1.26", "tap", "wait 5", "show");
+			Assert.Equal(GameState.FinishedSuccess, GameController.Instance.state);
+			Assert.Contains(Text("Popup.Rate.Message"), results);
+		}
 	}
 }
