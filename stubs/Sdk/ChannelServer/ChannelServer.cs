@@ -19,7 +19,6 @@ public class ChannelServer
 
 	readonly string folder;
 	readonly HttpListener listener = new HttpListener();
-	readonly object redeemed = new object();
 
 	public string url;
 
@@ -91,15 +90,12 @@ public class ChannelServer
 		fields.TryGetValue("code", out code);
 		JObject codes = JObject.Parse(File.ReadAllText(Path.Combine(folder, "giftcodes.json")));
 		JToken reward = code == null ? null : codes[code];
-		lock (redeemed)
-		{
-			if (reward == null)
-				return Error("1", "unknown code");
-			string file = Path.Combine(UnityEngine.Application.persistentDataPath, "giftcodes-redeemed.txt");
-			if (File.Exists(file) && Array.IndexOf(File.ReadAllLines(file), code) >= 0)
-				return Error("3", "code already redeemed");
-			File.AppendAllText(file, code + "\n");
-		}
+		if (reward == null)
+			return Error("1", "unknown code");
+		string file = Path.Combine(UnityEngine.Application.persistentDataPath, "giftcodes-redeemed.txt");
+		if (File.Exists(file) && Array.IndexOf(File.ReadAllLines(file), code) >= 0)
+			return Error("3", "code already redeemed");
+		File.AppendAllText(file, code + "\n");
 		return new JObject { ["errorcode"] = "0", ["reward_type"] = reward["reward_type"], ["reward_num"] = reward["reward_num"] }.ToString();
 	}
 
