@@ -198,9 +198,9 @@ public static class SaveConverter
             {
                 progress.percent = (float) levelScores[index] / 100;
                 progress.bestPercent = (float) levelScores[index] / 100;
-                progress.tries = levelTries[index];
+                progress.tries = index < levelTries.Count ? levelTries[index] : 0;
 
-                int targetX = Mathf.CeilToInt(levelRecords[index]);
+                int targetX = Mathf.CeilToInt(index < levelRecords.Count ? levelRecords[index] : 0);
                 string path = Database.Instance.levelPacks[realLevelPackNumber].levelResources[actualLevelPackNumber];
                 LevelData tLD = LevelData.CreateFromSave(path);
                 tLD.Prepare();
@@ -360,6 +360,11 @@ public static class SaveConverter
 		private List<string> InLineJSONHelper(string a)
 		{
 			StringList hr2 = new StringList();
+
+			if (string.IsNullOrEmpty(a))
+			{
+				return new List<string>();
+			}
 
 			string wrappedJson = a.Insert(0, "{ \"elem\": ") + "}";
 

@@ -128,5 +128,14 @@ namespace Game.Tests
 
 			Assert.Equal(coins + 5, SaveManager.Instance.GetTotalCollectedCoins());
 		}
+
+		// Without its tries, records and characters lists, the save's stage and coins still come over.
+		[Fact]
+		public void ALegacySaveMissingSomeListsIsStillConverted()
+		{
+			BootWithLegacySave("{\"HS2\":\"[\\\"100\\\"]\",\"COINS\":\"77\"}");
+			Assert.Equal(1f, SaveManager.Instance.GetLevelProgress(0, 0).percent);
+			Assert.Equal(77, SaveManager.Instance.GetTotalCollectedCoins());
+		}
 	}
 }
