@@ -73,5 +73,36 @@ namespace Game.Tests
 			tcp.Close();
 			Assert.Equal(3, Assert.IsType<pelvavio.game.MessageUploadScoreNoti>(received).rank);
 		}
+
+		// What was sent before the session connected goes out on connecting; a close that cuts a
+		// send off leaves the next connection able to send.
+		[Fact]
+		public void SessionSendsWhatWaitedForTheConnectionAndSendsAgainAfterAReconnect()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			TCPConnectionAsync tcp = new TCPConnectionAsync();
+			tcp.SendBytes(new byte[] { 1 });
+			tcp.BeginConnect("127.0.0.1", port);
+			using (TcpClient client = listener.AcceptTcpClient())
+			{
+				client.ReceiveTimeout = 2000;
+				Assert.Equal(1, client.GetStream().ReadByte());
+				// More than the socket buffers hold while nothing reads: the send is still going on.
+				tcp.SendBytes(new byte[64 << 20]);
+				tcp.Close();
+			}
+			System.Threading.Thread.Sleep(200);
+			tcp.BeginConnect("127.0.0.1", port);
+			using (TcpClient client = listener.AcceptTcpClient())
+			{
+				client.ReceiveTimeout = 2000;
+				tcp.SendBytes(new byte[] { 2 });
+				Assert.Equal(2, client.GetStream().ReadByte());
+			}
+			listener.Stop();
+			tcp.Close();
+		}
 	}
 }

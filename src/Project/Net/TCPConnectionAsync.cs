@@ -164,28 +164,34 @@ namespace Project.Net
         public void SendBytes(byte[] data)
         {
 			var block = new DataBlock(data);
-			if (!_isSending)
-            {
-                if (_sock != null && _state == SocketState.Connected)
-                {
-                    _isSending = true;
-					_sock.BeginSend(block.data, block.offset, block.size, SocketFlags.None, _OnBeginSend, block);
-                }
-                else
-                {
-                    lock (_sendQueue)
-                    {
+			lock (_sendQueue)
+			{
+				if (!_isSending)
+	            {
+	                if (_sock != null && _state == SocketState.Connected)
+	                {
+	                    _isSending = true;
+						// blocks queued before the connection go out first
 						_sendQueue.PushBack (block);
-                    }
-                }
-            }
-            else
-            {
-                lock (_sendQueue)
-                {
-					_sendQueue.PushBack (block);
-                }
-            }
+						block = _sendQueue.Pop();
+						_sock.BeginSend(block.data, block.offset, block.size, SocketFlags.None, _OnBeginSend, block);
+	                }
+	                else
+	                {
+	                    lock (_sendQueue)
+	                    {
+							_sendQueue.PushBack (block);
+	                    }
+	                }
+	            }
+	            else
+	            {
+	                lock (_sendQueue)
+	                {
+						_sendQueue.PushBack (block);
+	                }
+	            }
+			}
         }
 
         public void SentProtocol(int sessionID, ProtoBuf.IExtensible protocol)
@@ -216,6 +222,8 @@ namespace Project.Net
                 _sock.Close();
                 _sock = null;
             }
+            // a send cut off by the close never completes; the next connection sends again
+            _isSending = false;
 
             _packetizer.Clear();
 
@@ -237,6 +245,16 @@ namespace Project.Net
                     _state = SocketState.Connected;
                     sock.BeginReceive(_RECV_BUFFER, 0, _RECV_BUFFER.Length, SocketFlags.None,
                         _OnBeginReceive, sock);                        
+                    // blocks queued while connecting go out now
+                    lock (_sendQueue)
+                    {
+                        if (!_isSending && _sendQueue.count > 0)
+                        {
+                            _isSending = true;
+                            DataBlock send = _sendQueue.Pop();
+                            sock.BeginSend(send.data, send.offset, send.size, SocketFlags.None, _OnBeginSend, send);
+                        }
+                    }
                 }
                 else
                 {
@@ -273,14 +291,15 @@ namespace Project.Net
 					lock(_sendQueue)
 					{
 						send = _sendQueue.Pop();
+						// cleared under the lock, so a block queued meanwhile starts a new send
+						if ( send.IsEmpty() )
+						{
+							_isSending = false;
+						}
 					}
 					if ( !send.IsEmpty() )
 					{
 						_sock.BeginSend(send.data, send.offset, send.size, SocketFlags.None, _OnBeginSend, send);
-					}
-					else
-					{
-						_isSending = false;
 					}
 				}
 			}
