@@ -1,7 +1,8 @@
 /*
  * Copies an object by reflection: it makes a new T and fills each public, non-const, non-null
  * field. Arrays get a shallow Array.Clone. Lists are rebuilt as List<>, and other collections as
- * LinkedList<>, with each item passed through Clone. Values that implement ICloneableClass are
+ * LinkedList<>, with each item passed through Clone; a field of another collection type gets its
+ * own type built from those items. Values that implement ICloneableClass are
  * copied through their own Clone, so nested objects recurse; all other values are assigned as they
  * are, and reference types end up shared.
  */
@@ -53,8 +54,9 @@ public static class ClassCloneCreator
 			{
 				//iCollection
 				ICollection iCollection = (ICollection)field.GetValue(t);
-				//Get generic type
-				Type type = field.GetValue(t).GetType().GetGenericArguments()[0];
+				//Get item type (object for a non-generic collection)
+				Type itemInterface = iCollection.GetType().GetInterface("IEnumerable`1");
+				Type type = itemInterface != null ? itemInterface.GetGenericArguments()[0] : typeof(object);
 				//Create new Collection of generic type
 				ICollection newICollection;
 				if (IsIList(iCollection))
@@ -81,6 +83,12 @@ public static class ClassCloneCreator
 							}
 						}
 					}
+				}
+				
+				// A field that cannot hold the copy gets the source's own type built from it.
+				if (!field.FieldType.IsInstanceOfType(newICollection))
+				{
+					newICollection = (ICollection)Activator.CreateInstance(iCollection.GetType(), newICollection);
 				}
 				
 				field.SetValue(objCopy, newICollection);

@@ -24,6 +24,21 @@ namespace Game.Tests
 				.Select(tile => tile.data.position + tile.data.type.ToString() + (tile.data.pickupData != null ? "+" + tile.data.pickupData.type : "")));
 		}
 
+		// Level data with a dictionary and a non-generic list, as the tiles' cloner may be given.
+		public class Costs
+		{
+			public System.Collections.Generic.Dictionary<string, int> perTile = new System.Collections.Generic.Dictionary<string, int> { { "a", 1 } };
+			public System.Collections.ArrayList values = new System.Collections.ArrayList { 7 };
+		}
+
+		[Fact]
+		public void TheClonerCopiesDictionaryAndNonGenericListFields()
+		{
+			Costs copy = ClassCloneCreator.Clone(new Costs());
+			Assert.Equal(1, copy.perTile["a"]);
+			Assert.Equal(7, copy.values[0]);
+		}
+
 		[Fact]
 		public void EditorMenuRemembersTheSaveNameTestsThatLevelAndGoesBack()
 		{
