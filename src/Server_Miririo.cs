@@ -128,6 +128,7 @@ public class Server_Miririo : MonoBehaviour
         {
             IsOnline = true;
             LoadFailed = false;
+            LoadFailedNumber = -1;
 
             yield return StartCoroutine(IsReloadNeed());
             ServerProgress += 10;
@@ -171,7 +172,11 @@ public class Server_Miririo : MonoBehaviour
 
                 //当日签到比较
                 yield return StartCoroutine(LoadTime());
-                PlayerPrefs.SetString("UpdateCode", isUpDate);
+                // settings whose download failed are fetched again at the next start
+                if (LoadFailedNumber != 4)
+                {
+                    PlayerPrefs.SetString("UpdateCode", isUpDate);
+                }
 
             }
             else

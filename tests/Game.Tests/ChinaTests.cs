@@ -73,9 +73,13 @@ namespace Game.Tests
 			server.ReloadresouceNeed = true;
 			Server_Miririo.LoadFailedNumber = -1;
 			Server_Miririo.IsServerGoing = true;
+			// An older update code: the failed settings are fetched again at the next start.
+			PlayerPrefs.SetString("UpdateCode", "0");
 			HostRun.Run("frames 10");
 			Assert.Equal(4, Server_Miririo.LoadFailedNumber);
 			Assert.Equal("", PlayerPrefs.GetString("UnknownADPlatform"));
+			HostRun.Run("wait 1");
+			Assert.Equal("0", PlayerPrefs.GetString("UpdateCode"));
 		}
 
 		[Fact]
