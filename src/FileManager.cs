@@ -85,9 +85,9 @@ public class FileManager : MonoBehaviour {
 
         string content = null;
         if (directoryType == FileManager.DirectoryType.ResourcesDirectory && Application.isPlaying) {
-            // Resources.Load takes a path without extension and always looks under LevelSaveFiles;
+            // Resources.Load takes a path without extension under the file type's folder;
             // a missing asset fires FileNotExistsEvent with the full path and the file name.
-            TextAsset txtAsset = (TextAsset)Resources.Load(levelPath + "/" + fileName);
+            TextAsset txtAsset = (TextAsset)Resources.Load((fileType == FileType.LevelBackup ? levelBackupPath : levelPath) + "/" + fileName);
             if (txtAsset != null) {
                 string txt = txtAsset.text;
                 content = txt.ToString();

@@ -194,7 +194,7 @@ public class SaveDatabase : MonoBehaviour
 	}
 
 	// Writes the latest save if one is waiting; one that cannot be serialized is dropped and the
-	// thread goes on with the next change.
+	// thread goes on with the next change, one that cannot be written is tried again.
 	private void WritePendingSave()
 	{
 		lock (looooock)
@@ -209,9 +209,10 @@ public class SaveDatabase : MonoBehaviour
 					content = Serialize(save);
 					SaveContentToFile(saveFile, content);
 				}
-				catch (Exception)
+				catch (Exception e)
 				{
-					
+					Logger.LogException(e);
+					saveNeeded = content != string.Empty;
 				}
 				
 				if (content == string.Empty)
@@ -222,9 +223,9 @@ public class SaveDatabase : MonoBehaviour
 					Deserialize(content);
 					SaveContentToFile(backupSaveFile, content);
 				}
-				catch (Exception)
+				catch (Exception e)
 				{
-					
+					Logger.LogException(e);
 				}
 			}
 		}
