@@ -93,6 +93,7 @@ namespace Game.Tests
 				tcp.SendBytes(new byte[64 << 20]);
 				tcp.Close();
 			}
+			// The cut-off send's callback comes in before the next connection.
 			System.Threading.Thread.Sleep(200);
 			tcp.BeginConnect("127.0.0.1", port);
 			using (TcpClient client = listener.AcceptTcpClient())
