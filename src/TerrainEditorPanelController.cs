@@ -253,6 +253,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
                 }
             } else {
                 Logger.LogError("Hibás érték: " + result);
+                result = -1;
             }
         } catch (Exception e) {
             Logger.LogException(e);
@@ -468,9 +469,9 @@ public class TerrainEditorPanelController : MonoBehaviour {
     }
 
     public void Load(FileManager.DirectoryType directoryType) {
-        TerrainEditorController.Instance.level.DestroyAllTiles();
         LevelData loadedLevel = levelDataManager.LoadLevelData(saveNameInputField.text, directoryType, FileManager.FileType.Level);
         if (loadedLevel != null) {
+            TerrainEditorController.Instance.level.DestroyAllTiles();
             TileData[,] tileDatas = loadedLevel.tiles;
             TileData tileData;
             int index;

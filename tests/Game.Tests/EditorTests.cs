@@ -61,6 +61,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnOutOfRangeCheckpointCostIsNotKeptAndLoadingALevelNotSavedKeepsTheTiles()
+		{
+			BootWithAssetsCopy();
+			HostRun.Run("click Editor", "type SaveName Unsaved", "click NewTerrain", "click PreviousTile", "click PreviousTile", "click PreviousTile",
+				"press right", "click Create", "click EditCheckpoint", "type CheckpointValue 9");
+			TerrainEditorController editor = TerrainEditorController.Instance;
+			Assert.Equal(-1, editor.checkpointValues[new Position(1, 0)]);
+
+			HostRun.Run("click Load");
+			Assert.Equal("(1, 0)Checkpoint", Tiles(editor.level));
+		}
+
+		[Fact]
 		public void TestPlayPlaysTheLevelJustSavedAndBackReturnsToTheEditor()
 		{
 			BootWithAssetsCopy();
