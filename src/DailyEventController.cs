@@ -178,10 +178,11 @@ public class DailyEventController : MonoBehaviour
 			return 1;
 
 		DateTime previousDate = DateTime.FromBinary(previousTime);
-		// The previous launch is snapped to hourWhenDayChange on its own calendar day, and
+		// The previous launch is snapped to hourWhenDayChange on its own calendar day, or on the day
+		// before when it came earlier than that hour, and
 		// TimeSpan.Days truncates. A launch at 23:00 with hour 0, checked at 01:00 the next day,
 		// is 25 hours later, which gives 1.
-		previousDate = new DateTime(previousDate.Year, previousDate.Month, previousDate.Day, hourWhenDayChange, 0, 0);
+		previousDate = new DateTime(previousDate.Year, previousDate.Month, previousDate.Day, hourWhenDayChange, 0, 0).AddDays(previousDate.Hour < hourWhenDayChange ? -1 : 0);
 
 		TimeSpan difference = Now - previousDate;
 		

@@ -94,6 +94,13 @@ namespace Game.Tests
 			SaveManager.Instance.RegisterGameLaunch(DateTime.Now.AddDays(-1).ToBinary());
 			HostRun.Boot(save);
 			Assert.Equal(0, SaveManager.Instance.GetDailyChallengeWinStreak());
+
+			// With the day changing at 01:00, a launch at midnight belongs to the day before the last change.
+			SaveManager.Instance.SetDailyChallengeDifficulty(DailyChallengeDifficulty.Hard);
+			SaveManager.Instance.RegisterGameLaunch(DateTime.Now.AddHours(-1).Date.ToBinary());
+			DailyEventController.hourWhenDayChange = 1;
+			try { HostRun.Boot(save); } finally { DailyEventController.hourWhenDayChange = 0; }
+			Assert.Equal(DailyChallengeDifficulty.Unselected, SaveManager.Instance.GetDailyChallengeDifficulty());
 		}
 
 		[Fact]
