@@ -56,9 +56,9 @@ public class DailyChallengeSetupGui : MonoBehaviour {
 		
 		System.Collections.Hashtable data = new System.Collections.Hashtable();
 
-		int seed = System.Convert.ToInt32(seedInputField.text);
-		int tilesAhead = System.Convert.ToInt32(tilesInputField.text);
-		int valuableTileCount = System.Convert.ToInt32(coinsInputField.text);
+		int seed = int.TryParse(seedInputField.text, out seed) ? seed : 0;
+		int tilesAhead = int.TryParse(tilesInputField.text, out tilesAhead) ? tilesAhead : 1;
+		int valuableTileCount = int.TryParse(coinsInputField.text, out valuableTileCount) ? valuableTileCount : 100;
 		DailyChallengeData dailyChallengeData = new DailyChallengeData(seed, easyValue, mediumValue, hardValue, tilesAhead, valuableTileCount, DailyChallengeDifficulty.Medium);
 		data["dailyChallenge"] = dailyChallengeData;
 		SceneLoader.LoadLevel(4, true, data, true);

@@ -135,6 +135,12 @@ namespace Game.Tests
 			DailyChallengeData data = GameController.Instance.dailyChallengeData;
 			Assert.Equal((42, 30, 0f), (data.seed, data.numberOfTiles, data.hardWeight));
 			Assert.Equal("42", PlayerPrefs.GetString("seedInputFieldText"));
+
+			// A field left empty takes the value the setup first shows in it.
+			Host.Session.assetsDir = HostRun.CopyAssets(HostRun.NewSaveFolder(), true);
+			try { HostRun.Boot(); HostRun.Run("click Options", "type Seed 42", "type Tiles", "click DailyGo", "wait 2"); }
+			finally { Host.Session.assetsDir = null; }
+			Assert.Equal((42, 1), (GameController.Instance.dailyChallengeData.seed, GameController.Instance.dailyChallengeData.numberOfTiles));
 		}
 	}
 }
