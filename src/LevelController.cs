@@ -49,6 +49,7 @@ public class LevelController : MonoBehaviour, IBeatListener
         GameController.Instance.onBallKilled += OnBallKilled;
         GameController.Instance.onBallFinished += OnBallFinished;
         GameController.Instance.onInitialized += OnGameInitialized;
+        GameController.Instance.onGameEnded += OnGameEnded;
     }
 
     private void OnGameInitialized()
@@ -99,6 +100,7 @@ public class LevelController : MonoBehaviour, IBeatListener
         GameController.Instance.onBallKilled -= OnBallKilled;
         GameController.Instance.onBallFinished -= OnBallFinished;
         GameController.Instance.onInitialized -= OnGameInitialized;
+        GameController.Instance.onGameEnded -= OnGameEnded;
     }
 
     private void OnMovingTileMoved(MovingTile movingTile)

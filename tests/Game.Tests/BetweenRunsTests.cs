@@ -50,6 +50,8 @@ namespace Game.Tests
 
 			HostRun.Run(FinishFromCheckpoint);
 			Assert.Equal(GameState.FinishedSuccess, GameController.Instance.state);
+			// The level carried over, like a new one, stops hearing pickups once the game has ended.
+			Assert.DoesNotContain(GameController.Instance.onPickup.GetInvocationList(), handler => handler.Target is LevelController);
 
 			// Granted free checkpoints cost nothing.
 			HostRun.Run("click Restart", "wait 2");
