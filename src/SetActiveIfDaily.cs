@@ -10,6 +10,11 @@ public class SetActiveIfDaily : MonoBehaviour
 		GameController.Instance.onInitialized += OnInit;
 	}
 
+	void OnDisable()
+	{
+		GameController.Instance.onInitialized -= OnInit;
+	}
+
 	private void OnInit()
 	{
 		if (GameController.Instance.IsDailyChallenge)

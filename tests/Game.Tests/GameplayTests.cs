@@ -121,6 +121,16 @@ namespace Game.Tests
 			Assert.Contains("Checkpoint [5]", results);
 		}
 
+		[Fact]
+		public void TheDailyBackdropHiddenInAStageNoLongerHearsTheGame()
+		{
+			HostRun.Boot();
+			HostRun.EnterStage(0, 0);
+
+			Assert.False(GameController.Instance.transform.parent.GetComponentsInChildren<SetActiveIfDaily>(true).Single().gameObject.activeSelf);
+			Assert.DoesNotContain(GameController.Instance.onInitialized.GetInvocationList(), handler => handler.Target is SetActiveIfDaily);
+		}
+
 		// Stage 2's spring throws the ball from the easy lane into the medium one.
 		[Fact]
 		public void ASpringIntoTheMediumLaneChangesTheArrowAndTheColours()
