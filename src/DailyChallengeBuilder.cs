@@ -54,6 +54,7 @@ public class DailyChallengeBuilder : MonoBehaviour
 	public LevelData Build (DailyChallengeData data)
 	{
 		random = new System.Random(data.seed);
+		generatedSections.Clear();
 		
 		LevelData levelData = CreateWarmup(5);
 		

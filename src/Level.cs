@@ -247,7 +247,7 @@ public class Level : MonoBehaviour
     public Tile CreateTile(TileData data)
     {
         ConfigDatabase.LevelConfig config = ConfigDatabase.Instance.levelConfig;
-        Tile prefab = Database.Instance.GetTilePrefab(data.type);
+        Tile prefab = data != null ? Database.Instance.GetTilePrefab(data.type) : null;
         if (prefab == null || data == null || data.type == TileType.Empty)
         {
             return null;

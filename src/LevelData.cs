@@ -174,7 +174,7 @@ public class LevelData
         int index = springTile.position.index + 1;
         for (int height = springTile.position.height; height < tiles.GetLength(1); ++height)
         {
-            if (tiles[index, height].type == TileType.SpringTarget)
+            if (GetTile(index, height).type == TileType.SpringTarget)
             {
                 springLinks.Add(springTile.position, tiles[index, height].position);
                 break;

@@ -398,7 +398,7 @@ public class PlayStatsController : MonoBehaviour
             }
         }
 
-        PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.StarsEarned.ToString(), Mathf.Abs(currentStars - previousStars));
+        PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.StarsEarned.ToString(), Mathf.Max(0, currentStars - previousStars));
     }
 
     int PointsToStars(int points)
@@ -465,7 +465,8 @@ public class PlayStatsController : MonoBehaviour
                 break;
         }
 
-        PluginManager.Instance.Analytics.LogEvent(ev.ToString(), null, false);
+        if (success)
+            PluginManager.Instance.Analytics.LogEvent(ev.ToString(), null, false);
     }
 
 	void SendDailyAnalytics(bool success)

@@ -341,7 +341,7 @@ public class Tile : MonoBehaviour, System.IComparable
 		float startTime = Time.time;
 		float duration = 0.12f;
 		Vector3 originalLocalPosition = transform.localPosition;
-		Vector2 originalSizeDelta = cylinderSprite.rectTransform.sizeDelta;
+		Vector2 originalSizeDelta = cylinderSprite != null ? cylinderSprite.rectTransform.sizeDelta : Vector2.zero;
 		while (Time.time < startTime + duration) 
 		{
 			float t = Mathf.InverseLerp (startTime, startTime + duration, Time.time);
