@@ -94,6 +94,13 @@ namespace Game.Tests
 			SaveManager.Instance.RegisterGameLaunch(DateTime.Now.AddDays(-1).ToBinary());
 			HostRun.Boot(save);
 			Assert.Equal(0, SaveManager.Instance.GetDailyChallengeWinStreak());
+
+			// With the day changing at 01:00, a launch at midnight belongs to the day before the last change.
+			SaveManager.Instance.SetDailyChallengeDifficulty(DailyChallengeDifficulty.Hard);
+			SaveManager.Instance.RegisterGameLaunch(DateTime.Now.AddHours(-1).Date.ToBinary());
+			DailyEventController.hourWhenDayChange = 1;
+			try { HostRun.Boot(save); } finally { DailyEventController.hourWhenDayChange = 0; }
+			Assert.Equal(DailyChallengeDifficulty.Unselected, SaveManager.Instance.GetDailyChallengeDifficulty());
 		}
 
 		[Fact]
@@ -128,6 +135,12 @@ namespace Game.Tests
 			DailyChallengeData data = GameController.Instance.dailyChallengeData;
 			Assert.Equal((42, 30, 0f), (data.seed, data.numberOfTiles, data.hardWeight));
 			Assert.Equal("42", PlayerPrefs.GetString("seedInputFieldText"));
+
+			// A field left empty takes the value the setup first shows in it.
+			Host.Session.assetsDir = HostRun.CopyAssets(HostRun.NewSaveFolder(), true);
+			try { HostRun.Boot(); HostRun.Run("click Options", "type Seed 42", "type Tiles", "click DailyGo", "wait 2"); }
+			finally { Host.Session.assetsDir = null; }
+			Assert.Equal((42, 1), (GameController.Instance.dailyChallengeData.seed, GameController.Instance.dailyChallengeData.numberOfTiles));
 		}
 	}
 }
