@@ -56,7 +56,7 @@ public static class SavWav
 
     public static AudioClip Normalize(AudioClip clip, int silencePercentage)
     {
-        float[] samples = new float[clip.samples];
+        float[] samples = new float[clip.samples * clip.channels];
         clip.GetData(samples, 0);
 
         float silenceThreshold = 0.01f; // Silence threshold (adjust as needed)
@@ -72,7 +72,7 @@ public static class SavWav
 
         float min = samples[0];
         float max = samples[0];
-        for (int i = 0; i < clip.samples; i++)
+        for (int i = 0; i < samples.Length; i++)
         {
             if (Mathf.Abs(samples[i]) < min)
             {
@@ -100,11 +100,11 @@ public static class SavWav
         // Normalize the audio clip
 
         
-        samples = new float[clipWithoutSilence.samples];
+        samples = new float[clipWithoutSilence.samples * clipWithoutSilence.channels];
         clipWithoutSilence.GetData(samples, 0);
 
-        float multiplier = 1f / max;
-        for (int i = 0; i < clipWithoutSilence.samples; i++)
+        float multiplier = max > 0f ? 1f / max : 1f;
+        for (int i = 0; i < samples.Length; i++)
         {
             samples[i] = Mathf.Clamp((samples[i]) * multiplier, -1f, 1f);
         }
@@ -117,7 +117,7 @@ public static class SavWav
 
     public static AudioClip TrimSilence(AudioClip clip, float min)
     {
-        float[] samples = new float[clip.samples];
+        float[] samples = new float[clip.samples * clip.channels];
 
         clip.GetData(samples, 0);
  
@@ -140,7 +140,7 @@ public static class SavWav
             }
         }
         i--;
-        samples.RemoveRange(0, Mathf.Max(i, 0));
+        samples.RemoveRange(0, Mathf.Max(i - i % channels, 0));
 
         i = samples.Count - 1;
 
@@ -152,9 +152,10 @@ public static class SavWav
             }
         }
 
+        i += channels - 1 - i % channels;
         samples.RemoveRange(i + 1, samples.Count - i - 1);
  
-        AudioClip clip = AudioClip.Create("TempClip", samples.Count >= 1 ? samples.Count : 1, channels, hz, stream);
+        AudioClip clip = AudioClip.Create("TempClip", samples.Count >= channels ? samples.Count / channels : 1, channels, hz, stream);
         if (samples.Count > 0)
         {
             clip.SetData(samples.ToArray(), 0);
@@ -165,9 +166,9 @@ public static class SavWav
 
     public static AudioClip VolumeUp(AudioClip inClip, float value)
     {
-        float[] samples = new float[inClip.samples];
+        float[] samples = new float[inClip.samples * inClip.channels];
         inClip.GetData(samples, 0);
-        for (int i = 0; i < inClip.samples; i++)
+        for (int i = 0; i < samples.Length; i++)
         {
             samples[i] = Mathf.Clamp((samples[i]) * value, -1f, 1f);
         }
@@ -192,7 +193,7 @@ public static class SavWav
 
     static void ConvertAndWrite(FileStream fileStream, AudioClip clip)
     {
-        float[] samples = new float[clip.samples];
+        float[] samples = new float[clip.samples * clip.channels];
 
         clip.GetData(samples, 0);
 

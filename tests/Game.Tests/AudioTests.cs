@@ -68,7 +68,7 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void NormalizingScalesByThePeakOfEitherSign()
+		public void NormalizingScalesByThePeakOfEitherSignAndLeavesSilenceSilent()
 		{
 			UnityEngine.AudioClip clip = UnityEngine.AudioClip.Create("voice", 3, 1, 44100, false);
 			clip.SetData(new[] { 0.1f, -0.5f, 0.25f }, 0);
@@ -77,6 +77,27 @@ namespace Game.Tests
 			SavWav.Normalize(clip, 4).GetData(samples, 0);
 
 			Assert.Equal(new[] { 0.2f, -1f, 0.5f }, samples);
+
+			UnityEngine.AudioClip silent = SavWav.Normalize(UnityEngine.AudioClip.Create("voice", 3, 1, 44100, false), 4);
+			samples = new float[silent.samples];
+			silent.GetData(samples, 0);
+			Assert.All(samples, sample => Assert.Equal(0f, sample));
+		}
+
+		[Fact]
+		public void AStereoClipIsSavedWithBothChannelsOfEachFrame()
+		{
+			UnityEngine.AudioClip clip = UnityEngine.AudioClip.Create("voice", 5, 2, 44100, false);
+			clip.SetData(new[] { 0f, 0f, 0.25f, -0.5f, 0.5f, 0.125f, 0f, 0f, 0f, 0f }, 0);
+			string folder = HostRun.NewSaveFolder();
+
+			SavWav.Save("stereo", clip, folder + "/");
+
+			byte[] wav = File.ReadAllBytes(Path.Combine(folder, "stereo.wav"));
+			Assert.Equal(2, BitConverter.ToInt16(wav, 22));
+			Assert.Equal(wav.Length - 44, BitConverter.ToInt32(wav, 40));
+			short[] samples = Enumerable.Range(0, (wav.Length - 44) / 2).Select(i => BitConverter.ToInt16(wav, 44 + 2 * i)).ToArray();
+			Assert.Equal(new short[] { 0, 0, 16383, -32767, 32767, 8191 }, samples);
 		}
 	}
 }
