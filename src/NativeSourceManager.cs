@@ -525,6 +525,14 @@ public class NativeSourceManager : MonoBehaviour
         {
             return null;
         }
+        foreach (NativeMusicSource item in new List<NativeMusicSource>(musicSourceList))
+        {
+            if (!item.IsPlaying() && !item.IsPaused())
+            {
+                musicSourceList.Remove(item);
+                Destroy(item.audioSource.gameObject);
+            }
+        }
         NativeMusicSource newSource = new NativeMusicSource(audioData.sourcePrefab, this, transform, type, musicCuts);
         musicSourceList.Add(newSource);
         return newSource;
@@ -693,7 +701,7 @@ public class NativeSourceManager : MonoBehaviour
     public bool IsLoaded(VoiceType type, bool nativeSound = true)
     {
         if (nativeSound)
-            return !NativeVoiceSource.IsLoaded(type.ToString());
+            return NativeVoiceSource.IsLoaded(type.ToString());
         else
             return voiceAudioDictionary.ContainsKey(type);
     }

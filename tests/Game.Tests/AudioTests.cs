@@ -46,6 +46,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MusicPreviewsKeepOnlyThePlayingAndThePausedMusicSources()
+		{
+			HostRun.Boot();
+			HostRun.Run("click Music", "click NextMusic", "click PreviousMusic", "click NextMusic");
+			Assert.Equal(new[] { "Menu001", "Sample01" }, NativeSourceManager.Instance.GetComponentsInChildren<UnityEngine.AudioSource>(true)
+				.Select(source => source.name).Where(name => Enum.IsDefined(typeof(MusicType), name)).OrderBy(name => name));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("click SelectMusic", "wait 1", "show")));
+		}
+
+		[Fact]
+		public void AVoiceCountsAsLoadedOnlyOnceItIsLoaded()
+		{
+			string folder = HostRun.Boot();
+			Assert.False(NativeSourceManager.Instance.IsLoaded(VoiceType.BallBorn));
+			NativeVoiceSource.Load("BallBorn", folder + "/Voice/", "BallBorn.wav");
+			Assert.True(NativeSourceManager.Instance.IsLoaded(VoiceType.BallBorn));
+		}
+
+		[Fact]
 		public void ARecordedVoiceIsAValidWavFileAndReplacesTheBirthAndDeathSoundsInTheNextRun()
 		{
 			string folder = HostRun.Boot();
