@@ -49,6 +49,7 @@ public class ScreenshotCreator : MonoBehaviour
         Texture2D screenShot = CaptureFromAllCamera();
 
         SaveImage(screenShot);
+        Destroy(screenShot);
         isTakingScreenshot = false;
     }
 
@@ -60,7 +61,6 @@ public class ScreenshotCreator : MonoBehaviour
         {
             camerasInOrder[i].targetTexture = renderTexture;
             camerasInOrder[i].Render();
-            camerasInOrder[i].targetTexture.DiscardContents();
             camerasInOrder[i].targetTexture = null;
            
         }

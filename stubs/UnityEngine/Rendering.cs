@@ -39,7 +39,8 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; } = RenderTextureFormat.Default;
         public int antiAliasing { get; set; } = 1;
         public bool autoGenerateMips { get; set; } = true;
-        public void DiscardContents() { }
+        // The contents become undefined: here they are dropped, and read back as clear.
+        public void DiscardContents() => pixels = null;
         public void Release() => pixels = null;
     }
 

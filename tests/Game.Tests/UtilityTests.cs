@@ -60,6 +60,8 @@ namespace Game.Tests
 			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
 			Assert.Equal(2550, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
 			Assert.Equal(3300, (png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23]);
+			Color32 pixel = new WWW("file://" + shots[0]).texture.GetPixel(0, 0), background = Camera.main.backgroundColor;
+			Assert.Equal(new[] { background.r, background.g, background.b }, new[] { pixel.r, pixel.g, pixel.b });
 		}
 
 		[Fact]
