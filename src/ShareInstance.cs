@@ -94,6 +94,7 @@ public class ShareInstance : MonoBehaviour {
 				byte[] bytes = mTexture.EncodeToPNG();
 				
 				File.WriteAllBytes(mFileName, bytes);
+				Destroy(mTexture);
 				
 				while (!info.Exists) 
 				{
