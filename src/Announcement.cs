@@ -49,8 +49,12 @@ public class Announcement : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        a.SetTrigger("a1");
-        GetComponent<Renderer>().material.mainTexture = www.texture;
+        if (string.IsNullOrEmpty(www.error))
+        {
+            a.SetTrigger("a1");
+            GetComponent<Renderer>().material.mainTexture = www.texture;
+        }
+        www.Dispose();
 
         yield return null;
     }
