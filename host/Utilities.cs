@@ -123,7 +123,7 @@ namespace Host
 				case "download":
 					if (DownloadHelper.Instance == null)
 						new GooglePlayPlatform().Initialize();
-					new GooglePlayPlayerData(new GPGPlayerInfo { avatarUrlHiRes = argument }).LoadProfileImage(t => output.WriteLine("downloaded texture " + t.width + "x" + t.height));
+					new GooglePlayPlayerData(new GPGPlayerInfo { avatarUrlHiRes = argument }).LoadProfileImage(t => output.WriteLine(t == null ? "download failed" : "downloaded texture " + t.width + "x" + t.height));
 					Engine.Step(2);
 					return true;
 				case "http":
@@ -143,7 +143,7 @@ namespace Host
 					Announcement.Instance.ReShow(argument);
 					Engine.Step(2);
 					Texture shown = Announcement.Instance.GetComponent<Renderer>().material.mainTexture;
-					output.WriteLine("announcement " + (Announcement.Instance.a.GetCurrentAnimatorStateInfo(0).IsName("Shown") ? "shown" : "hidden") + ", image " + shown.width + "x" + shown.height);
+					output.WriteLine("announcement " + (Announcement.Instance.a.GetCurrentAnimatorStateInfo(0).IsName("Shown") ? "shown" : "hidden") + ", image " + (shown == null ? "none" : shown.width + "x" + shown.height));
 					return true;
 				case "touch":
 					GameObject touched = Named(argument);

@@ -1,6 +1,6 @@
 /*
  * Downloads an image from a URL with Unity's WWW inside a coroutine and hands the resulting
- * Texture2D to a callback. The component must already sit on a GameObject in the scene, such as
+ * Texture2D (null when the download fails) to a callback. The component must already sit on a GameObject in the scene, such as
  * the one GooglePlayPlatform.Initialize creates, for Instance to find it.
  */
 using System;
@@ -48,10 +48,11 @@ public class DownloadHelper : MonoBehaviour
 
         Logger.Log("Letöltve");
 
-		Texture2D downloadedTexture = www.texture;
+		Texture2D downloadedTexture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+        www.Dispose();
 
         Logger.Log("Letöltött kép konvertálva? :" + ((downloadedTexture != null) ? "igen" : "nem"));
 
-        result(www.texture);
+        result(downloadedTexture);
     }
 }
