@@ -743,6 +743,7 @@ public class NativeSourceManager : MonoBehaviour
             WWW www = new WWW(path);
             yield return www;
             AudioClip audioClip = www.GetAudioClip(false, true, AudioType.WAV);
+            www.Dispose();
             audioClip.name = type.ToString();
             if (!voiceAudioDictionary.TryGetValue(type, out existsClip))
             {

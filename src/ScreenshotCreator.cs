@@ -70,6 +70,7 @@ public class ScreenshotCreator : MonoBehaviour
         RenderTexture.active = renderTexture;
         Texture2D screenShot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
         screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
+        renderTexture.DiscardContents();
         RenderTexture.active = null;
         Destroy(renderTexture);
 
