@@ -49,6 +49,7 @@ public class ScreenshotCreator : MonoBehaviour
         Texture2D screenShot = CaptureFromAllCamera();
 
         SaveImage(screenShot);
+        Destroy(screenShot);
         isTakingScreenshot = false;
     }
 
@@ -60,7 +61,6 @@ public class ScreenshotCreator : MonoBehaviour
         {
             camerasInOrder[i].targetTexture = renderTexture;
             camerasInOrder[i].Render();
-            camerasInOrder[i].targetTexture.DiscardContents();
             camerasInOrder[i].targetTexture = null;
            
         }
@@ -70,6 +70,7 @@ public class ScreenshotCreator : MonoBehaviour
         RenderTexture.active = renderTexture;
         Texture2D screenShot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
         screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
+        renderTexture.DiscardContents();
         RenderTexture.active = null;
         Destroy(renderTexture);
 

@@ -46,6 +46,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MusicPreviewsKeepOnlyThePlayingAndThePausedMusicSources()
+		{
+			HostRun.Boot();
+			HostRun.Run("click Music", "click NextMusic", "click PreviousMusic", "click NextMusic");
+			Assert.Equal(new[] { "Menu001", "Sample01" }, NativeSourceManager.Instance.GetComponentsInChildren<UnityEngine.AudioSource>(true)
+				.Select(source => source.name).Where(name => Enum.IsDefined(typeof(MusicType), name)).OrderBy(name => name));
+			Assert.Contains("Menu001 1", AudioLine(HostRun.Run("click SelectMusic", "wait 1", "show")));
+		}
+
+		[Fact]
+		public void AVoiceCountsAsLoadedOnlyOnceItIsLoaded()
+		{
+			string folder = HostRun.Boot();
+			Assert.False(NativeSourceManager.Instance.IsLoaded(VoiceType.BallBorn));
+			NativeVoiceSource.Load("BallBorn", folder + "/Voice/", "BallBorn.wav");
+			Assert.True(NativeSourceManager.Instance.IsLoaded(VoiceType.BallBorn));
+		}
+
+		[Fact]
 		public void ARecordedVoiceIsAValidWavFileAndReplacesTheBirthAndDeathSoundsInTheNextRun()
 		{
 			string folder = HostRun.Boot();
@@ -68,7 +87,7 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void NormalizingScalesByThePeakOfEitherSign()
+		public void NormalizingScalesByThePeakOfEitherSignAndLeavesSilenceSilent()
 		{
 			UnityEngine.AudioClip clip = UnityEngine.AudioClip.Create("voice", 3, 1, 44100, false);
 			clip.SetData(new[] { 0.1f, -0.5f, 0.25f }, 0);
@@ -77,6 +96,27 @@ namespace Game.Tests
 			SavWav.Normalize(clip, 4).GetData(samples, 0);
 
 			Assert.Equal(new[] { 0.2f, -1f, 0.5f }, samples);
+
+			UnityEngine.AudioClip silent = SavWav.Normalize(UnityEngine.AudioClip.Create("voice", 3, 1, 44100, false), 4);
+			samples = new float[silent.samples];
+			silent.GetData(samples, 0);
+			Assert.All(samples, sample => Assert.Equal(0f, sample));
+		}
+
+		[Fact]
+		public void AStereoClipIsSavedWithBothChannelsOfEachFrame()
+		{
+			UnityEngine.AudioClip clip = UnityEngine.AudioClip.Create("voice", 5, 2, 44100, false);
+			clip.SetData(new[] { 0f, 0f, 0.25f, -0.5f, 0.5f, 0.125f, 0f, 0f, 0f, 0f }, 0);
+			string folder = HostRun.NewSaveFolder();
+
+			SavWav.Save("stereo", clip, folder + "/");
+
+			byte[] wav = File.ReadAllBytes(Path.Combine(folder, "stereo.wav"));
+			Assert.Equal(2, BitConverter.ToInt16(wav, 22));
+			Assert.Equal(wav.Length - 44, BitConverter.ToInt32(wav, 40));
+			short[] samples = Enumerable.Range(0, (wav.Length - 44) / 2).Select(i => BitConverter.ToInt16(wav, 44 + 2 * i)).ToArray();
+			Assert.Equal(new short[] { 0, 0, 16383, -32767, 32767, 8191 }, samples);
 		}
 	}
 }
