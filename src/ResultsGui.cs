@@ -1372,10 +1372,10 @@ public class ResultsGui : MenuPanel
         // Show the waitinblocker first
         WaitingBlocker.Instance.ShowWaitingBlocker();
         InternetChecker.Instance.IsConnected(connected => {
+            WaitingBlocker.Instance.HideWaitingBlocker();
+
             if (connected)
             {
-                WaitingBlocker.Instance.HideWaitingBlocker();
-
                 if (AdvertManager.Instance.IsRewardVideoLoaded())
                 {
                     videoRewardType = VideoRewardType.DoubleCoin;
@@ -1413,10 +1413,10 @@ public class ResultsGui : MenuPanel
     {
         WaitingBlocker.Instance.ShowWaitingBlocker();
         InternetChecker.Instance.IsConnected(connected => {
+            WaitingBlocker.Instance.HideWaitingBlocker();
+
             if (connected)
             {
-                WaitingBlocker.Instance.HideWaitingBlocker();
-
                 if(AdvertManager.Instance.IsRewardVideoLoaded())
                 {
                     if (ChanceAdManager.Instance.IsChina())

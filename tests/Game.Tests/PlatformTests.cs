@@ -78,6 +78,32 @@ namespace Game.Tests
 			}
 		}
 
+		// Offline, the results' checkpoint video and the daily's double coins show the no-internet
+		// dialog and take the waiting blocker down again.
+		[Fact]
+		public void OfflineTheResultsVideoButtonsShowTheNoInternetDialogAndTheWaitingBlockerGoes()
+		{
+			Host.Session.internetHost = "no-such-host.invalid";
+			try
+			{
+				HostRun.Boot();
+				SaveManager.Instance.RegisterTutorialCompleted();
+				PlayDebugLevelToDeath();
+				string checkpoint = HostRun.Run("click CheckpointVideo", "show");
+				HostRun.Run("click OK", "click Menu", "wait 3");
+				string doubleCoins = HostRun.Run("click DailyChallenge", "wait 1", "click Easy", "wait 3", "click Play", "wait 20", "click DoubleCoins", "show");
+				foreach (string screen in new[] { checkpoint, doubleCoins })
+				{
+					Assert.Contains(SmartLocalization.LanguageManager.Instance.GetTextValue("Popup.NoInternet.Message"), screen);
+					Assert.DoesNotContain("waiting", screen);
+				}
+			}
+			finally
+			{
+				Host.Session.internetHost = "localhost";
+			}
+		}
+
 		[Fact]
 		public void RewardVideoFromTheMenusFreeCoinsGivesItsCoinsAndOneThatFailsToLoadShowsTheLoadFailedPopup()
 		{
