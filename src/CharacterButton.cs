@@ -17,13 +17,15 @@ public class CharacterButton : MonoBehaviour
 
     private IEnumerator Switch()
     {
+        while (characterList == null)
+            yield return null;
         while(enabled)
         {
             if (anim == null || !gameObject.activeInHierarchy || characterList == null) yield break;
             anim.Initialize(characterList[Random.Range(0, characterList.Count)]);
             var scale = Vector3.zero;
             var step = new Vector3(1, 1, 1) * 0.05f;
-            while (scale.sqrMagnitude < 2.0f)
+            while (scale.sqrMagnitude < 3.0f)
             {
                 anim.transform.localScale = scale;
                 yield return null;

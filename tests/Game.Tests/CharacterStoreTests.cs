@@ -36,6 +36,23 @@ namespace Game.Tests
 			Assert.Contains("playWithCharacter {character=Amigo}", PlayDebugLevel());
 		}
 
+		// A character showcase enabled before the database is there starts once it comes.
+		[Fact]
+		public void TheCharacterShowcaseWaitsForTheDatabase()
+		{
+			HostRun.Boot();
+			GameObject showcase = Object.FindObjectOfType<CharacterButton>().gameObject;
+			Object.Destroy(Database.Instance.gameObject);
+			HostRun.Run("frames 1");
+
+			Image copy = Object.Instantiate(showcase, showcase.transform.parent).GetComponent<Image>();
+			copy.sprite = null;
+			HostRun.Run("frames 1");
+			Object.Instantiate(MenuController.Instance.databasePrefab);
+			HostRun.Run("wait 1");
+			Assert.EndsWith("_idle", copy.sprite?.name);
+		}
+
 		// The character screen hides its video button on every character, so the video is bought
 		// through the screen's public call.
 		[Fact]
