@@ -187,7 +187,7 @@ namespace Host
 			LevelButton button = go.AddComponent<LevelButton>();
 			button.levelNumberText = Ui.Label(go, "Number");
 			button.progressText = Ui.Label(go, "Progress");
-			button.lockObject = Ui.Node(go, "Unlocked");
+			button.lockObject = Ui.Node(go, "Lock");
 			button.starsActiveImage = new Image[3];
 			for (int i = 0; i < button.starsActiveImage.Length; i++)
 			{

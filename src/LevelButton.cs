@@ -105,7 +105,7 @@ public class LevelButton : MonoBehaviour
 
     private void SetLocked(bool locked)
     {
-        lockObject.SetActive(!locked);
+        lockObject.SetActive(locked);
         button.enabled = !locked;
     }
 

@@ -28,6 +28,8 @@ namespace Game.Tests
 			Assert.Contains("GuiLayer: LevelSelect", pack1);
 			Assert.Contains("text PackName: Warm Up", pack1);
 			Assert.Contains("buttons: PreviousPack, NextPack, Back, LevelButton(Clone) [1 0%]\n", pack1);
+			foreach (LevelButton button in Object.FindObjectsOfType<LevelButton>())
+				Assert.Equal(button.levelNumberText.text != "1", button.lockObject.activeSelf);
 
 			string pack2 = HostRun.Run("click NextPack", "show");
 			Assert.Contains("text PackName: On the Beat", pack2);
