@@ -1,6 +1,6 @@
 /*
- * Keeps its game object inactive: Start always deactivates it, and OnEnable deactivates it again
- * on AndroidTV.
+ * Keeps its game object inactive on AndroidTV: Start deactivates it there, and OnEnable deactivates
+ * it again.
  */
 using UnityEngine;
 
@@ -9,7 +9,8 @@ public class HideIfAndroidTV : MonoBehaviour {
     // Use this for initialization
     void Start () 
     {
-        gameObject.SetActive (false);
+        if(PlatformChecker.PlatformType == PlatformTypes.AndroidTV)
+            gameObject.SetActive (false);
     }
 
     void OnEnable()

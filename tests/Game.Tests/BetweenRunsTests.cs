@@ -71,6 +71,7 @@ namespace Game.Tests
 
 			HostRun.Run("click Play", "tap", "wait 1.95", "tap", "wait 1.95", "tap", "wait 2", "tap", "wait 3");
 			Assert.Equal(GameState.FinishedSuccess, GameController.Instance.state);
+			Assert.True(Object.FindObjectOfType<ResultsGui>().ShareButtonIcon.activeInHierarchy);
 			Assert.Contains("Facebook share: ", HostRun.Run("click Share"));
 			Assert.Contains("GuiLayer: Slotmachine", HostRun.Run("click Slotmachine", "show"));
 			Assert.Contains("GuiLayer: Results", HostRun.Run("click Menu", "show"));
