@@ -62,7 +62,7 @@ public class GuiObjectPlatformChecker : ConditionalObject {
 
 			foreach(var platformType in disabledPlatformTypes)
 			{
-				if(!(showGuiObject = !EnabledPlatformType.ValidPlatform(platformType)))
+				if(!(showGuiObject = showGuiObject && !EnabledPlatformType.ValidPlatform(platformType)))
 					break;
 			}
 

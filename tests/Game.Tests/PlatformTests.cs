@@ -78,6 +78,25 @@ namespace Game.Tests
 			}
 		}
 
+		// A platform checker shows its object on its enabled platforms only, whatever other platform
+		// its disabled list names.
+		[Fact]
+		public void APlatformCheckerShowsItsObjectOnItsEnabledPlatformsOnly()
+		{
+			HostRun.Boot();
+			UnityEngine.GameObject go = new UnityEngine.GameObject("Checked");
+			go.SetActive(false);
+			GuiObjectPlatformChecker checker = go.AddComponent<GuiObjectPlatformChecker>();
+			checker.enabledPlatformTypes = new List<EnabledPlatformTypes> { EnabledPlatformTypes.IOS };
+			checker.disabledPlatformTypes = new List<EnabledPlatformTypes> { EnabledPlatformTypes.ANDROID };
+			go.SetActive(true);
+			Assert.False(go.activeSelf);
+
+			checker.enabledPlatformTypes[0] = EnabledPlatformTypes.ALL;
+			checker.Check();
+			Assert.True(go.activeSelf);
+		}
+
 		// Offline, the results' checkpoint video and the daily's double coins show the no-internet
 		// dialog and take the waiting blocker down again.
 		[Fact]
