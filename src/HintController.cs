@@ -38,6 +38,7 @@ public class HintController : MonoBehaviour {
 	{
 		state = newState;
 		this.switchOn = switchOn;
+		hints = new string[0];
 		
 		foreach(ConfigDatabase.MusicSelectHint item in ConfigDatabase.Instance.musicSelectHints)
 		{

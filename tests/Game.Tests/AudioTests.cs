@@ -45,6 +45,25 @@ namespace Game.Tests
 			Assert.Contains("Ingame001 0, Ingame002 1, Ingame003 0", AudioLine(HostRun.Run("wait " + beat.ToString(System.Globalization.CultureInfo.InvariantCulture), "show")));
 		}
 
+		// A hint state that the config holds no hints for leaves the music select's hint as it is,
+		// also as a hint controller's first state.
+		[Fact]
+		public void AHintStateWithoutHintsLeavesTheHintAsItIs()
+		{
+			HostRun.Boot();
+			HostRun.Run("click Music");
+			HintController hint = UnityEngine.Object.FindObjectOfType<HintController>();
+			HintController first = UnityEngine.Object.Instantiate(hint, hint.transform.parent);
+			first.ChangeState(HintController.State.None);
+			Assert.Equal(hint.hintText.text, first.hintText.text);
+
+			hint.ChangeState(HintController.State.Default);
+			string shown = hint.hintText.text;
+			hint.ChangeState(HintController.State.None);
+			HostRun.Run("wait 5");
+			Assert.Equal(shown, hint.hintText.text);
+		}
+
 		[Fact]
 		public void ARecordedVoiceIsAValidWavFileAndReplacesTheBirthAndDeathSoundsInTheNextRun()
 		{
