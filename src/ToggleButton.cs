@@ -25,7 +25,7 @@ public class ToggleButton : MonoBehaviour, ISubmitHandler, IPointerClickHandler
     {
         if (autoInitialize)
         {
-            Initialize(0);
+            Initialize(startState);
         }
     }
 

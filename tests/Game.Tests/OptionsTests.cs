@@ -44,6 +44,21 @@ namespace Game.Tests
 			Assert.Contains("Sound [Sound Off], TapIndicator [Tap indicator Off], Graphics [Graphics Low], AutoSync [Auto sync On]", screen);
 		}
 
+		// A toggle button that initializes itself starts in the start state it is given.
+		[Fact]
+		public void AToggleButtonThatInitializesItselfStartsInItsStartState()
+		{
+			HostRun.Boot();
+			HostRun.Run("click Options", "click Sound");
+			ToggleButton sound = UnityEngine.Object.FindObjectOfType<OptionsGui>().musicToggle;
+			ToggleButton copy = UnityEngine.Object.Instantiate(sound, sound.transform.parent);
+			copy.autoInitialize = true;
+			copy.startState = 1;
+			HostRun.Run("frames 1");
+			Assert.True(copy.states[1].graphics[0].activeSelf);
+			Assert.False(copy.states[0].graphics[0].activeSelf);
+		}
+
 		[Fact]
 		public void LanguageButtonSwitchesTheTextsAndTheNextStartKeepsIt()
 		{
