@@ -67,7 +67,8 @@ public class ButtonController : MonoBehaviour, ISelectHandler, IDeselectHandler
 	
 	/// <summary>
 	/// While doAnimate is set, the stored scale is reapplied every frame for buttons with
-	/// animateMe. OnDeselect sets it to 0.8, and OnClick or OnExit stop the effect.
+	/// animateMe. OnDeselect sets it to 0.8, and OnClick or OnExit stop the effect and scale the
+	/// button back to 1.
 	/// </summary>
 	void LateUpdate ()
 	{
@@ -83,6 +84,8 @@ public class ButtonController : MonoBehaviour, ISelectHandler, IDeselectHandler
 	void OnClick ()
 	{
 		doAnimate = false;
+		if (animateMe)
+			transform.localScale = Vector3.one;
 		
 		if (!onlySound)
 			onClickEvent (switchOtherPanel);
@@ -132,6 +135,8 @@ public class ButtonController : MonoBehaviour, ISelectHandler, IDeselectHandler
 	{
 		scale = Vector3.one;
 		doAnimate = false;
+		if (animateMe)
+			transform.localScale = scale;
 	}
 	
 	public void OnDeselect(BaseEventData eventData)

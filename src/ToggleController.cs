@@ -53,6 +53,9 @@ public class ToggleController : MonoBehaviour, ISelectHandler, IDeselectHandler 
 
     void OnClick() {
         doAnimate = false;
+        if (animateMe) {
+            this.transform.localScale = Vector3.one;
+        }
         if (!onlySound) {
             onClickEvent(switchOtherPanel);
         }
@@ -93,6 +96,9 @@ public class ToggleController : MonoBehaviour, ISelectHandler, IDeselectHandler 
     public void OnExit() {
         scale = Vector3.one;
         doAnimate = false;
+        if (animateMe) {
+            this.transform.localScale = scale;
+        }
     }
 
     public void OnDeselect(BaseEventData eventData) {

@@ -44,6 +44,26 @@ namespace Game.Tests
 			Assert.Contains("Sound [Sound Off], TapIndicator [Tap indicator Off], Graphics [Graphics Low], AutoSync [Auto sync On]", screen);
 		}
 
+		// An animated menu button, shrunk when the selection leaves it after a press, grows back when
+		// the pointer leaves it or it is clicked.
+		[Fact]
+		public void AnAnimatedButtonShrunkOnItsDeselectGrowsBackOnExitOrClick()
+		{
+			HostRun.Boot();
+			ButtonController options = Array.Find(UnityEngine.Object.FindObjectsOfType<ButtonController>(), b => b.name == "Options");
+			options.animateMe = true;
+			HostRun.Run("hold Options", "release Options", "frames 2");
+			Assert.Equal(Vector3.one * 0.8f, options.transform.localScale);
+			options.OnExit();
+			HostRun.Run("frames 1");
+			Assert.Equal(Vector3.one, options.transform.localScale);
+
+			HostRun.Run("hold Options", "release Options", "frames 2");
+			options.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			HostRun.Run("frames 1");
+			Assert.Equal(Vector3.one, options.transform.localScale);
+		}
+
 		// A toggle button that initializes itself starts in the start state it is given.
 		[Fact]
 		public void AToggleButtonThatInitializesItselfStartsInItsStartState()
