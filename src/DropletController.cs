@@ -84,7 +84,7 @@ public class DropletController : MonoBehaviour,IPointerClickHandler {
 
 	void CheckForQuality()
 	{
-		if(SaveManager.Instance.GetQualitySettings().animatedDroplets){
+		if(QualityManager.Instance.GetQuality().animatedDroplets){
 			img.enabled=true;
 		}
 		else{
@@ -127,6 +127,7 @@ public class DropletController : MonoBehaviour,IPointerClickHandler {
 		OptionsGui.onQualityChange+=CheckForQuality;
 		dynamicDroplets = new List<Droplet>();
 		Initialize();
+		CheckForQuality();
 		StartCoroutine(Spawner());
 	}
 	
@@ -134,6 +135,10 @@ public class DropletController : MonoBehaviour,IPointerClickHandler {
 	{
 		OptionsGui.onQualityChange-=CheckForQuality;
 		StopAllCoroutines();
+		Destroy(materialInstance);
+		Destroy(fixDropletLookup);
+		Destroy(dynamicDropletLookup);
+		Destroy(rt);
 	}
 
 	
@@ -233,8 +238,8 @@ public class DropletController : MonoBehaviour,IPointerClickHandler {
 
 			for(int i=0;i<20;i++)
 			{
-				int a = Random.Range(0,perm.Length - 1);
-				int b = Random.Range(0,perm.Length - 1);
+				int a = Random.Range(0,perm.Length);
+				int b = Random.Range(0,perm.Length);
 
 				int temp = perm[a];
 				perm[a] = perm[b];
