@@ -198,6 +198,7 @@ public class IngameGui : MenuPanel, IInputListener
             panel.SetActive(false);
             shield.text = "0";
             GameController.Instance.PlayStats.shields = 0;
+            GameController.Instance.PlayStats.shieldsBought = 0;
             totalCoins += coinValue;
         }
 
@@ -294,6 +295,7 @@ public class IngameGui : MenuPanel, IInputListener
         {
             LaneType lt = LaneCalculator.GetDifficultyForHeight(GameController.Instance.ballController.ball.GetPosition().height,
                                                                    ConfigDatabase.Instance.levelConfig);
+            UpdateDifficultyArrow(lt);
         }
     }
 
