@@ -113,7 +113,6 @@ public class OptionsGui : MenuPanel
 
     void Initialize()
     {
-        swapLanguage = -1;
         musicToggle.Initialize(SaveManager.Instance.MasterVolume <= 0 ? 0 : 1);
         tapIndicatorToggle.Initialize(SaveManager.Instance.TapIndicator ? 1 : 0);
         graphicsToggle.Initialize(QualityManager.Instance.GetQuality().preset == QualityPreset.High ? 1 : 0);
@@ -128,6 +127,7 @@ public class OptionsGui : MenuPanel
             }
         }
         ChangeLanguage(currentLanguageIndex);
+        swapLanguage = -1;
 
         if (SaveManager.Instance.IsRateItSuppressed() || ConfigDatabase.Instance.featureConfig.noAdsNoRateNoMoreGames)
         {
