@@ -43,7 +43,7 @@ public class BackButtonController : MonoBehaviour, IInputListener
 		{
 			if ((popupExists && priority >= BackPriority.Popup) || !popupExists)
 			{
-				if (Time.unscaledTime >= lastClickTime + delay)
+				if (button.interactable && Time.unscaledTime >= lastClickTime + delay)
 				{
 					lastClickTime = Time.unscaledTime;
 					
