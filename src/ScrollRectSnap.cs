@@ -164,7 +164,7 @@ public class ScrollRectSnap : MonoBehaviour {
 		float distance = Mathf.Infinity;
 		int output = 0;
 		for(int index =0 ; index < array.Length ; index++) {
-			if(Mathf.Abs(array[index] - f) < distance && (Negative(f - array[index]) == Negative(horizontalDirection) || isDragEnd || Mathf.Abs(array[index] - f) < ((Mathf.Abs(points[1]-points[0])) / 4)) ) {
+			if(Mathf.Abs(array[index] - f) < distance && (Negative(f - array[index]) == Negative(horizontalDirection) || isDragEnd || Mathf.Abs(array[index] - f) < (stepSize / 4)) ) {
 				distance = Mathf.Abs(array[index] - f);
 				output = index;
 			}
