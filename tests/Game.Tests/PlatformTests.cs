@@ -78,6 +78,51 @@ namespace Game.Tests
 			}
 		}
 
+		// A platform checker shows its object on its enabled platforms only, whatever other platform
+		// its disabled list names.
+		[Fact]
+		public void APlatformCheckerShowsItsObjectOnItsEnabledPlatformsOnly()
+		{
+			HostRun.Boot();
+			UnityEngine.GameObject go = new UnityEngine.GameObject("Checked");
+			go.SetActive(false);
+			GuiObjectPlatformChecker checker = go.AddComponent<GuiObjectPlatformChecker>();
+			checker.enabledPlatformTypes = new List<EnabledPlatformTypes> { EnabledPlatformTypes.IOS };
+			checker.disabledPlatformTypes = new List<EnabledPlatformTypes> { EnabledPlatformTypes.ANDROID };
+			go.SetActive(true);
+			Assert.False(go.activeSelf);
+
+			checker.enabledPlatformTypes[0] = EnabledPlatformTypes.ALL;
+			checker.Check();
+			Assert.True(go.activeSelf);
+		}
+
+		// Offline, the results' checkpoint video and the daily's double coins show the no-internet
+		// dialog and take the waiting blocker down again.
+		[Fact]
+		public void OfflineTheResultsVideoButtonsShowTheNoInternetDialogAndTheWaitingBlockerGoes()
+		{
+			Host.Session.internetHost = "no-such-host.invalid";
+			try
+			{
+				HostRun.Boot();
+				SaveManager.Instance.RegisterTutorialCompleted();
+				PlayDebugLevelToDeath();
+				string checkpoint = HostRun.Run("click CheckpointVideo", "show");
+				HostRun.Run("click OK", "click Menu", "wait 3");
+				string doubleCoins = HostRun.Run("click DailyChallenge", "wait 1", "click Easy", "wait 3", "click Play", "wait 20", "click DoubleCoins", "show");
+				foreach (string screen in new[] { checkpoint, doubleCoins })
+				{
+					Assert.Contains(SmartLocalization.LanguageManager.Instance.GetTextValue("Popup.NoInternet.Message"), screen);
+					Assert.DoesNotContain("waiting", screen);
+				}
+			}
+			finally
+			{
+				Host.Session.internetHost = "localhost";
+			}
+		}
+
 		[Fact]
 		public void RewardVideoFromTheMenusFreeCoinsGivesItsCoinsAndOneThatFailsToLoadShowsTheLoadFailedPopup()
 		{
