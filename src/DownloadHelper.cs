@@ -1,7 +1,8 @@
 /*
  * Downloads an image from a URL with Unity's WWW inside a coroutine and hands the resulting
- * Texture2D (null when the download fails) to a callback. The component must already sit on a GameObject in the scene, such as
- * the one GooglePlayPlatform.Initialize creates, for Instance to find it.
+ * Texture2D (null when the download fails) to a callback. The component must already sit on a
+ * GameObject in the scene, such as the one GooglePlayPlatform.Initialize creates, for Instance to
+ * find it.
  */
 using System;
 using UnityEngine;
