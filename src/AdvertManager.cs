@@ -76,8 +76,8 @@ public class AdvertManager : MonoBehaviour
             if (instance == null)
             {
                 Logger.Log("Creating AdvertManager instance", "0000ff");
-                AdvertManager gameObject = UnityEngine.Resources.Load<AdvertManager>("Advert Manager");
-                instance = GameObject.Instantiate<AdvertManager>(gameObject);
+                AdvertManager prefab = UnityEngine.Resources.Load<AdvertManager>("Advert Manager");
+                instance = GameObject.Instantiate<AdvertManager>(prefab);
                 DontDestroyOnLoad(instance.gameObject);
                 instance.Initialize();
             }
