@@ -25,7 +25,7 @@ public class SaveDatabase : MonoBehaviour
 	private volatile SaveData save;
 	private volatile bool saveNeeded = false;
 	private volatile bool destroyed = false;
-	private volatile System.Object looooock = new object();
+	private volatile System.Object saveLock = new object();
 	
 	private void Awake() 
 	{
@@ -87,9 +87,9 @@ public class SaveDatabase : MonoBehaviour
 	private void MoveSaveIfNeeded(string externalFile, string internalFile)
 	{
 		Logger.Log("Moving save from "+externalFile+" to "+internalFile);
-		string saveData = LoadContentFromFile(externalFile);
-		Logger.Log("content: " + saveData);
-		SaveData save = Deserialize(saveData);
+		string externalData = LoadContentFromFile(externalFile);
+		Logger.Log("content: " + externalData);
+		SaveData save = Deserialize(externalData);
 		if (File.Exists(internalFile))
 		{
 			Logger.Log(internalFile+" already exists");
@@ -98,13 +98,13 @@ public class SaveDatabase : MonoBehaviour
 			
 			if (SaveHelper.GetSaveFreshness(save) > SaveHelper.GetSaveFreshness(internalSave))
 			{
-				SaveContentToFile(internalFile, saveData);
+				SaveContentToFile(internalFile, externalData);
 			}
 		}
 		else
 		{
 			Logger.Log(internalFile+" does not exists");
-			SaveContentToFile(internalFile, saveData);
+			SaveContentToFile(internalFile, externalData);
 		}
 		
 		File.Delete(externalFile);
@@ -114,7 +114,7 @@ public class SaveDatabase : MonoBehaviour
 	{
 		get
 		{
-			lock (looooock)
+			lock (saveLock)
 			{
 				if (saveData == null)
 				{
@@ -137,7 +137,7 @@ public class SaveDatabase : MonoBehaviour
 		{
 			try
 			{
-				lock (looooock)
+				lock (saveLock)
 				{
 					string content = LoadContentFromFile(saveFile);
 					save = Deserialize(content);
@@ -146,7 +146,7 @@ public class SaveDatabase : MonoBehaviour
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				lock (looooock)
+				lock (saveLock)
 				{
 					string content = LoadContentFromFile(backupSaveFile);
 					save = Deserialize(content);
@@ -176,7 +176,7 @@ public class SaveDatabase : MonoBehaviour
 			saveThread.Start();
 		}
 		
-		lock (looooock)
+		lock (saveLock)
 		{
 			this.save = new SaveData(save);
 			saveData = save;
@@ -197,7 +197,7 @@ public class SaveDatabase : MonoBehaviour
 	// thread goes on with the next change, one that cannot be written is tried again.
 	private void WritePendingSave()
 	{
-		lock (looooock)
+		lock (saveLock)
 		{
 			if (saveNeeded)
 			{
@@ -369,7 +369,7 @@ public class SaveDatabase : MonoBehaviour
 	{
 		string content = null;
 		string decrypted = null;
-		lock (looooock)
+		lock (saveLock)
 		{
 			content = File.ReadAllText(saveFile, System.Text.Encoding.UTF8);
 			decrypted = FixKeyEncryptor.Decrypt(content);
@@ -385,7 +385,7 @@ public class SaveDatabase : MonoBehaviour
 	public void CreateEmptySaveOnDisk()
 	{
 		// a change still waiting to be written would bring the old progress back
-		lock (looooock) saveNeeded = false;
+		lock (saveLock) saveNeeded = false;
 		
 		// save new save to disk
 		SaveData save = CreateEmptySave();
