@@ -127,14 +127,14 @@ public static class SaveConverter
 
         Version = (save.VS == null ? string.Empty : save.VS);
 
-		string test = (save.HR2 == null ? null : save.HR2);
-		if (test != null)
+		string savedList = (save.HR2 == null ? null : save.HR2);
+		if (savedList != null)
 		{
 			levelRecords = save.HR2List.ConvertAll(new System.Converter<string, float>(float.Parse));
 		}
 
-		test = (save.HS2 == null ? null : save.HS2);
-		if (test != null)
+		savedList = (save.HS2 == null ? null : save.HS2);
+		if (savedList != null)
 		{
 			levelScores = save.HS2List.ConvertAll(new System.Converter<string, int>(int.Parse));
 		}
@@ -157,8 +157,8 @@ public static class SaveConverter
 		IsVoiceEnabled = (save.IVE == null ? true : (int.Parse(save.IVE) == 1));
         IsPremium = (save.IP == null ? false : (SaveConverter.PREMIUM || (int.Parse(save.IP) == 1)));
 
-		string test2 = (save.CHARS == null ? null : save.CHARS);
-		if (test2 != null)
+		string savedCharacters = (save.CHARS == null ? null : save.CHARS);
+		if (savedCharacters != null)
 		{
 			ownedCharacters = save.CHARSList.ConvertAll(new System.Converter<string, int>(int.Parse));
 		}
@@ -177,16 +177,16 @@ public static class SaveConverter
         saveData.dailyChallenge.lastLaunchTime = lastRandomLevelDate.ToBinary();
 		saveData.dailyChallenge.progress.tries = actualRandomLevelTries;
 
-        int levelPacksInPack = ConfigDatabase.Instance.stagesInPack;
+        int stagesInPack = ConfigDatabase.Instance.stagesInPack;
         int levelPacksCount = Database.Instance.levelPacks.Length;
-		int realLevelPackNumber = 0;
+		int levelPackNumber = 0;
 
         for (int index = 0; index < levelScores.Count; index++)
         {
-            realLevelPackNumber = index / levelPacksInPack;
-            int actualLevelPackNumber = (index % levelPacksInPack);
+            levelPackNumber = index / stagesInPack;
+            int levelNumber = (index % stagesInPack);
 
-            SaveData.LevelProgressSave progress = saveData.GetProgressForLevel(realLevelPackNumber, actualLevelPackNumber);
+            SaveData.LevelProgressSave progress = saveData.GetProgressForLevel(levelPackNumber, levelNumber);
             Dictionary<int, Position> records = progress.recordsPerLane;
 
             if (HasIAP_UnlockAll)
@@ -201,19 +201,19 @@ public static class SaveConverter
                 progress.tries = index < levelTries.Count ? levelTries[index] : 0;
 
                 int targetX = Mathf.CeilToInt(index < levelRecords.Count ? levelRecords[index] : 0);
-                string path = Database.Instance.levelPacks[realLevelPackNumber].levelResources[actualLevelPackNumber];
-                LevelData tLD = LevelData.CreateFromSave(path);
-                tLD.Prepare();
-                int targetY = tLD.GetTargetHeightForTile(targetX, 1);
+                string path = Database.Instance.levelPacks[levelPackNumber].levelResources[levelNumber];
+                LevelData levelData = LevelData.CreateFromSave(path);
+                levelData.Prepare();
+                int targetY = levelData.GetTargetHeightForTile(targetX, 1);
 
                 records[0] = new Position(targetX, targetY);
             }
         }
 
-        int lastPlayedLevelPackNumber = lastPlayedStage / levelPacksInPack;
-        int lastPlayedActualLevelPackNumber = (lastPlayedStage % levelPacksInPack);
+        int lastPlayedLevelPackNumber = lastPlayedStage / stagesInPack;
+        int lastPlayedLevelNumber = (lastPlayedStage % stagesInPack);
 
-        saveData.player.lastPlayedStage = new SaveData.LevelId(lastPlayedLevelPackNumber, lastPlayedActualLevelPackNumber);
+        saveData.player.lastPlayedStage = new SaveData.LevelId(lastPlayedLevelPackNumber, lastPlayedLevelNumber);
         saveData.player.rateItSuppressed = !needRateNotification;
         saveData.player.dailyChallengeLeaderboardScore = dailyChallengeLeaderboardScore;
 		saveData.player.removeAdsGiven = HasIAP_RemoveAds;
