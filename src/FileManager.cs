@@ -89,8 +89,7 @@ public class FileManager : MonoBehaviour {
             // a missing asset fires FileNotExistsEvent with the full path and the file name.
             TextAsset txtAsset = (TextAsset)Resources.Load((fileType == FileType.LevelBackup ? levelBackupPath : levelPath) + "/" + fileName);
             if (txtAsset != null) {
-                string txt = txtAsset.text;
-                content = txt.ToString();
+                content = txtAsset.text;
             } else {
                 FileManager.FileNotExistsEvent.Invoke(path, fileName);
             }
