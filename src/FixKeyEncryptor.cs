@@ -44,15 +44,15 @@ public static class FixKeyEncryptor
 
     public static string Decrypt(string encrypted)
     {
-        string baseString64 = null;
+        string decrypted = null;
         try
         {
             byte[] bytearray;
             bytearray = Convert.FromBase64String(encrypted);
-            byte[] bytearray2;
-            bytearray2 = Decrypt(bytearray);        
+            byte[] decryptedBytes;
+            decryptedBytes = Decrypt(bytearray);        
 
-            baseString64 = Encoding.UTF8.GetString(bytearray2);
+            decrypted = Encoding.UTF8.GetString(decryptedBytes);
             
         }
         catch (Exception ex)
@@ -60,7 +60,7 @@ public static class FixKeyEncryptor
             Logger.LogException(ex);
         }
 
-        return baseString64;
+        return decrypted;
     }
 
     private static byte[] Decrypt(byte[] buffer)
