@@ -749,7 +749,7 @@ public partial class GameController : MonoBehaviour, IInputListener
             {
                 currentLevel++;
             }
-            if (currentLevelPack < prefabDatabase.levelPacks.Length && SaveManager.Instance.IsLevelUnlcokked(currentLevelPack, currentLevel))
+            if (currentLevelPack < prefabDatabase.levelPacks.Length && SaveManager.Instance.IsLevelUnlocked(currentLevelPack, currentLevel))
             {
                 string nextLevelName = prefabDatabase.levelPacks[currentLevelPack].levelResources[currentLevel];
 

@@ -21,7 +21,7 @@ public class LevelGrid : MonoBehaviour
             int stars = SaveManager.Instance.GetCollectedStarsForLevel(packNumber, i);
             SaveData.LevelProgressSave save = SaveManager.Instance.GetLevelProgress(packNumber, i);
             int percentd = Mathf.RoundToInt(100 * save.percent);
-            bool locked = !SaveManager.Instance.IsLevelUnlcokked(packNumber, i);
+            bool locked = !SaveManager.Instance.IsLevelUnlocked(packNumber, i);
 
             LevelButton button = Instantiate(levelButtonprefab);
 

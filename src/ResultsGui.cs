@@ -842,7 +842,7 @@ public class ResultsGui : MenuPanel
 
 
         // Is the next level available?
-		if ( (SaveManager.Instance.IsLevelUnlcokked(nextLevelPack, nextLevelNumber)) || 
+		if ( (SaveManager.Instance.IsLevelUnlocked(nextLevelPack, nextLevelNumber)) || 
 		     ( (isThisTheLastLevelOfThePack) && (nextLevelPack < Database.Instance.levelPacks.Length) ) ) {
 			nextButon.gameObject.SetActive (true);
 		} else {
@@ -1214,7 +1214,7 @@ public class ResultsGui : MenuPanel
 
 
             }
-            else if (!SaveManager.Instance.IsLevelUnlcokked(nextLevelPack, nextLevelNumber))
+            else if (!SaveManager.Instance.IsLevelUnlocked(nextLevelPack, nextLevelNumber))
             {
                 // The next pack is still locked: nothing would load, so the pack locked popup tells why.
                 Hashtable data = new Hashtable();

@@ -78,7 +78,7 @@ public class SaveManager : MonoBehaviour {
 		{
 			for(int l = 0; l < ConfigDatabase.Instance.stagesInPack; l++)
 			{
-				if(IsLevelUnlcokked(i, l))
+				if(IsLevelUnlocked(i, l))
 				{
 					lastUnlocked.levelPack = i;
 					lastUnlocked.levelNumber = l;
@@ -310,7 +310,7 @@ public class SaveManager : MonoBehaviour {
 	/// Checks a levels availablity based on the previous stage
 	/// and the total amount of stars
 	/// </summary>
-	public bool IsLevelUnlcokked(int levelPack, int levelNumber)
+	public bool IsLevelUnlocked(int levelPack, int levelNumber)
 	{
 		if (IsUnlockedAll ()) {
 			return true;
