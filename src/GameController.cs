@@ -525,7 +525,7 @@ public partial class GameController : MonoBehaviour, IInputListener
         onGameEnded(success);
 
         if (Server_Miririo.Instance != null)
-            Server_Miririo.Instance.UploadSorceToServer(Mathf.RoundToInt(PlayStats.progress * 100));
+            Server_Miririo.Instance.UploadScoreToServer(Mathf.RoundToInt(PlayStats.progress * 100));
 
         beatController.Stop();
     }

@@ -521,7 +521,7 @@ public class Server_Miririo : MonoBehaviour
         }
     }
 
-    public void UploadSorceToServer(int MyScore)
+    public void UploadScoreToServer(int MyScore)
     {
         NetworkInterface[] nis = NetworkInterface.GetAllNetworkInterfaces();
 
@@ -537,7 +537,7 @@ public class Server_Miririo : MonoBehaviour
         req.newscore = MyScore;
         if (!mJFsocket.SendProtocol(NetworkInstance.SessionId, req))
         {
-            StartCoroutine(UploadSorceToServerWeb(MyScore));
+            StartCoroutine(UploadScoreToServerWeb(MyScore));
         }
     }
 
@@ -552,7 +552,7 @@ public class Server_Miririo : MonoBehaviour
         }
     }
 
-    IEnumerator UploadSorceToServerWeb(int MyScore)
+    IEnumerator UploadScoreToServerWeb(int MyScore)
     {
 
         NetworkInterface[] nis = NetworkInterface.GetAllNetworkInterfaces();
