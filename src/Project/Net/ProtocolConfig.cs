@@ -10,8 +10,8 @@ namespace Project.Net
 		//CmdId 的定义写在config里
         public static void Init()
         {
-			AddPair(4355, typeof(pelvavio.game.MessageUploadScoreReq));
-			AddPair(4356, typeof(pelvavio.game.MessageUploadScoreNoti));
+			AddPair((int)pelvavio.game.kAccount.kMessageAccount_UploadScore_C, typeof(pelvavio.game.MessageUploadScoreReq));
+			AddPair((int)pelvavio.game.kAccount.kMessageAccount_UploadScoreNoti_S, typeof(pelvavio.game.MessageUploadScoreNoti));
 		}
 
         public static void AddPair(int protocolID, Type type)

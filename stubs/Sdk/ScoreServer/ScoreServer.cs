@@ -84,7 +84,7 @@ public class ScoreServer
 				byte[] body = new byte[BinaryPrimitives.ReadInt32BigEndian(header) - 12];
 				if (body.Length < 0 || !Read(stream, body))
 					return;
-				if (protocolID != 4355)
+				if (protocolID != (int)kAccount.kMessageAccount_UploadScore_C)
 				{
 					Debug.Log("Score server: unknown protocol " + protocolID);
 					continue;
@@ -94,7 +94,7 @@ public class ScoreServer
 				Serializer.Serialize(reply, Record(req.mac, req.newscore, "TCP"));
 				byte[] frame = new byte[12 + reply.Length];
 				BinaryPrimitives.WriteInt32BigEndian(frame, frame.Length);
-				BinaryPrimitives.WriteInt32BigEndian(frame.AsSpan(4), 4356);
+				BinaryPrimitives.WriteInt32BigEndian(frame.AsSpan(4), (int)kAccount.kMessageAccount_UploadScoreNoti_S);
 				BinaryPrimitives.WriteInt32BigEndian(frame.AsSpan(8), sessionID);
 				reply.ToArray().CopyTo(frame, 12);
 				stream.Write(frame, 0, frame.Length);
