@@ -79,10 +79,10 @@ namespace Host
 
 			GameObject canvas = popups.canvas.gameObject;
 			MessagePopup_1 popup1 = Ui.Panel<MessagePopup_1>(canvas, "MessagePopup_1");
-			Ui.Button(popup1.gameObject, "Buy", popup1.ChenkPoint);
+			Ui.Button(popup1.gameObject, "Buy", popup1.CheckPoint);
 			Ui.Button(popup1.gameObject, "Close", popup1.ButtonCloseCurrentPopup);
 			MessagePopup_2 popup2 = Ui.Panel<MessagePopup_2>(canvas, "MessagePopup_2");
-			Ui.Button(popup2.gameObject, "Buy", popup2.ChenkPoint);
+			Ui.Button(popup2.gameObject, "Buy", popup2.CheckPoint);
 			Ui.Button(popup2.gameObject, "Close", popup2.ButtonCloseCurrentPopup);
 			MenuScene.Add(popups, popup1, popup2);
 

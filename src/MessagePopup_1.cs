@@ -13,7 +13,7 @@ public class MessagePopup_1 : MenuPanel {
 		base.OnWillClose();
 	}
 
-	public void ChenkPoint()
+	public void CheckPoint()
 	{
 		Plugin_Miririo.Instance.Buy("FreeCheckpoints", true);
 	}

@@ -13,7 +13,7 @@ public class MessagePopup_2 : MenuPanel {
 		base.OnWillClose();
 	}
 
-	public void ChenkPoint()
+	public void CheckPoint()
 	{
 		Plugin_Miririo.Instance.Buy("FreeCheckpoints_1", true);
 	}
