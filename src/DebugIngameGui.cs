@@ -34,7 +34,7 @@ public class DebugIngameGui : MonoBehaviour
 		}
 	}
 
-	public void OnChacngeInputField()
+	public void OnChangeInputField()
 	{
 	}
 
