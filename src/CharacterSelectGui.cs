@@ -61,7 +61,7 @@ public class CharacterSelectGui : MenuPanel
 	private void Start()
 	{
 		sampleStartMashine.gameObject.SetActive(false);
-		scrollRectSnapComponent.StartScrollingEvent += StarScrolling;
+		scrollRectSnapComponent.StartScrollingEvent += StartScrolling;
 		scrollRectSnapComponent.ScrollingEvent += Scrolling;
 		scrollRectSnapComponent.EndScrollingEvent += EndScrolling;
 		StartCoroutine(Initializer());
@@ -104,7 +104,7 @@ public class CharacterSelectGui : MenuPanel
 			index++;
 		}
 
-		StarScrolling(scrollRectSnapComponent.Target);
+		StartScrolling(scrollRectSnapComponent.Target);
 		scrollRectSnapComponent.SetSelectedID(index);
 		EndScrolling(scrollRectSnapComponent.Target);
 		
@@ -184,7 +184,7 @@ public class CharacterSelectGui : MenuPanel
 	}
 
 	//Called by GUI
-	private void StarScrolling(int index)
+	private void StartScrolling(int index)
 	{
 		characterList[index].Selected(false);
 	}
@@ -263,7 +263,7 @@ public class CharacterSelectGui : MenuPanel
 	private IEnumerator GoToUsedCharacter()
 	{
 		yield return null;
-		StarScrolling(scrollRectSnapComponent.Target);
+		StartScrolling(scrollRectSnapComponent.Target);
 		scrollRectSnapComponent.SetSelectedID(GetUsedCharacterIndex());
 		EndScrolling(scrollRectSnapComponent.Target);
 	}
