@@ -40,7 +40,7 @@ public class IngameGui : MenuPanel, IInputListener
     public GameObject shieldPanel;
     public Text shield;
 
-    private BigPercent pib;
+    private BigPercent percentInBackground;
 
     /// <summary>
     /// Zoldben a nagy csillagos play gomb
@@ -70,11 +70,11 @@ public class IngameGui : MenuPanel, IInputListener
 
     private void Start()
     {
-        pib = GameController.Instance.percentInBackground;
+        percentInBackground = GameController.Instance.percentInBackground;
         canvas = GetComponentInParent<Canvas>();
         tapCircle.gameObject.SetActive(false);
-        percentText = pib.GetComponent<Text>();
-        percentAnim = pib.GetComponent<BigPercent>();
+        percentText = percentInBackground.GetComponent<Text>();
+        percentAnim = percentInBackground.GetComponent<BigPercent>();
         bigPlayBtn.SetActive(false);
         this.StartCoroutine(EnablePlayAfter(1f));
 
@@ -131,7 +131,7 @@ public class IngameGui : MenuPanel, IInputListener
         inputBlockerForShields.SetActive(false);
 
 
-        pib.gameObject.SetActive(false);
+        percentInBackground.gameObject.SetActive(false);
 
 
         playButtonButton = playButton.GetComponent<Button>();
@@ -268,7 +268,7 @@ public class IngameGui : MenuPanel, IInputListener
     {
         stageInfo.Hide();
         menuButton.Hide();
-        pib.gameObject.SetActive(true);
+        percentInBackground.gameObject.SetActive(true);
         playButton.Hide();
 
         EventSystem.current.SetSelectedGameObject(null);
