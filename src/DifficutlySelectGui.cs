@@ -58,7 +58,7 @@ public class DifficutlySelectGui : MenuPanel {
 	IEnumerator LoadLevelAfter(DailyChallengeData dailyChallengeData, float seconds) {
 		System.Collections.Hashtable data = new System.Collections.Hashtable();
 		data["dailyChallenge"] = dailyChallengeData;
-		SceneLoader.LoadLevel(4, true, data, true);
+		SceneLoader.LoadLevel((int)Scenes.Ingame, true, data, true);
 
 		yield return new WaitForSeconds(seconds);
 

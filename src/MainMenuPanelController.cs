@@ -21,7 +21,7 @@ public class MainMenuPanelController : MonoBehaviour {
         System.Collections.Hashtable data = new System.Collections.Hashtable();
         data.Add("name", saveNameInputField.text);
         data.Add("loadTerrain", false);
-        SceneLoader.LoadLevel(6,data);
+        SceneLoader.LoadLevel((int)Scenes.TerrainEditor,data);
 
         SceneLoader.ActivateLevel();
     }
@@ -33,7 +33,7 @@ public class MainMenuPanelController : MonoBehaviour {
         System.Collections.Hashtable data = new System.Collections.Hashtable();
         data.Add("name", saveNameInputField.text);
         data.Add("loadTerrain", true);
-        SceneLoader.LoadLevel(6,data);
+        SceneLoader.LoadLevel((int)Scenes.TerrainEditor,data);
 
         SceneLoader.ActivateLevel();
     }
@@ -62,14 +62,14 @@ public class MainMenuPanelController : MonoBehaviour {
 
         System.Collections.Hashtable data = new System.Collections.Hashtable();
 		data.Add("stageData", stageData);
-        SceneLoader.LoadLevel(4,data);
+        SceneLoader.LoadLevel((int)Scenes.Ingame,data);
 
         SceneLoader.ActivateLevel();
 	}
 
 	public void ButtonBackToMainMenu()
 	{
-		SceneLoader.LoadLevel(2);
+		SceneLoader.LoadLevel((int)Scenes.MainMenu);
 		SceneLoader.ActivateLevel();
 	}
 }

@@ -266,7 +266,7 @@ public class MainMenuGui : MenuPanel {
 
     public void ButtonEditorPressed() {
         // Loads build scene index 5 directly, without a screen transition.
-        SceneLoader.LoadLevel(5);
+        SceneLoader.LoadLevel((int)Scenes.EditorMenu);
         SceneLoader.ActivateLevel();
     }
     public void ButtonExitPressed() {
@@ -325,7 +325,7 @@ public class MainMenuGui : MenuPanel {
         Hashtable data = new Hashtable();
         data["dailyChallenge"] = dailyChallengeData;
 
-        SceneLoader.LoadLevel(4, true, data, true);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, data, true);
 
         Logger.Log("Animator normalized time: " + Animator.GetCurrentAnimatorStateInfo(0).normalizedTime, "ff00ff");
         // First waits until the state time drops to 1 or below, which means a new state, the
@@ -540,7 +540,7 @@ public class MainMenuGui : MenuPanel {
 
         Hashtable levelData = new Hashtable();
         levelData.Add("tutorialData", tutorialData);
-        SceneLoader.LoadLevel(4, levelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, levelData);
         SceneLoader.ActivateLevel();
     }
 
