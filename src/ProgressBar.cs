@@ -36,7 +36,6 @@ public class ProgressBar : MonoBehaviour
 
     public void SetStarValue(int index, int count, int total)
     {
-        float todo = Mathf.InverseLerp(0, total, count);
-        starSliders[index].value = todo;
+        starSliders[index].value = Mathf.InverseLerp(0, total, count);
     }
 }
