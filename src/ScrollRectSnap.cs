@@ -67,8 +67,7 @@ public class ScrollRectSnap : MonoBehaviour {
 
 	void Update() {
 		if(scrollStarted) {
-			int v = FindActualIndex(scroll.horizontalNormalizedPosition, points, (int)scroll.velocity.x);
-			ScrollingEvent(v);
+			ScrollingEvent(FindActualIndex(scroll.horizontalNormalizedPosition, points, (int)scroll.velocity.x));
 		}
 
 		if(!scrolling && LerpH) {
