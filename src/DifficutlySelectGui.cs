@@ -16,18 +16,15 @@ public class DifficutlySelectGui : MenuPanel {
 	}
 
 	public void ButtonEasySelected() {
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Easy;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Easy);
 	}
 
 	public void ButtonMediumSelected() {
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Medium;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Medium);
 	}
 
 	public void ButtonHardSelected() {
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Hard;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Hard);
 	}
 
 	void BeginDailyChallenge(DailyChallengeDifficulty difficulty) {
