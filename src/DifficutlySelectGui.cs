@@ -16,18 +16,15 @@ public class DifficutlySelectGui : MenuPanel {
 	}
 
 	public void ButtonEasySelected() {
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Easy;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Easy);
 	}
 
 	public void ButtonMediumSelected() {
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Medium;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Medium);
 	}
 
 	public void ButtonHardSelected() {
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Hard;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Hard);
 	}
 
 	void BeginDailyChallenge(DailyChallengeDifficulty difficulty) {
@@ -58,7 +55,7 @@ public class DifficutlySelectGui : MenuPanel {
 	IEnumerator LoadLevelAfter(DailyChallengeData dailyChallengeData, float seconds) {
 		System.Collections.Hashtable data = new System.Collections.Hashtable();
 		data["dailyChallenge"] = dailyChallengeData;
-		SceneLoader.LoadLevel(4, true, data, true);
+		SceneLoader.LoadLevel((int)Scenes.Ingame, true, data, true);
 
 		yield return new WaitForSeconds(seconds);
 
