@@ -66,8 +66,7 @@ public class CameraController : MonoBehaviour
 		if (this.useCulling)
 		{
 			this.tiles = new Tile[level.data.tiles.GetLength(0), level.data.tiles.GetLength(1)];
-			List<Tile> tiles = level.GetTiles();
-			foreach (Tile tile in tiles)
+			foreach (Tile tile in level.GetTiles())
 			{
 				tile.gameObject.SetActive(false);
 				this.tiles[tile.data.position.index, tile.data.position.height] = tile;
@@ -127,11 +126,11 @@ public class CameraController : MonoBehaviour
 	private void PositionCamera()
 	{
 		float x = GameController.Instance.ballController.ball.lineX;
-		float num = GameController.Instance.ballController.ball.lineY;
+		float y = GameController.Instance.ballController.ball.lineY;
 		this.currentBase = GameController.Instance.ballController.GetLane();
-		float num2 = (this.previousBase <= this.currentBase) ? 0f : this.fallStartDelayTime;
-		float num3 = (float)this.previousBase * ConfigDatabase.Instance.levelConfig.tileHeight;
-		float num4 = (float)this.currentBase * ConfigDatabase.Instance.levelConfig.tileHeight;
+		float fallDelay = (this.previousBase <= this.currentBase) ? 0f : this.fallStartDelayTime;
+		float previousBaseY = (float)this.previousBase * ConfigDatabase.Instance.levelConfig.tileHeight;
+		float currentBaseY = (float)this.currentBase * ConfigDatabase.Instance.levelConfig.tileHeight;
 		this.rawPosition.x = x;
 		this.rawPosition.y = (float)this.currentBase * ConfigDatabase.Instance.levelConfig.tileHeight;
 		this.moverPosition.x = this.rawPosition.x + this.offset.x + this.currentMusicSelectXOffset;
@@ -154,26 +153,26 @@ public class CameraController : MonoBehaviour
 		float tileHeight = ConfigDatabase.Instance.levelConfig.tileHeight;
 		float orthographicSize = this.gameCamera.orthographicSize;
 		Vector3 position = this.gameCamera.transform.position;
-		float num = position.x - orthographicSize * this.gameCamera.aspect - tileWidth;
-		float num2 = position.x + orthographicSize * this.gameCamera.aspect + tileWidth;
-		float num3 = position.y - orthographicSize - tileHeight;
-		float num4 = position.y + orthographicSize + tileHeight;
-		int num5 = (int)(num / tileWidth) - 1;
-		int num6 = (int)(num2 / tileWidth);
-		int num7 = (int)(num3 / tileHeight);
-		int num8 = (int)(num4 / tileHeight) + 1;
-		int length = this.tiles.GetLength(0);
-		int length2 = this.tiles.GetLength(1);
-		for (int i = num5; i <= num6; i++)
+		float minX = position.x - orthographicSize * this.gameCamera.aspect - tileWidth;
+		float maxX = position.x + orthographicSize * this.gameCamera.aspect + tileWidth;
+		float minY = position.y - orthographicSize - tileHeight;
+		float maxY = position.y + orthographicSize + tileHeight;
+		int minIndex = (int)(minX / tileWidth) - 1;
+		int maxIndex = (int)(maxX / tileWidth);
+		int minHeight = (int)(minY / tileHeight);
+		int maxHeight = (int)(maxY / tileHeight) + 1;
+		int indexCount = this.tiles.GetLength(0);
+		int heightCount = this.tiles.GetLength(1);
+		for (int i = minIndex; i <= maxIndex; i++)
 		{
-			for (int j = num7; j <= num8; j++)
+			for (int j = minHeight; j <= maxHeight; j++)
 			{
-				if (i >= 0 && i < length && j >= 0 && j < length2)
+				if (i >= 0 && i < indexCount && j >= 0 && j < heightCount)
 				{
 					if (!object.ReferenceEquals(this.tiles[i, j], null))
 					{
 						this.tileReuse = this.tiles[i, j];
-						if (num <= this.tileReuse.transform.position.x && this.tileReuse.transform.position.x <= num2 && num3 <= this.tileReuse.transform.position.y && this.tileReuse.transform.position.y <= num4)
+						if (minX <= this.tileReuse.transform.position.x && this.tileReuse.transform.position.x <= maxX && minY <= this.tileReuse.transform.position.y && this.tileReuse.transform.position.y <= maxY)
 						{
 							this.tileReuse.gameObject.SetActive(!this.tileReuse.hiddenByBeautify);
 							continue;
