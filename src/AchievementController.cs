@@ -107,15 +107,15 @@ public class AchievementController : MonoBehaviour
             SaveData.LevelProgressSave levelProgress = SaveManager.Instance.GetLevelProgress(levelPackNumber, level);
             if (levelProgress.finished)
             {
-                string text = Achievements.Stage1.ToString().TrimEnd(new char[]
+                string achievementId = Achievements.Stage1.ToString().TrimEnd(new char[]
                 {
                     '1'
                 });
-                text += level + 1 + levelPackNumber * ConfigDatabase.Instance.stagesInPack;
+                achievementId += level + 1 + levelPackNumber * ConfigDatabase.Instance.stagesInPack;
                 try
                 {
-                    PluginManager.Instance.GamePlatform.UnlockAchievent(text, null);
-                    AnalyticsManager.CheckedLogEvent("Achievement_" + text, null);
+                    PluginManager.Instance.GamePlatform.UnlockAchievent(achievementId, null);
+                    AnalyticsManager.CheckedLogEvent("Achievement_" + achievementId, null);
                 }
                 catch (Exception e)
                 {
@@ -278,16 +278,16 @@ public class AchievementController : MonoBehaviour
         
     private static void CheckForGetAll()
     {
-        bool flag = true;
+        bool ownsAll = true;
         foreach (Database.CharacterEntry entry in Database.Instance.GetAllCharacters())
         {
             if (!SaveManager.Instance.HasOwnedCharacter(entry.id))
             {
-                flag = false;
+                ownsAll = false;
                 break;
             }
         }
-        if (flag)
+        if (ownsAll)
         {
             Logger.Log("Achievement Unlocked: Get all");
             PluginManager.Instance.GamePlatform.UnlockAchievent(Achievements.GetAll.ToString(), null);
@@ -307,11 +307,11 @@ public class AchievementController : MonoBehaviour
         string[] names = Enum.GetNames(typeof(Achievements));
         for (int i = 0; i < names.Length; i++)
         {
-            string text = names[i];
-            if (text.Contains(achievementName))
+            string name = names[i];
+            if (name.Contains(achievementName))
             {
                 int item = 0;
-                if (int.TryParse(text.Substring(achievementName.Length, text.Length - achievementName.Length), out item))
+                if (int.TryParse(name.Substring(achievementName.Length, name.Length - achievementName.Length), out item))
                 {
                     list.Add(item);
                 }
