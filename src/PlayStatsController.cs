@@ -179,16 +179,16 @@ public class PlayStatsController : MonoBehaviour
     {
         foreach (Position tile in GameController.Instance.levelController.level.data.endPositions)
         {
-            int tileHeight = LaneCalculator.GetLaneHeightForTileHeight(tile.height, ConfigDatabase.Instance.levelConfig);
+            int laneHeight = LaneCalculator.GetLaneHeightForTileHeight(tile.height, ConfigDatabase.Instance.levelConfig);
             int index = tile.index;
 
-            if (exitsForLane.ContainsKey(tileHeight))
+            if (exitsForLane.ContainsKey(laneHeight))
             {
-                if (index < exitsForLane[tileHeight]) exitsForLane[tileHeight] = index;
+                if (index < exitsForLane[laneHeight]) exitsForLane[laneHeight] = index;
             }
             else
             {
-                exitsForLane.Add(tileHeight, index);
+                exitsForLane.Add(laneHeight, index);
             }
         }
     }
@@ -203,11 +203,11 @@ public class PlayStatsController : MonoBehaviour
     void OnJumpedOnTile(Tile tile)
     {
 
-        int tileHeight = LaneCalculator.GetLaneHeightForTileHeight(tile.data.position.height, ConfigDatabase.Instance.levelConfig);
+        int laneHeight = LaneCalculator.GetLaneHeightForTileHeight(tile.data.position.height, ConfigDatabase.Instance.levelConfig);
         int index = tile.data.position.index;
 
         int exit;
-        if (exitsForLane.TryGetValue(tileHeight, out exit))
+        if (exitsForLane.TryGetValue(laneHeight, out exit))
         {
             playStats.progress = Mathf.Clamp01((float)index / (float)exit);
             onPlayStatsChanged();
@@ -255,7 +255,7 @@ public class PlayStatsController : MonoBehaviour
         }
 		else if (GameController.Instance.IsDailyChallenge)
 		{
-			int percent = (int)Mathf.RoundToInt(playStats.progress * 100);
+			int percent = Mathf.RoundToInt(playStats.progress * 100);
 			SaveManager.Instance.BallKilledOnDaily(GameController.Instance.dailyChallengeData.difficulty,
 				GameController.Instance.ballController.ball.GetPosition(), percent);
 			SaveManager.Instance.DailyChallengeEnded(playStats, success);
@@ -442,7 +442,7 @@ public class PlayStatsController : MonoBehaviour
 
 		if (!success)
 		{
-			int percent = (int)Mathf.RoundToInt(playStats.progress * 100);
+			int percent = Mathf.RoundToInt(playStats.progress * 100);
 			parameters.Add("percent", AnalyticsManager.RoundDown(percent, 10).ToString());
 		}
 
@@ -471,7 +471,7 @@ public class PlayStatsController : MonoBehaviour
 
 	void SendDailyAnalytics(bool success)
 	{
-		int percent = (int)Mathf.RoundToInt(playStats.progress * 100);
+		int percent = Mathf.RoundToInt(playStats.progress * 100);
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		parameters.Add("tries", AnalyticsManager.RoundDown(SaveManager.Instance.GetDailyChallengeProgress().tries, 10).ToString());
 
