@@ -59,7 +59,7 @@ namespace Host
 			panel.propertySelectController.selectPanel = (RectTransform)Ui.Node(panel.propertySelectController.gameObject, "SelectPanel", false).transform;
 			panel.checkpointProperty = (RectTransform)Ui.Node(go, "Checkpoint").transform;
 			panel.checkpointInputField = Ui.Add<InputField>(panel.checkpointProperty.gameObject, "CheckpointValue");
-			panel.checkpointInputField.onValueChanged.AddListener((text) => panel.OnChacngeCheckpointInputField());
+			panel.checkpointInputField.onValueChanged.AddListener((text) => panel.OnChangeCheckpointInputField());
 			panel.checkpointInputField.onEndEdit.AddListener((text) => panel.InputFieldDeactive());
 			Ui.Button(panel.checkpointProperty.gameObject, "EditCheckpoint", panel.InputFieldActive);
 			panel.savePanel = (RectTransform)Ui.Node(go, "SavePanel", false).transform;

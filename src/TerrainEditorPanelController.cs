@@ -201,7 +201,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
                     if (TerrainEditorController.Instance.checkpointValues.TryGetValue(position, out result)) {
                         checkpointInputField.text = result.ToString();
                     } else {
-                        checkpointInputField.text = ((int)-1).ToString();
+                        checkpointInputField.text = (-1).ToString();
                     }
                     break;
                 default:
@@ -235,7 +235,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
         TerrainEditorCameraController.Instance.activeController = true;
     }
 
-    public void OnChacngeCheckpointInputField() {
+    public void OnChangeCheckpointInputField() {
         if (TerrainEditorController.Instance.selectActive) {
             return;
         }
@@ -421,11 +421,11 @@ public class TerrainEditorPanelController : MonoBehaviour {
     }
 
     public void Insert(bool deInsert = false) {
-        int indx = TerrainEditorController.Instance.selectedTileData.position.index;
+        int index = TerrainEditorController.Instance.selectedTileData.position.index;
         int tilesInOneLane = ConfigDatabase.Instance.levelConfig.tilesInOneLane;
-        int lvl1 = (TerrainEditorController.Instance.selectedTileData.position.height / tilesInOneLane) * tilesInOneLane;
-        int lvl2 = lvl1 + tilesInOneLane - 1;
-        TerrainEditorController.Instance.level.Insert(indx, lvl1, lvl2, deInsert);
+        int minHeight = (TerrainEditorController.Instance.selectedTileData.position.height / tilesInOneLane) * tilesInOneLane;
+        int maxHeight = minHeight + tilesInOneLane - 1;
+        TerrainEditorController.Instance.level.Insert(index, minHeight, maxHeight, deInsert);
         TerrainEditorController.Instance.level.Beautify();
     }
 
@@ -474,12 +474,12 @@ public class TerrainEditorPanelController : MonoBehaviour {
             TerrainEditorController.Instance.level.DestroyAllTiles();
             TileData[,] tileDatas = loadedLevel.tiles;
             TileData tileData;
-            int index;
-            int height;
-            index = tileDatas.GetLength(0);
-            height = tileDatas.GetLength(1);
-            for (int i = 0; i < index; i++) {
-                for (int j = 0; j < height; j++) {
+            int indexCount;
+            int heightCount;
+            indexCount = tileDatas.GetLength(0);
+            heightCount = tileDatas.GetLength(1);
+            for (int i = 0; i < indexCount; i++) {
+                for (int j = 0; j < heightCount; j++) {
                     tileData = tileDatas[i, j];
                     TerrainEditorController.Instance.level.CreateTile(tileData);
                 }
@@ -493,7 +493,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
     public void BackToMainMenu() {
         Hashtable data = new Hashtable();
         data.Add("name", this.saveNameInputField.text);
-        SceneLoader.LoadLevel(5, data);
+        SceneLoader.LoadLevel((int)Scenes.EditorMenu, data);
         SceneLoader.ActivateLevel();
     }
 
@@ -501,7 +501,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
         if (Save()) {
             Hashtable data = new Hashtable();
             data.Add("stageData", new StageData(saveNameInputField.text));
-            SceneLoader.LoadLevel(4, data);
+            SceneLoader.LoadLevel((int)Scenes.Ingame, data);
             SceneLoader.ActivateLevel();
         }
     }
@@ -511,7 +511,7 @@ public class TerrainEditorPanelController : MonoBehaviour {
             Hashtable data = new Hashtable();
             data.Add("stageData", new StageData(saveNameInputField.text));
             data.Add("startPosition", TerrainEditorController.Instance.GetSelectItemActualPosition());
-            SceneLoader.LoadLevel(4, data);
+            SceneLoader.LoadLevel((int)Scenes.Ingame, data);
             SceneLoader.ActivateLevel();
         }
     }
