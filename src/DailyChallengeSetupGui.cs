@@ -61,7 +61,7 @@ public class DailyChallengeSetupGui : MonoBehaviour {
 		int valuableTileCount = int.TryParse(coinsInputField.text, out valuableTileCount) ? valuableTileCount : 100;
 		DailyChallengeData dailyChallengeData = new DailyChallengeData(seed, easyValue, mediumValue, hardValue, tilesAhead, valuableTileCount, DailyChallengeDifficulty.Medium);
 		data["dailyChallenge"] = dailyChallengeData;
-		SceneLoader.LoadLevel(4, true, data, true);
+		SceneLoader.LoadLevel((int)Scenes.Ingame, true, data, true);
 		SceneLoader.ActivateLevel();
 			
 	}
