@@ -65,23 +65,23 @@ public class SerializedLevelDataManager {
             }
 		}
 
-        int u = 0;
-        int j = 0;
+        int charIndex = 0;
+        int tileIndex = 0;
 
         for(int x = 0; x < levelData.tiles.GetLength(0); ++x) {
             for(int y = 0; y < levelData.tiles.GetLength(1); ++y) {
                 try {
-                    int type = Convert.ToInt32(serializedLevelData.tiles[u].ToString() + serializedLevelData.tiles[u + 1].ToString());
+                    int type = Convert.ToInt32(serializedLevelData.tiles[charIndex].ToString() + serializedLevelData.tiles[charIndex + 1].ToString());
                     levelData.tiles[x, y] = new TileData(x, y, (TileType)type);
                     PickupType pickupType = 0;
-                    if(pickupData.TryGetValue(j, out pickupType))
+                    if(pickupData.TryGetValue(tileIndex, out pickupType))
                         levelData.tiles[x, y].pickupData = new PickupData(pickupType);
                 }
                 catch(Exception e) {
                     Logger.LogException(e);
                 }
-                u += 2;
-                ++j;
+                charIndex += 2;
+                ++tileIndex;
             }
         }
 
