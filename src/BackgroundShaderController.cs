@@ -50,8 +50,8 @@ public class BackgroundShaderController : MonoBehaviour
     // Calculate the new position along the X-axis
     float x = cameraController.RawPosition.x / 1000f * movementMultiplier / xscale;
     
-    // Calculate the new scale along the Y-axis based on the Y camera position
-    float yScale = Mathf.Lerp(0f, 1f - scale, Mathf.InverseLerp(0, maxCameraHeight, cameraController.RawPosition.y));
+    // Calculate the new offset along the Y-axis based on the Y camera position
+    float yOffset = Mathf.Lerp(0f, 1f - scale, Mathf.InverseLerp(0, maxCameraHeight, cameraController.RawPosition.y));
     
     // Repeat the X offset to avoid the background shifting when the camera keeps going right
     x = Mathf.Repeat(x, 1f);
@@ -60,7 +60,7 @@ public class BackgroundShaderController : MonoBehaviour
     float newScaleX = screenWidth / screenHeight * scale / xscale;
 
     // Update the shader params to achieve the parallax effect
-    sharedMaterial.SetTextureOffset(param, new Vector2(x, yScale));
+    sharedMaterial.SetTextureOffset(param, new Vector2(x, yOffset));
     sharedMaterial.SetTextureScale(param, new Vector2(newScaleX, scale));
     }
 

@@ -42,11 +42,11 @@ public class Firework : MonoBehaviour {
 
 		while(enabled)
 		{
-			var vec3 = (Vector2)UnityEngine.Random.insideUnitSphere;
-			vec3.x *= Screen.width;
-			vec3.y *= Screen.height;
+			var position = (Vector2)UnityEngine.Random.insideUnitSphere;
+			position.x *= Screen.width;
+			position.y *= Screen.height;
 
-			transform.position = vec3;
+			transform.position = position;
 			yield return null;
 			particle.Play();
 			if(onExplode != null)

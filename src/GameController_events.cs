@@ -22,7 +22,7 @@ public partial class GameController : MonoBehaviour, IInputListener
     public Action onBallFinished = () => { };
     public Action<TileData> onCheckpoint = (TileData checkpoint) => { };
 
-    public Action<ShieldToggleGraphics> onShieldPackSelection = (ShieldToggleGraphics packCount) => { };
+    public Action<ShieldToggleGraphics> onShieldPackSelection = (ShieldToggleGraphics pack) => { };
     public Action onRefreshShieldCounter = () => { };
     public Action onShieldUsed = () => { };
 

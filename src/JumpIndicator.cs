@@ -11,7 +11,7 @@ public class JumpIndicator : MonoBehaviour
         GameController.Instance.onGameEnded += OnGameEnded;
     }
 
-    void OnGameEnded(bool sd)
+    void OnGameEnded(bool success)
     {
         StartCoroutine(Wait());
     }

@@ -40,13 +40,13 @@ public class JumpIndicatorController : MonoBehaviour
             ConfigDatabase.Instance.levelConfig.tileWidth / 2f;
         float y = position.height * ConfigDatabase.Instance.levelConfig.tileHeight;
 
-        JumpIndicator prefab = null;
-        if (perfect) prefab = Instantiate(perfectJumpPrefab);
-        else prefab = Instantiate(missJumpPrefab);
-        prefab.text.text = perfect ? perfectText : missText;
-        prefab.transform.SetParent(transform);
-        prefab.transform.localPosition = new Vector3(x, y, 0);
-        prefab.transform.localScale = Vector3.one;
-        Destroy(prefab.gameObject, 2.5f);
+        JumpIndicator indicator = null;
+        if (perfect) indicator = Instantiate(perfectJumpPrefab);
+        else indicator = Instantiate(missJumpPrefab);
+        indicator.text.text = perfect ? perfectText : missText;
+        indicator.transform.SetParent(transform);
+        indicator.transform.localPosition = new Vector3(x, y, 0);
+        indicator.transform.localScale = Vector3.one;
+        Destroy(indicator.gameObject, 2.5f);
     }
 }

@@ -20,14 +20,14 @@ public class LevelGrid : MonoBehaviour
             int totalPoints = ConfigDatabase.Instance.pointsConfig.TotalPoints;
             int stars = SaveManager.Instance.GetCollectedStarsForLevel(packNumber, i);
             SaveData.LevelProgressSave save = SaveManager.Instance.GetLevelProgress(packNumber, i);
-            int percentd = Mathf.RoundToInt(100 * save.percent);
+            int percent = Mathf.RoundToInt(100 * save.percent);
             bool locked = !SaveManager.Instance.IsLevelUnlcokked(packNumber, i);
 
             LevelButton button = Instantiate(levelButtonprefab);
 
             button.transform.SetParent(gridLayout.transform);
             button.transform.localScale = Vector3.one;
-            button.Setup(levelSelectGui, levelPack.levelResources[i], packNumber, i, points, totalPoints, stars, locked, percentd, waitForAnim);
+            button.Setup(levelSelectGui, levelPack.levelResources[i], packNumber, i, points, totalPoints, stars, locked, percent, waitForAnim);
 
             if (i == 0)
             {

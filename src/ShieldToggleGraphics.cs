@@ -58,10 +58,10 @@ public class ShieldToggleGraphics : MenuPanel
         if (difference < 0)
         {
 
-            int difference1 = Mathf.Abs(totalCoins - coinValue);
+            int missingCoins = Mathf.Abs(totalCoins - coinValue);
 
             Hashtable hashtable = new Hashtable();
-            hashtable.Add("difference", difference1);
+            hashtable.Add("difference", missingCoins);
             hashtable.Add("EnableBackground", true);
             
             if (active)

@@ -38,9 +38,9 @@ public class TapCircle : MonoBehaviour
 
     private void Update()
     {
-        float a = bigger ? 1.0f : 0.5f;
+        float maxAlpha = bigger ? 1.0f : 0.5f;
         transform.localScale = bigger ? biggerScale : normalScale;
         float progress = Mathf.InverseLerp(startTime, startTime + duration, Time.time);
-        sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (1 - progress) * a);
+        sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (1 - progress) * maxAlpha);
     }
 }
