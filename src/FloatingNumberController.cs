@@ -47,7 +47,7 @@ public class FloatingNumberController : MonoBehaviour
 		float x = position.x + ConfigDatabase.Instance.levelConfig.tileWidth / 2;
 		float y = position.y + ConfigDatabase.Instance.levelConfig.tileHeight / 2;
 		
-		FloatingNumber floatingNumber = (FloatingNumber)Instantiate(floatingNumberPrefab);
+		FloatingNumber floatingNumber = Instantiate(floatingNumberPrefab);
 		floatingNumber.transform.SetParent(transform);
 		floatingNumber.transform.localPosition = new Vector3(x, y, 0);
 		floatingNumber.transform.localScale = Vector3.one;
@@ -64,6 +64,6 @@ public class FloatingNumberController : MonoBehaviour
 		
 		floatingNumber.Initialize(points, color);
 		
-		Destroy((UnityEngine.Object)floatingNumber.gameObject, 1.5f);
+		Destroy(floatingNumber.gameObject, 1.5f);
 	}	
 }

@@ -12,7 +12,7 @@ public class ObjectSpawner : MonoBehaviour {
 
     void Awake()
     {
-        GameObject obj = GameObject.Instantiate(prefabToInstantiate) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefabToInstantiate);
         obj.transform.SetParent(transform);
         obj.transform.localPosition = localPosition;
         obj.transform.localScale = localScale;

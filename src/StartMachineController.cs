@@ -70,7 +70,7 @@ public class StartMachineController : MonoBehaviour {
 
 	private StartMachine SpawnMachine(float rootIndex, int rootHeight)
 	{
-		StartMachine machine = Instantiate (machinePrefab) as StartMachine;
+		StartMachine machine = Instantiate (machinePrefab);
 
 		//Transform parent
 		machine.transform.SetParent(transform);

@@ -15,8 +15,8 @@ public class gridsnap : MonoBehaviour {
 	float t;
 
 	void Start () {
-		grid = (GridLayoutGroup)GetComponent<GridLayoutGroup> ();
-		rect = (RectTransform)GetComponent<RectTransform> ();
+		grid = GetComponent<GridLayoutGroup> ();
+		rect = GetComponent<RectTransform> ();
 		scrollRect = GetComponentInParent<ScrollRect> ();
 		rect.sizeDelta =new Vector2((transform.childCount+2) * grid.cellSize.x + (transform.childCount-1) * grid.spacing.x,rect.sizeDelta.y);
 	}
