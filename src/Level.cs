@@ -435,7 +435,7 @@ public class Level : MonoBehaviour
         int height = 0;
         int direction = 0;
 
-        Vector3 v = new Vector3(0, 0, 0);
+        Vector3 offset = new Vector3(0, 0, 0);
         Vector3 target = new Vector3(0, 0, 0);
 
         List<RectTransform> rectList = new List<RectTransform>();
@@ -458,9 +458,9 @@ public class Level : MonoBehaviour
                 height = Random.Range(0, 3);
                 direction = Random.Range(-1, 2);
 
-                v.y = direction;
+                offset.y = direction;
 
-                rect.Translate(v * height);
+                rect.Translate(offset * height);
             }
 
             yield return new WaitForSeconds(0.08f);
