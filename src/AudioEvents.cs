@@ -291,7 +291,7 @@ public class AudioEvents : MonoBehaviour
 	private void OnGameInitialized()
 	{
 		endGame = false;
-		CkeckVoiceFiles();
+		CheckVoiceFiles();
 		GameController.Instance.ballController.onLaneChangeFromTo += OnLaneChange;
 		GameController.Instance.ballController.onLaneChange += OnLaneChange;
 		GameController.Instance.onGameWillExit += OnGameWillExit;
@@ -711,7 +711,7 @@ public class AudioEvents : MonoBehaviour
 	{
 		float pitch = 0f;
 		VoiceType? equalsVoice = GetEqualsVoice(type, out pitch);
-		if (equalsVoice.HasValue && ExitsVoice(equalsVoice.Value))
+		if (equalsVoice.HasValue && ExistsVoice(equalsVoice.Value))
 		{
 			player.Play(equalsVoice, nativesound, pitch);
 		}
@@ -725,7 +725,7 @@ public class AudioEvents : MonoBehaviour
 	{
 		float pitch = 0f;
 		VoiceType? equalsVoice = GetEqualsVoice(type, out pitch);
-		if (equalsVoice.HasValue && ExitsVoice(equalsVoice.Value) && player.IsPlaying(equalsVoice.Value))
+		if (equalsVoice.HasValue && ExistsVoice(equalsVoice.Value) && player.IsPlaying(equalsVoice.Value))
 		{
 			player.Stop(equalsVoice.Value);
 		}
@@ -735,24 +735,24 @@ public class AudioEvents : MonoBehaviour
 		}
 	}
 
-	private bool ExitsVoice(VoiceType type)
+	private bool ExistsVoice(VoiceType type)
 	{
 		return SaveManager.Instance.ExistsVoiceMakers.Contains(type);
 	}
 
-	private void CkeckVoiceFiles()
+	private void CheckVoiceFiles()
 	{
 		string path = Application.persistentDataPath + "/Voice/";
 		foreach (VoiceType value in Enum.GetValues(typeof(VoiceType)))
 		{
 			string path2 = value + ".wav";
-			if (!File.Exists(path + path2) && ExitsVoice(value))
+			if (!File.Exists(path + path2) && ExistsVoice(value))
 			{
 				while (SaveManager.Instance.ExistsVoiceMakers.Remove(value))
 				{
 				}
 			}
-			else if (File.Exists(path + path2) && !ExitsVoice(value))
+			else if (File.Exists(path + path2) && !ExistsVoice(value))
 			{
 				SaveManager.Instance.ExistsVoiceMakers.Add(value);
 			}
@@ -796,7 +796,7 @@ public class AudioEvents : MonoBehaviour
 		jumpVoiceList = new List<VoiceType>();
 		foreach (VoiceType value in Enum.GetValues(typeof(VoiceType)))
 		{
-			if (ExitsVoice(value))
+			if (ExistsVoice(value))
 			{
 				if (value.ToString().Contains("Jump"))
 				{
