@@ -745,14 +745,14 @@ public class AudioEvents : MonoBehaviour
 		string path = Application.persistentDataPath + "/Voice/";
 		foreach (VoiceType value in Enum.GetValues(typeof(VoiceType)))
 		{
-			string path2 = value + ".wav";
-			if (!File.Exists(path + path2) && ExistsVoice(value))
+			string fileName = value + ".wav";
+			if (!File.Exists(path + fileName) && ExistsVoice(value))
 			{
 				while (SaveManager.Instance.ExistsVoiceMakers.Remove(value))
 				{
 				}
 			}
-			else if (File.Exists(path + path2) && !ExistsVoice(value))
+			else if (File.Exists(path + fileName) && !ExistsVoice(value))
 			{
 				SaveManager.Instance.ExistsVoiceMakers.Add(value);
 			}
