@@ -248,7 +248,7 @@ public class AudioEvents : MonoBehaviour
 
 	private void OnButtonClick(SoundType type)
 	{
-		if (type != 0)
+		if (type != SoundType.None)
 		{
 			player.Play(type, false, 4f);
 		}
