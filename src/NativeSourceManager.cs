@@ -295,14 +295,14 @@ public class NativeSourceManager : MonoBehaviour
 
     public void Play(MusicType type, int waitForEndOfFrame = 1, bool isMute = false, bool musicCuts = false)
     {
-        NativeMusicSource ad = GetFreeGIUAudioSource(type, musicCuts);
-        if (ad == null)
+        NativeMusicSource musicSource = GetFreeGIUAudioSource(type, musicCuts);
+        if (musicSource == null)
         {
             Logger.Log("Nincs audioSource: " + type.ToString());
             return;
         }
 
-        ad.waitForEndOfFrame = waitForEndOfFrame;
+        musicSource.waitForEndOfFrame = waitForEndOfFrame;
 
         if ((PlatformChecker.PlatformType == PlatformTypes.AndroidGoogle ? true : false) ||
             (int?)PlatformChecker.PlatformType == -100)
@@ -311,8 +311,8 @@ public class NativeSourceManager : MonoBehaviour
             {
                 NativeMusicSource.beatPackValue = 8;
                 AudioDatabase.MusicEntry audioData = AudioDatabase.Instance.GetAudioData(type);
-                ad.cutNumber = audioData.androidMusicCutsNumber;
-                MusicCuts first = ad.actualMusicCut = new MusicCuts(audioData.androidMusicCutsPrefix + "01." + audioData.androidMusicCutsExtension.ToString(), 1);
+                musicSource.cutNumber = audioData.androidMusicCutsNumber;
+                MusicCuts first = musicSource.actualMusicCut = new MusicCuts(audioData.androidMusicCutsPrefix + "01." + audioData.androidMusicCutsExtension.ToString(), 1);
                 MusicCuts pt = first;
 
                 for (int i = 2; i <= audioData.androidMusicCutsNumber; i++)
@@ -334,10 +334,10 @@ public class NativeSourceManager : MonoBehaviour
         {
             Logger.Log("HUAWEI GRA devices");
             firstWaitTime = firstWaitTime - 0.125f;
-            ad.scheduledTime = firstWaitTime;
+            musicSource.scheduledTime = firstWaitTime;
         }
-        ad.PlayScheduled(firstWaitTime);
-        ad.Mute(isMute, isMute);
+        musicSource.PlayScheduled(firstWaitTime);
+        musicSource.Mute(isMute, isMute);
     }
 
     public void Mute(MusicType type, bool mute, bool isDirectMute = false)
