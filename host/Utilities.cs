@@ -55,9 +55,9 @@ namespace Host
 			{
 				GameObject board = new GameObject("Announcement", typeof(Renderer), typeof(BoxCollider2D));
 				Announcement announcement = board.AddComponent<Announcement>();
-				announcement.a = board.AddComponent<Animator>();
-				announcement.a.runtimeAnimatorController = new RuntimeAnimatorController().AddState("Hidden").AddState("Shown").AddTriggerTransition(null, "Shown", "a1");
-				announcement.a.runtimeAnimatorController.defaultState = "Hidden";
+				announcement.animator = board.AddComponent<Animator>();
+				announcement.animator.runtimeAnimatorController = new RuntimeAnimatorController().AddState("Hidden").AddState("Shown").AddTriggerTransition(null, "Shown", "a1");
+				announcement.animator.runtimeAnimatorController.defaultState = "Hidden";
 				announcement.png = Ui.Node(board, "png");
 			}
 		}
@@ -143,7 +143,7 @@ namespace Host
 					Announcement.Instance.ReShow(argument);
 					Engine.Step(2);
 					Texture shown = Announcement.Instance.GetComponent<Renderer>().material.mainTexture;
-					output.WriteLine("announcement " + (Announcement.Instance.a.GetCurrentAnimatorStateInfo(0).IsName("Shown") ? "shown" : "hidden") + ", image " + (shown == null ? "none" : shown.width + "x" + shown.height));
+					output.WriteLine("announcement " + (Announcement.Instance.animator.GetCurrentAnimatorStateInfo(0).IsName("Shown") ? "shown" : "hidden") + ", image " + (shown == null ? "none" : shown.width + "x" + shown.height));
 					return true;
 				case "touch":
 					GameObject touched = Named(argument);

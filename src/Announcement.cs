@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class Announcement : MonoBehaviour
 {
-    public Animator a;
+    public Animator animator;
     public static bool isShowInsert;
     private static Announcement sInstance;
     // Use this for initialization
@@ -51,7 +51,7 @@ public class Announcement : MonoBehaviour
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
-            a.SetTrigger("a1");
+            animator.SetTrigger("a1");
             GetComponent<Renderer>().material.mainTexture = www.texture;
         }
         www.Dispose();
