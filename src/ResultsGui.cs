@@ -1648,7 +1648,7 @@ public class ResultsGui : MenuPanel
 
                 if (ChanceAdManager.Instance.IsChina())
                 {
-                    ShareInstance.sic.ReadlyShare();
+                    ShareInstance.Instance.ReadlyShare();
                 }
                 else
                 {

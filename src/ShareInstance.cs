@@ -1,6 +1,6 @@
 /*
- * Shares a full-screen capture through ShareSDK. Start publishes this component in the static sic
- * and routes share results to ShareResultHandler. waitShare waits two seconds and calls
+ * Shares a full-screen capture through ShareSDK. Start publishes this component in the static
+ * Instance and routes share results to ShareResultHandler. waitShare waits two seconds and calls
  * ReadlyShare, which sets the path to Share.png under persistentDataPath. CaptureByRect then grabs
  * the screen at the end of a frame, writes the PNG and calls OnClickShare1, which builds image
  * content for WeChat and WeChat Moments and opens the platform list at the screen centre.
@@ -14,7 +14,7 @@ using System.IO;
 public class ShareInstance : MonoBehaviour {
 
 	public  cn.sharesdk.unity3d.ShareSDK ssdk = null;
-	public static ShareInstance sic;
+	public static ShareInstance Instance;
 	public GameObject Share;
 	private bool share =false;
 
@@ -22,7 +22,7 @@ public class ShareInstance : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		sic = this;
+		Instance = this;
 		// The ShareSDK component must be on the same game object, because Start looks it up here
 		// and sets its handler.
 		ssdk = this.gameObject.GetComponent<cn.sharesdk.unity3d.ShareSDK>();
